@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using System.Security.AccessControl;
+
+namespace CreateDBDirectory
+{
+    class Program
+    {
+        /// <summary>
+        /// Create the common directory for database files and grant everyone full control of it.
+        /// </summary>
+        static void Main(string[] args)
+        {
+            try
+            {
+                const string KCommonDatabaseDirectory = @"\Zentevik\Common Database";
+                string directory =  Environment.GetFolderPath(
+                           Environment.SpecialFolder.CommonApplicationData);
+                directory += KCommonDatabaseDirectory;
+                if (!Directory.Exists(directory))
+                {
+                    Directory.CreateDirectory(directory);
+                }
+                DirectorySecurity directorySecurity = Directory.GetAccessControl(directory);
+                FileSystemAccessRule accessRule = new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, AccessControlType.Allow);
+                directorySecurity.AddAccessRule(accessRule);
+                Directory.SetAccessControl(directory, directorySecurity);
+            }
+            catch (Exception )
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zentevik.Pronto.Editor.CFInterfaces
+{
+    /// <summary>
+    /// Elements that expose only a script name.
+    /// </summary>
+    public interface ICfProntoScriptTagElement : ICfElement
+    {
+       string ProntoScriptName { get; set; }
+    }
+}

@@ -1,0 +1,174 @@
+using System.Collections.ObjectModel;
+using System.Drawing;
+
+using Zentevik.Pronto.Common;
+
+namespace Zentevik.Pronto.Editor
+{
+    /// <summary>
+    /// This class is used as a Command for changing multiple items' dimension in a multi select operation. This is used usually to undo or redo
+    /// item dimension changes in a multi select move operation.
+    /// </summary>
+    public class MultiSelectItemDimensionCommand : Command 
+    {
+        /// <summary>
+        /// Used to create a MultiSelectItemDimensionCommand for specific new item dimensions.
+        /// </summary>
+        /// <param name="items">The items whose dimensions have changes. This list's item order is the same as the dimensions list.</param>
+        /// <param name="dimensions">This list of new dimensions. This list must correspond in order to the item list.</param>
+        /// <param name="page">The page from whose ChangedEventHandler handler which these changes originated. A reference to this handler is held so a notification
+        /// can be sent to it on a dimension change.</param>
+        public MultiSelectItemDimensionCommand(Collection<Item> items, Collection<Size> dimensions, Page page) 
+        {
+            // Only asserted, not enforced: a null collection or a count mismatch passed here will
+            // still fail in the loop below.
+            Log.Assert(items != null, "The reference to the items collection cannot be a null reference");
+            Log.Assert(dimensions != null, "The reference to the dimensions collection cannot be a null reference");
+            Log.Assert(items.Count == dimensions.Count, "The number of items and the dimensions should be equal");
+
+            // The items are copied into a collection owned by this command, so later changes to
+            // the caller's collection do not change what gets notified.
+            this.items = new Collection<Item>();
+            this.dimensionCommands = new Collection<ItemDimensionCommand>();
+            // Item i is paired with dimension i, so both collections must be in the same order and
+            // at least as long as items.
+            for (int i = 0; i < items.Count; i++)
+            {
+                ItemDimensionCommand itemDimensionCommand = new ItemDimensionCommand(items[i], dimensions[i]);
+                // Each per-item command stays silent; this command decides whether and when the
+                // page is told, so listeners are not hit once per item by the child commands.
+                itemDimensionCommand.Notify = false;
+                this.dimensionCommands.Add(itemDimensionCommand);
+                this.items.Add(items[i]);
+            }
+
+            this.page = page;
+            // The undo history shows the localised text from the resource table.
+            this.description = Program.RM.GetString("CommandMultiSelectItemDimensionDescription");
+        }
+
+        /// <summary>
+        /// Clears the collection and disposes the command objects.
+        /// </summary>
+        /// <param name="disposing"></param>
+        protected override void Dispose(bool disposing)
+        {
+            // Guard so a second Dispose call neither disposes the child commands twice nor calls
+            // the base twice.
+            if ( !disposed )
+            {
+                if ( disposing )
+                {
+                    if ( dimensionCommands != null )
+                    {
+                        for( int i = 0; i < dimensionCommands.Count; i++ )
+                        {
+                            // The child commands are owned by this command and are released with
+                            // it.
+                            dimensionCommands[i].Dispose();
+                        }
+                        dimensionCommands.Clear();
+                    }
+                    // Only the reference is dropped; the page and the items themselves are not
+                    // disposed here, because they still belong to the page.
+                    this.page = null;
+                    if ( this.items != null )
+                    {
+                        this.items.Clear();
+                    }
+                }
+                
+                base.Dispose (disposing);
+                disposed = true;
+            }
+        }
+ 
+
+        /// <summary>
+        /// Executes this command creating a notification in the process. The notification's changedEventType will be ItemAttributeChangeEventArgs.ChangeFlags.Dimension.
+        /// This command check's the initiator variable of this instance. If this variable is false then this instance does not issue a notification.
+        /// This flag should be turned off if the command is a part of a larger group of commands that create a more high level notification. This is useful when
+        /// an operation like File->Open or BatchConversion occurs. This flag is useful to suppress the internal notification generated by each command during these operations.
+        /// This flag should never be turned off if there the source of the operation is direct user initiated.
+        /// </summary>
+        /// <param name="initiator">The reference to the object initiating this command.</param>
+        /// <returns>Returns a true value if the command operation succeeded or a false value if it failed.</returns>
+        public override bool Execute(object initiator)
+        {
+            // The children run in list order and stop at the first failure; earlier items keep
+            // their new size, and nothing is rolled back here.
+            for(int i=0; i < dimensionCommands.Count; i++ )
+            {
+                if ( !dimensionCommands[i].Execute(initiator) )
+                {
+                    return false;
+                }
+                // With Notify on, a notification carrying the whole item collection is sent after
+                // each child that succeeds, not once at the end.
+                if ( Notify )
+                {
+                    // The event always names every item in the selection, whatever the loop index.
+                    MultipleItemAttributeChangeEventArgs ev = new MultipleItemAttributeChangeEventArgs( items, ItemAttributeChangeEventArgs.ChangeFlags.Dimension );
+                    ev.Initiator = initiator;
+                    page.Notify(ev);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Undoes the previous execution of the command by creating a notification in the process. The notification's changedEventType will be ItemAttributeChangeEventArgs.ChangeFlags.Dimension.
+        /// </summary>
+        /// <returns>Returns a true value if the command undo operation succed or a false value if it failed.</returns>
+        public override bool Undo()
+        {
+            // The children are undone in the same forward order used by Execute; a failure stops
+            // the loop and leaves the items before it already restored.
+            for(int i=0; i < dimensionCommands.Count; i++ )
+            {
+                if ( !dimensionCommands[i].Undo() )
+                {
+                    return false;
+                }
+                if ( Notify )
+                {
+                    MultipleItemAttributeChangeEventArgs ev = new MultipleItemAttributeChangeEventArgs( items, ItemAttributeChangeEventArgs.ChangeFlags.Dimension );
+                    // On undo and redo the command itself is reported as initiator, because no
+                    // caller object is available here.
+                    ev.Initiator = this;
+                    page.Notify(ev);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Re-does the previous execution of the command. A notification is generated in the process. The notification's changedEventType will be ItemAttributeChangeEventArgs.ChangeFlags.Dimension.
+        /// </summary>
+        /// <returns>Returns a true value if the command redo operation succeeded or a false.</returns>
+        public override bool Redo()
+        {
+            // Redo walks the children in the same order as Execute, with the same stop-on-failure
+            // rule.
+            for(int i=0; i < dimensionCommands.Count; i++ )
+            {
+                if ( !dimensionCommands[i].Redo() )
+                {
+                    return false;
+                }
+                if ( Notify )
+                {
+                    MultipleItemAttributeChangeEventArgs ev = new MultipleItemAttributeChangeEventArgs( items, ItemAttributeChangeEventArgs.ChangeFlags.Dimension );
+                    ev.Initiator = this;
+                    page.Notify(ev);
+                }
+            }
+            return true;
+        }
+
+        // A reference to the page for which this command is created
+        private Collection<Item> items;
+        private Collection<ItemDimensionCommand> dimensionCommands;
+        private Page page;
+    }
+}

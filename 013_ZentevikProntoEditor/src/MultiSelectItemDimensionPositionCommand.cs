@@ -1,0 +1,175 @@
+using System.Collections.ObjectModel;
+using System.Drawing;
+
+using Zentevik.Pronto.Common;
+
+
+namespace Zentevik.Pronto.Editor
+{
+    /// <summary>
+    /// This class is used as a Command for changing an item's position and dimension in a multi select operation. This is used usually to undo or redo
+    /// item dimension and position changes during a multi select resize operation.
+    /// </summary>
+    public class MultiSelectItemDimensionPositionCommand : Command 
+    {
+        /// <summary>
+        /// Used to create a MultiSelectItemDimensionPositionCommand.
+        /// </summary>
+        /// <param name="items">The items whose dimensions and positions have changes. The order in each of the three lists is significant.</param>
+        /// <param name="dimensions">The new dimensions for each item. This list corresponds in order to the item list.</param>
+        /// <param name="positions">The new positions for each item. This list corresponds in order to the item list.</param>
+        /// <param name="page">The page from whose ChangedEventHandler handler which these changes originated. A reference to this handler is held so a notification
+        /// can be sent to it on a dimension and position change.</param>
+        public MultiSelectItemDimensionPositionCommand(Collection<Item> items, Collection<Size> dimensions, Collection<Point> positions, Page page) 
+        {
+            // Only items and positions are checked; dimensions must also be non-null and have at
+            // least items.Count entries, or the indexing below throws.
+            Log.Assert(items != null, "The reference to the items collection cannot be a null reference");
+            Log.Assert(positions != null, "The reference to the positions collection cannot be a null reference");
+            Log.Assert(items.Count == positions.Count, "The number of items and the positions should be equal");
+
+            // A private copy of the selection, so the notified set is fixed when the command is
+            // built.
+            this.items = new Collection<Item>();
+            this.dimPosCommands = new Collection<ItemDimensionPositionCommand>();
+            for (int i = 0; i < items.Count; i++)
+            {
+                // The i-th dimension and the i-th position belong to the i-th item; all three
+                // collections must share one order.
+                ItemDimensionPositionCommand ce = new ItemDimensionPositionCommand(items[i], dimensions[i], positions[i]);
+                // The child commands are silenced so only this command reports to the page.
+                ce.Notify = false;
+                this.dimPosCommands.Add(ce);
+                this.items.Add(items[i]);
+            }
+
+            this.page = page;
+            // Unlike the other multi-select commands, this description is a literal string and is
+            // not looked up in the resource table.
+            this.description = "Mul Dimension Position Changed";
+        }
+
+        /// <summary>
+        /// Clears the collection and disposes the command objects.
+        /// </summary>
+        /// <param name="disposing"></param>
+        protected override void Dispose(bool disposing)
+        {
+            // Repeated Dispose calls do nothing after the first.
+            if ( !disposed )
+            {
+                if ( disposing )
+                {
+                    if ( dimPosCommands != null )
+                    {
+                        for( int i = 0; i < dimPosCommands.Count; i++ )
+                        {
+                            // The child commands are owned here and are disposed with the command.
+                            dimPosCommands[i].Dispose();
+                        }
+                        dimPosCommands.Clear();
+                    }
+                    // The page and the items are only unreferenced, not disposed; they stay owned
+                    // by the page.
+                    this.page = null;
+                    if ( this.items != null )
+                    {
+                        this.items.Clear();
+                    }
+                }
+                
+                base.Dispose (disposing);
+                disposed = true;
+            }
+        }
+ 
+        /// <summary>
+        /// Executes this command creating a notification in the process. The notification's changedEventType will beItemAttributeChangeEventArgs.ChangeFlags.Dimension and
+        /// ItemAttributeChangeEventArgs.Position.
+        /// This command check's the initiator variable of this instance. If this variable is false then this instance does not issue a notification.
+        /// This flag should be turned off if the command is a part of a larger group of commands that create a more high level notification. This is useful when
+        /// an operation like File->Open or BatchConversion occurs. This flag is useful to suppress the internal notification generated by each command during these operations.
+        /// This flag should never be turned off if there the source of the operation is direct user initiated.
+        /// </summary>
+        /// <param name="initiator">The reference to the object initiating this command.</param>
+        /// <returns>Returns a true value if the command operation succeed or false value if it failed.</returns>
+        public override bool Execute(object initiator)
+        {
+            // The children apply in list order and the loop stops at the first failure without
+            // undoing earlier items.
+            for(int i=0; i<dimPosCommands.Count; i++)
+            {
+                if ( !dimPosCommands[i].Execute(initiator) )
+                {
+                    return false;
+                }
+                // With Notify on, one combined Position and Dimension event for the whole
+                // selection follows each successful child.
+                if ( Notify )
+                {
+                    // Both flags are set together because a resize can move an item's origin as
+                    // well as change its size.
+                    MultipleItemAttributeChangeEventArgs ev = new MultipleItemAttributeChangeEventArgs( items, ItemAttributeChangeEventArgs.ChangeFlags.Position | ItemAttributeChangeEventArgs.ChangeFlags.Dimension );
+                    ev.Initiator = initiator;
+                    page.Notify(ev);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Undoes the previous execution of the command by creating a notification in the process. The notification's changedEventType will be ItemAttributeChangeEventArgs.ChangeFlags.Dimension and
+        /// ItemAttributeChangeEventArgs.Position.
+        /// </summary>
+        /// <returns>Returns a true value if the command undo operation succeeded or false if it failed.</returns>
+        public override bool Undo()
+        {
+            // Undo uses the same forward order as Execute; a failing child leaves the earlier
+            // items already restored.
+            for(int i=0; i<dimPosCommands.Count; i++)
+            {
+                if ( !dimPosCommands[i].Undo() )
+                {
+                    return false;
+                }
+                if ( Notify )
+                {
+                    MultipleItemAttributeChangeEventArgs ev = new MultipleItemAttributeChangeEventArgs( items, ItemAttributeChangeEventArgs.ChangeFlags.Position | ItemAttributeChangeEventArgs.ChangeFlags.Dimension );
+                    // The command itself stands as initiator on undo and redo.
+                    ev.Initiator = this;
+                    page.Notify(ev);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Re-does the previous execution of the command. A notification is generated in the process. The notification's changedEventType will be ItemAttributeChangeEventArgs.ChangeFlags.Dimension and
+        /// ItemAttributeChangeEventArgs.Position.
+        /// </summary>
+        /// <returns>Returns a true value if the command execution succeeded or a false value if it failed.</returns>
+        public override bool Redo()
+        {
+            // Redo repeats Execute's order and its stop-on-first-failure rule.
+            for(int i=0; i<dimPosCommands.Count; i++)
+            {
+                if ( !dimPosCommands[i].Redo() )
+                {
+                    return false;
+                }
+                if ( Notify )
+                {
+                    MultipleItemAttributeChangeEventArgs ev = new MultipleItemAttributeChangeEventArgs( items, ItemAttributeChangeEventArgs.ChangeFlags.Position | ItemAttributeChangeEventArgs.ChangeFlags.Dimension );
+                    ev.Initiator = this;
+                    page.Notify(ev);
+                }
+            }
+            return true;
+        }
+
+        // A reference to the page for which this command is created
+        private Collection<Item> items;
+        private Collection<ItemDimensionPositionCommand> dimPosCommands;
+        private Page page;
+    }
+}

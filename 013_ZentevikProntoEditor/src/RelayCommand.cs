@@ -1,0 +1,12 @@
+namespace Zentevik.Pronto.Editor
+{
+    public enum RelayCommand
+    {
+        /// <summary>
+        /// Commands a relay action can send.
+        /// </summary>
+        Open,
+        Close,
+        Toggle
+    }
+}

@@ -1,0 +1,11 @@
+namespace Zentevik.Pronto.Editor
+{
+    /// <summary>
+    /// Directions for spacing items evenly.
+    /// </summary>
+    public enum SpacingOperation
+    {
+        SpaceEvenHorizontally,
+        SpaceEvenVertically
+    }
+}

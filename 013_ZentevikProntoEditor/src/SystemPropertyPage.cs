@@ -1,0 +1,13 @@
+namespace Zentevik.Pronto.Editor
+{
+    /// <summary>
+    /// Sections of the system properties.
+    /// </summary>
+    public enum SystemPropertyPage
+    {
+        ProjectName,
+        WiFiSettings,
+        SystemBackgroundImage,
+        Settings
+    }
+}

@@ -1,0 +1,11 @@
+namespace Zentevik.Pronto.Editor
+{
+    /// <summary>
+    /// Form of the Wi-Fi encryption key.
+    /// </summary>
+    public enum WifiEncryptionKeyType
+    {
+        PassPhrase,
+        HexKey
+    }
+}

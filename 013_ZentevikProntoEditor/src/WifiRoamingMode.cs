@@ -1,0 +1,12 @@
+namespace Zentevik.Pronto.Editor
+{
+    /// <summary>
+    /// Access-point roaming choices.
+    /// </summary>
+    public enum WifiRoamingMode
+    {
+        Default,
+        SingleAccessPoint,
+        MultipeAccessPoints
+    }
+}
