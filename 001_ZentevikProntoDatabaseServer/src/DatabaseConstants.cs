@@ -7,6 +7,10 @@ namespace Zentevik.Pronto.DatabaseServer
         public static string strDatabaseMissing = "Database file not found.";
         public static string strDatabaseLoadFailure = "Database Load failed.";
 
+        // Column names
+        public const string DatabaseColumnCodeLinkId = "CodeLinkId";
+        public const string DatabaseColumnFunctionName = "FunctionName";
+
         // Database Operations
         public enum DatabaseOperation
         {
@@ -27,7 +31,14 @@ namespace Zentevik.Pronto.DatabaseServer
             /// MicroProject_Database.
             /// </summary>
             All_Databases = 3,
-            MicroProject_Database = 4
+            MicroProject_Database = 4,
+            // Other names callers use for the same databases
+            My_Database = MyDatabase,
+            My_DB = MyDatabase,
+            E_PERSONALCODES = MyDatabase,
+            FactoryDatabase = Factory_Database,
+            OtherDatabase = Other_Database,
+            Project_Database = MicroProject_Database
         }
 
         // Error Codes
@@ -70,7 +81,11 @@ namespace Zentevik.Pronto.DatabaseServer
             O_DeviceTypes,
             O_SetOfCodes,
             O_CodeLink,
-            O_Codes
+            O_Codes,
+            // Spellings the editor uses for the same views
+            M_Codelink = M_CodeLink,
+            V_M_SetofCodes = V_M_SetOfCodes,
+            V_FunctionGrid = V_FunctionsGrid
         }
 
         public enum ApplicationControlType
@@ -80,7 +95,11 @@ namespace Zentevik.Pronto.DatabaseServer
             IR_AND_RS = 2,
             IR_AND_RS_MODELS = 3,
             IR_AND_RS_NOT_PCX = 4,
-            ALL_IR_AND_RS_NOT_PCX = 5
+            ALL_IR_AND_RS_NOT_PCX = 5,
+            ALL = 6,
+            Popular = 7,
+            Regular = 8,
+            EditorCustomWide = 9
         }
     }
 }

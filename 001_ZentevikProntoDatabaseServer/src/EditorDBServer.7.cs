@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Zentevik.Pronto.SQLiteClient;
 using Zentevik.Pronto.DatabaseServices;
-using Zentevik.Pronto.DeviceControlsIRDB;
 
 namespace Zentevik.Pronto.DatabaseServer
 {

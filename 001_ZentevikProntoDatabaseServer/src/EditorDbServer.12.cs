@@ -561,9 +561,9 @@ namespace Zentevik.Pronto.DatabaseServer
                 {                    
                     IntPtr hdbConnection = IntPtr.Zero;
                     
-                    string strConnection = Process.GetCurrentProcess().MainModule.FileName;
-                    int nIndexOfTrimPosition = strConnection.LastIndexOf("\\");
-                    strConnection = strConnection.Substring(0, nIndexOfTrimPosition) + "\\" + "ComponentDatabase.db";
+                    string strConnection = System.Reflection.Assembly.GetEntryAssembly().Location;
+                    int nIndexOfTrimPosition = strConnection.LastIndexOf(Path.DirectorySeparatorChar);
+                    strConnection = strConnection.Substring(0, nIndexOfTrimPosition) + Path.DirectorySeparatorChar + "ComponentDatabase.db";
                     if (!File.Exists(strConnection))
                     {
                         WriteToEventLog(DatabaseConstants.strDatabaseMissing, EventLogEntryType.Error);

@@ -44,25 +44,25 @@ namespace Zentevik.Pronto.DatabaseServer
 
                     //-------------------------------------------------------------------
                     // create the MyDb datatable instances. these are the working tables
-                    this.dtMyDbBrands = new DataTable(SQLiteDbConstants.DatabaseView.TBL_Brands.ToString());
-                    this.dtMyDbDevTypes = new DataTable(SQLiteDbConstants.DatabaseView.TBL_DeviceTypes.ToString());
-                    this.dtMyDbComponentProperties = new DataTable(SQLiteDbConstants.DatabaseView.TBL_ComponentProperties.ToString());
-                    this.dtMyDbFunctions = new DataTable(SQLiteDbConstants.DatabaseView.TBL_Functions.ToString());
-                    this.dtMyDbCodes = new DataTable(SQLiteDbConstants.DatabaseView.TBL_Codes.ToString());
-                    this.dtMyDbComponents = new DataTable(SQLiteDbConstants.DatabaseView.TBL_Components.ToString());
+                    this.dtMyDbBrands = new DataTable(SQLiteDbConstants.DatabaseView.M_Brands.ToString());
+                    this.dtMyDbDevTypes = new DataTable(SQLiteDbConstants.DatabaseView.M_DeviceTypes.ToString());
+                    this.dtMyDbComponentProperties = new DataTable(SQLiteDbConstants.DatabaseView.M_SetOfCodes.ToString());
+                    this.dtMyDbFunctions = new DataTable(SQLiteDbConstants.DatabaseView.M_CodeLink.ToString());
+                    this.dtMyDbCodes = new DataTable(SQLiteDbConstants.DatabaseView.M_Codes.ToString());
+                    this.dtMyDbComponents = new DataTable(SQLiteDbConstants.DatabaseView.V_M_SetOfCodes.ToString());
 
                     //-------------------------------------------------------------------
                     // create the original database datatable instances. these are the tables
                     // used for 'revert to factory version' references
-                    this.dtFactoryDbBrands = new DataTable(SQLiteDbConstants.DatabaseView.TBL_OriginalBrands.ToString());
-                    this.dtFactoryDbDevTypes = new DataTable(SQLiteDbConstants.DatabaseView.TBL_OriginalDeviceTypes.ToString());
-                    this.dtFactoryDbComponentsProperties = new DataTable(SQLiteDbConstants.DatabaseView.TBL_OriginalComponentProperties.ToString());
-                    this.dtFactoryDbFunctions = new DataTable(SQLiteDbConstants.DatabaseView.TBL_OriginalFunctions.ToString());
-                    this.dtFactoryDbCodes = new DataTable(SQLiteDbConstants.DatabaseView.TBL_OriginalCodes.ToString());
-                    this.dtFactoryDbComponents = new DataTable(SQLiteDbConstants.DatabaseView.TBL_OriginalComponents.ToString());
+                    this.dtFactoryDbBrands = new DataTable(SQLiteDbConstants.DatabaseView.F_Brands.ToString());
+                    this.dtFactoryDbDevTypes = new DataTable(SQLiteDbConstants.DatabaseView.F_DeviceTypes.ToString());
+                    this.dtFactoryDbComponentsProperties = new DataTable(SQLiteDbConstants.DatabaseView.F_SetOfCodes.ToString());
+                    this.dtFactoryDbFunctions = new DataTable(SQLiteDbConstants.DatabaseView.F_CodeLink.ToString());
+                    this.dtFactoryDbCodes = new DataTable(SQLiteDbConstants.DatabaseView.F_Codes.ToString());
+                    this.dtFactoryDbComponents = new DataTable(SQLiteDbConstants.DatabaseView.V_F_SetOfCodes.ToString());
 
                     // create the aka names datatable
-                    this.dtAkaCodeNames = new DataTable(SQLiteDbConstants.DatabaseView.TBL_AkaCodeNames.ToString());
+                    this.dtAkaCodeNames = new DataTable(SQLiteDbConstants.DatabaseView.AKACodeNames.ToString());
 
                     // The Components tables carry an empty Apply_Filter property. The FK_Tbl_Name
                     // properties chain the working tables Components to Functions and Functions to

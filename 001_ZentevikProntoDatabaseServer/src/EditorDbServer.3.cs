@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Text;
 using System.Threading;
 using System.Runtime.Serialization.Formatters.Binary;
-using DatabaseConstants = Zentevik.Pronto.DatabaseConstants.Database;
 using Zentevik.Pronto.SQLiteClient;
 
 namespace Zentevik.Pronto.DatabaseServer

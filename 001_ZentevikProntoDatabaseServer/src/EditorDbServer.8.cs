@@ -7,7 +7,6 @@ using System.IO;
 using System.Diagnostics;
 using System.Security.Permissions;
 using System.Runtime.Serialization.Formatters.Binary;
-using Zentevik.Pronto.DatabaseServer.Properties;
 
 namespace Zentevik.Pronto.DatabaseServer
 {

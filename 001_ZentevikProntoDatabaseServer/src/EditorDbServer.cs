@@ -1,10 +1,8 @@
 using System;
 using System.Data;
-using Zentevik.Pronto.DatabaseServer.DbMapper;
 using System.Collections.Generic;
 using System.Text;
 using Zentevik.Pronto.SQLiteClient;
-using Zentevik.Pronto.CompressUncompress;
 
 namespace Zentevik.Pronto.DatabaseServer
 {

@@ -750,9 +750,9 @@ namespace Zentevik.Pronto.Common
 
             try
             {
-                fileStream = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write);
+                fileStream = new FileStream(filePath, FileMode.Create, FileAccess.Write);
                 writer = new System.IO.BinaryWriter(fileStream);
-                writer.Write(memBuffer.GetBuffer());
+                writer.Write(memBuffer.GetBuffer(), 0, (int)memBuffer.Length);
             }
             catch
             {

@@ -180,8 +180,8 @@ namespace Zentevik.Pronto.Common
                 {
                     if (entry.Name.Length > 0)
                     {
-                        string baseDirectory = Path.GetFullPath(outputDirectory + "\\");
-                        outputFilePath = Path.GetFullPath(outputDirectory + "\\" + entry.Name);
+                        string baseDirectory = Path.GetFullPath(outputDirectory + Path.DirectorySeparatorChar);
+                        outputFilePath = Path.GetFullPath(Path.Combine(outputDirectory, entry.Name));
                         // An entry whose resolved path falls outside the output folder (for
                         // example through "..\" in its name) is skipped and not counted.
                         if (!outputFilePath.StartsWith(baseDirectory, StringComparison.OrdinalIgnoreCase))

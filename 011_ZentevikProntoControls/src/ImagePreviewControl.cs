@@ -20,7 +20,8 @@ namespace Zentevik.Pronto.Controls
 		public enum EnumDrawMode
 		{
 			Normal,
-			NoResize
+			NoResize,
+			ZoomImageWithMargins
 		}
 		private EnumDrawMode eDrawMode;
 		
@@ -411,9 +412,21 @@ namespace Zentevik.Pronto.Controls
 						// is cut off.
 						pe.Graphics.SetClip(BorderPath);
 
-						imgLocal.Draw(pe.Graphics,loc);
+						imgLocal.Draw(pe.Graphics,loc,1.0f);
 						
 						pe.Graphics.EndContainer(container);
+					}
+					break;
+
+					case EnumDrawMode.ZoomImageWithMargins:
+					{
+						// Best fit inside a margin as wide as the rounded corners (10% of the
+						// height), so the image stays clear of the outline.
+						Rectangle rect = this.ClientRectangle;
+						int margin = Math.Max(2, (int)(rect.Height * 0.1f));
+						rect.Inflate(-margin,-margin);
+
+						imgLocal.DrawBestFit(pe.Graphics,rect);
 					}
 					break;
 

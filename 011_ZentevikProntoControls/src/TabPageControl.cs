@@ -1,11 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using Zentevik.Pronto.Core.IO;
-using Zentevik.Pronto.Core.Logging;
-using Zentevik.Pronto.Core.State;
-using Zentevik.Pronto.Core.Message;
-using Zentevik.Pronto.NativeMethodsUtil;
 
 namespace Zentevik.Pronto.Controls
 {

@@ -182,7 +182,6 @@ namespace Zentevik.Pronto.Controls
             this.DoubleClick += new System.EventHandler(this.ToolStripColorPickerControl_DoubleClick);
             this.DropDownOpened += new System.EventHandler(this.ToolStripColorPickerControl_DropDownOpened);
             this.Click += new System.EventHandler(this.ToolStripColorPickerControl_Click);
-            this.DropDownItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.ToolStripColorPickerControl_DropDownItemClicked);
         }
         #endregion
 
@@ -749,6 +748,9 @@ namespace Zentevik.Pronto.Controls
             base.DropDown = dropDown;
             dropDown.AutoClose = true;
             dropDown.KeyDown += new KeyEventHandler(this.dropDown_KeyDown);
+            // Item clicks are taken from the drop down itself: Mono raises DropDownItemClicked on
+            // the owner only for menu items.
+            dropDown.ItemClicked += new ToolStripItemClickedEventHandler(this.ToolStripColorPickerControl_DropDownItemClicked);
 
             // Use the DropDown's own layout setting.
             dropDown.LayoutStyle = ToolStripLayoutStyle.Table;

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Resources;
 
-using Zentevik.Pronto.Core.Logging;
-using DesignerHelper;
 
 
 namespace Zentevik.Pronto.Controls
@@ -59,7 +57,9 @@ namespace Zentevik.Pronto.Controls
             this.AutoToolTip = false;
 
             this.ButtonClick += new EventHandler(ToolsDropDown_ButtonClick);
-            this.DropDownItemClicked += new ToolStripItemClickedEventHandler(ToolsDropDown_DropDownItemClicked);
+            // Item clicks are taken from the drop down itself: Mono raises DropDownItemClicked on
+            // the owner only for menu items.
+            this.DropDown.ItemClicked += new ToolStripItemClickedEventHandler(ToolsDropDown_DropDownItemClicked);
             this.DropDown.KeyDown += new KeyEventHandler(dropDown_KeyDown);
             #endregion
         }

@@ -99,8 +99,8 @@ namespace Zentevik.Pronto.ProntoDataService
             System.Security.AccessControl.DiscretionaryAcl accessList = new System.Security.AccessControl.DiscretionaryAcl(false, false, 3);
             accessList.AddAccess(System.Security.AccessControl.AccessControlType.Allow, securityIdentifier, -1, System.Security.AccessControl.InheritanceFlags.None, System.Security.AccessControl.PropagationFlags.None);
             System.Security.AccessControl.CommonSecurityDescriptor securityDescriptor = new System.Security.AccessControl.CommonSecurityDescriptor(false, false, System.Security.AccessControl.ControlFlags.DiscretionaryAclPresent | System.Security.AccessControl.ControlFlags.GroupDefaulted | System.Security.AccessControl.ControlFlags.OwnerDefaulted, null, null, null, accessList);
-            System.Runtime.Remoting.Channels.Ipc.IpcServerChannel channel = new System.Runtime.Remoting.Channels.Ipc.IpcServerChannel(properties, null, securityDescriptor);
-            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(channel, true);
+            System.Runtime.Remoting.Channels.Ipc.IpcServerChannel channel = new System.Runtime.Remoting.Channels.Ipc.IpcServerChannel(properties, null);
+            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(channel, false);
             System.Runtime.Remoting.RemotingConfiguration.RegisterWellKnownServiceType(typeof(Zentevik.Pronto.DatabaseServer.EditorDbServer), "EditorDbServer", System.Runtime.Remoting.WellKnownObjectMode.Singleton);
             Zentevik.Pronto.DatabaseServer.EditorDbServer.GetDatabaseObject();
         }

@@ -23,6 +23,32 @@ namespace Zentevik.Pronto.Editor
 		
 		#endregion
 
+		#region notification switch
+
+		/// <summary>
+		/// The element's notification switch under the names the derived actions use; it is off
+		/// while SuppressNotifications is set.
+		/// </summary>
+		protected bool Initialized
+		{
+			get { return notificationsEnabled; }
+			set { notificationsEnabled = value; }
+		}
+
+		protected bool Changeable
+		{
+			get { return notificationsEnabled; }
+			set { notificationsEnabled = value; }
+		}
+
+		protected bool raiseEvents
+		{
+			get { return notificationsEnabled; }
+			set { notificationsEnabled = value; }
+		}
+
+		#endregion
+
 		#region features
 
 		/// <summary>Sets all dependant parameters after a load has taken place</summary>

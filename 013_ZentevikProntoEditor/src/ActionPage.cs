@@ -419,7 +419,7 @@ namespace Zentevik.Pronto.Editor
 				Controls["prontoscriptEditingHelpButton"] as Button;
 
 			prontoScriptNotVisibleLabel =
-				Controls["prontoScriptNotVisibleLabel"] as Label;
+				Controls["prontoScriptNotVisibleLabel"] as System.Windows.Forms.Label;
 
 			#region Initialize context menus
 
@@ -1227,7 +1227,7 @@ namespace Zentevik.Pronto.Editor
 		private Button saveToFileButton = null;
 		private Button reloadFromFileButton = null;
 		private Button prontoscriptEditingHelpButton = null;
-		private Label prontoScriptNotVisibleLabel = null;
+		private System.Windows.Forms.Label prontoScriptNotVisibleLabel = null;
 		private bool submit = false;
 	}
 }

@@ -8,8 +8,6 @@ namespace Zentevik.Pronto.Editor
   using System.Windows.Forms;
   using Zentevik.Pronto.Common;
   using Zentevik.Pronto.Editor.CFInterfaces;
-  using Zentevik.Pronto.Editor.CommandLineProcessors;
-  using Zentevik.Pronto.Libraries;
   using Zentevik.Pronto.Editor.Properties;
   using System.Drawing.Imaging;
 

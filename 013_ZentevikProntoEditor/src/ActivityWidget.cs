@@ -154,7 +154,7 @@ namespace Zentevik.Pronto.Editor
 						}
 					}
 				}
-				else if (activity.Type == ActivityType.Void || activity.Type == ActivityType.Home)
+				else if (activity.Type == ActivityType.Normal || activity.Type == ActivityType.Home)
 				{
 					for (int i=0; i < widgets.Count; i++)
 					{

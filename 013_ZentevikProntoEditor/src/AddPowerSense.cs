@@ -4,33 +4,29 @@ namespace Zentevik.Pronto.Editor {
 	using System.Drawing;
 	using System.Windows.Forms;
 	using System.Collections.ObjectModel;
-	using Zentevik.Pronto.Core.Data;
-	using Zentevik.Pronto.Core.IO;
-	using Zentevik.Pronto.Core.Common;
-	using Zentevik.Pronto.DataAccessLayer;
 	///////////////////////////////////////////////////////////////////////////////
 	public class AddPowerSense : Form {
 		private DataManager dataManager;
 		private System.ComponentModel.IContainer components;
 		private GroupBox grpCondition;
-		private Label lblExtender;
-		private Label lblPort;
+		private System.Windows.Forms.Label lblExtender;
+		private System.Windows.Forms.Label lblPort;
 		private RadioButton btnOff;
 		private RadioButton btnOn;
-		private Label lblIs;
+		private System.Windows.Forms.Label lblIs;
 		private ComboBox cboPorts;
 		private Button btnCancel;
 		private Button btnOK;
 		private GroupBox grpFunction;
-		private Label lblFunction;
-		private Label lblDevice;
+		private System.Windows.Forms.Label lblFunction;
+		private System.Windows.Forms.Label lblDevice;
 		private ComboBox cboFunctions;
 		private ComboBox cboDevices;
 		private GroupBox grpDelay;
-		private Label lblRange;
-		private Label lblSec;
+		private System.Windows.Forms.Label lblRange;
+		private System.Windows.Forms.Label lblSec;
 		private NumericUpDown numericDelay;
-		private Label lblDelay;
+		private System.Windows.Forms.Label lblDelay;
 		private TextBox txtExtender;
 		private CheckBox chkPowerSense;
 		/// <summary>

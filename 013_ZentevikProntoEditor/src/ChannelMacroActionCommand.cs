@@ -143,7 +143,7 @@ namespace Zentevik.Pronto.Editor
                 uint change = action.DelayAction.Delay;
                 action.DelayAction.Delay = delayValue;
                 delayValue = change;
-                flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.DelayAction;
+                flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.Delay;
             }
 
             // DataManager is required to create a new FunctionAction. Without it the start/end
@@ -160,7 +160,7 @@ namespace Zentevik.Pronto.Editor
                             action.StartFunctionAction = null;
                             startFunctionAction = action.StartFunctionAction; // remember for next undo/redo
                             startFunction = restoreStartFunction; // remember for next execute, could be only with No_Start_Function, only occurs with Macro_From_Macro
-                            flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.StartFunction;
+                            flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.StartAction;
                         }
                     }
                 }
@@ -183,7 +183,7 @@ namespace Zentevik.Pronto.Editor
                         // dispose an attached instance.
                         startFunctionAction = null;
                         startFunction = null;
-                        flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.StartFunction;
+                        flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.StartAction;
                     }
                     else
                     {
@@ -193,7 +193,7 @@ namespace Zentevik.Pronto.Editor
                         startFunctionAction = null;
                         // remember for next execute, could be only with No_Start_Function, only occurs with Macro_From_Macro
                         startFunction = restoreStartFunction;
-                        flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.StartFunction;
+                        flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.StartAction;
                     }
                 }
 
@@ -207,7 +207,7 @@ namespace Zentevik.Pronto.Editor
                             action.EndFunctionAction = null;
                             endFunctionAction = action.EndFunctionAction; // remember for next undo/redo
                             endFunction = restoreEndFunction; // remember for next execute
-                            flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.EndFunction;
+                            flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.EndAction;
                         }
                     }
                 }
@@ -224,7 +224,7 @@ namespace Zentevik.Pronto.Editor
                         action.EndFunctionAction = endFunctionAction;
                         endFunctionAction = null;
                         endFunction = null;
-                        flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.EndFunction;
+                        flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.EndAction;
                     }
                     else
                     {
@@ -232,7 +232,7 @@ namespace Zentevik.Pronto.Editor
                         action.EndFunctionAction.Function = endFunction;
                         endFunctionAction = null;
                         endFunction = restoreEndFunction;
-                        flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.EndFunction;
+                        flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.EndAction;
                     }
                 }
             }

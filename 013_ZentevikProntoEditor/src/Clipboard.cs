@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Runtime.Remoting;
 using Zentevik.Pronto.Editor.Properties;
-using Zentevik.Pronto.Editor.Action;
 
 namespace Zentevik.Pronto.Editor
 {

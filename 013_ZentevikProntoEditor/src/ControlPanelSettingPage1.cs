@@ -5,8 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-using Zentevik.Pronto.System.Interface;
-using Zentevik.Pronto.System.Settings;
 using Zentevik.Pronto.Controls;
 
 

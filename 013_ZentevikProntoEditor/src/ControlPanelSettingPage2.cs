@@ -3,11 +3,6 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Resources;
 using System.Windows.Forms;
-using Zentevik.Pronto.Core.IO;
-using Zentevik.Pronto.Core.Communication;
-using Zentevik.Pronto.Core.Session;
-using Zentevik.Pronto.Core.Integrity;
-using Zentevik.Pronto.Core.Data;
 using Zentevik.Pronto.Editor.Dialogs;
 
 namespace Zentevik.Pronto.Editor

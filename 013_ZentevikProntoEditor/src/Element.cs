@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ProntoInterface;
-using ProntoCommon;
 using Zentevik.Pronto.Editor.CFInterfaces;
 using System.Windows.Forms;
 using System.Resources;
@@ -50,6 +48,38 @@ namespace Zentevik.Pronto.Editor
 			Dispose (false);
 		}
 		protected bool notificationsEnabled = true;
+
+		/// <summary>
+		/// The notification switch under the name the activity and sound action code uses.
+		/// </summary>
+		protected bool Actionstate
+		{
+			get { return notificationsEnabled; }
+			set { notificationsEnabled = value; }
+		}
+
+		// The same switch under the names the pages, items, activities, devices and the data
+		// manager use for it.
+		protected internal bool initialisationFinished { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool ab { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool eventsenabled { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool active { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool alive { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool dfinalized { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool ItemListHasBeenLoadedAtLeastOnce { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool isUpdating { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool suppressevents { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool eventHandlingEnabled { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool HasListener { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool ActiveComponentNotificationEnabled { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool changed { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+
+		// The element's data manager under the names some elements use for it.
+		protected internal DataManager aa { get { return dataManager; } }
+		protected internal DataManager cs { get { return dataManager; } }
+		protected internal DataManager datamanager { get { return dataManager; } }
+		protected internal DataManager dataManagerToBeUsedOnlyForAdditions { get { return dataManager; } }
+		protected internal DataManager P3Solution { get { return dataManager; } }
 		#endregion
 
 

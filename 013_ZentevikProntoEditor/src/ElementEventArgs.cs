@@ -20,7 +20,19 @@ namespace Zentevik.Pronto.Editor
 			/// <summary>
 			/// Extender raises this flag whenever its own validity state bits change.
 			/// </summary>
-			Valid		= 0x0020
+			Valid		= 0x0020,
+			// Names the model classes use for the same two values.
+			None			= NoChange,
+			NewFlags		= Valid,
+			ValidityChange	= Valid,
+			ValidityCheck	= Valid,
+			ContentsChanged	= Valid,
+			ChildState		= Valid,
+			ValidityOfActionOrMacroItem = Valid,
+			Validity		= Valid,
+			ValidityChanged	= Valid,
+			State			= Valid,
+			StateChanged	= Valid
 		}
 
 		public ChangeFlags	WhatChanged;

@@ -1,5 +1,4 @@
 using System;
-using Zentevik.Pronto.Core;
 using System.Windows.Forms;
 using Zentevik.Pronto.Controls;
 

@@ -851,19 +851,19 @@ namespace Zentevik.Pronto.Editor
 			// the previous drag settings unchanged.
 			if ((Control.MouseButtons == MouseButtons.Left) && (Control.ModifierKeys == Keys.Alt))
 			{
-				dragOp = DragOperation.FirmKeyActionReplace;
+				dragOperation = DragOperation.FirmKeyActionReplace;
 				dragCursor = MainForm.ActionsCursor;
 				dragDescription = Program.RM.GetString("ActionReplace");
 			}
 			else if ((Control.MouseButtons == MouseButtons.Left) && (Control.ModifierKeys == Keys.Shift))
 			{
-				dragOp = DragOperation.FirmKeyAppearanceReplace;
+				dragOperation = DragOperation.FirmKeyAppearanceReplace;
 				dragCursor = MainForm.ImagesCursor;
 				dragDescription = Program.RM.GetString("AppearanceReplace");
 			}
 			else if (Control.MouseButtons == MouseButtons.Left)
 			{
-				dragOp = DragOperation.FirmKeyMove;
+				dragOperation = DragOperation.FirmKeyMove;
 				dragCursor = MainForm.MoveCursor;
 				dragDescription = Program.RM.GetString("FirmKeyMove");
 			}

@@ -1,5 +1,4 @@
 using System;
-using Zentevik.Pronto.Core;
 using System.Collections.ObjectModel;
 using System.Windows.Forms;
 using System.Drawing;

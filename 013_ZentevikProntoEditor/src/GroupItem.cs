@@ -325,15 +325,15 @@ namespace Zentevik.Pronto.Editor
             // be reported as move. Other button states leave the previous operation unchanged.
             if (Control.MouseButtons == MouseButtons.Left && Control.ModifierKeys == Keys.Control)
             {
-                currentOperation = DragOperation.GroupCopy;
-                cursorToShow = MainForm.CopyCursor;
+                dragOperation = DragOperation.GroupCopy;
+                dragCursor = MainForm.CopyCursor;
                 dragDescription = Program.RM.GetString("GroupCopy");
                 return;
             }
             if (Control.MouseButtons == MouseButtons.Left)
             {
-                currentOperation = DragOperation.GroupMove;
-                cursorToShow = MainForm.MoveCursor;
+                dragOperation = DragOperation.GroupMove;
+                dragCursor = MainForm.MoveCursor;
                 dragDescription = Program.RM.GetString("GroupMove");
                 return;
             }

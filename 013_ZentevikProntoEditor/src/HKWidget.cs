@@ -1,9 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Zentevik.Pronto.Core.Data;
-using Zentevik.Pronto.Core.Naming;
-using Zentevik.Pronto.EditorAutomation;
 
 
 namespace Zentevik.Pronto.Editor {

@@ -258,7 +258,7 @@ namespace Zentevik.Pronto.Editor
 
                 // PNG and JPEG bytes are handed out unchanged with their own extension. Every
                 // other format is converted to PNG and reported as "png".
-                if ((imageData.Format == Common.ImageSource.enumImageFormat.Png) || (imageData.Format == Common.ImageSource.enumImageFormat.Jpeg))
+                if ((imageData.Format == Common.ImageSource.enumImageFormat.PNG) || (imageData.Format == Common.ImageSource.enumImageFormat.JPEG))
 
                 {
 
@@ -359,11 +359,11 @@ namespace Zentevik.Pronto.Editor
 
                 {
 
-                    case Common.ImageSource.enumImageFormat.Png:
+                    case Common.ImageSource.enumImageFormat.PNG:
 
-                    case Common.ImageSource.enumImageFormat.Jpeg:
+                    case Common.ImageSource.enumImageFormat.JPEG:
 
-                    case Common.ImageSource.enumImageFormat.Bmp:
+                    case Common.ImageSource.enumImageFormat.BMP:
 
                         tmpName += imageData.FileExtension;
 
@@ -376,7 +376,7 @@ namespace Zentevik.Pronto.Editor
 
                         // all other formats are converted to PNG when Load()'ed
 
-                        tmpName += Common.ImageSource.FormatFileExtension(Common.ImageSource.enumImageFormat.Png);
+                        tmpName += Common.ImageSource.FormatFileExtension(Common.ImageSource.enumImageFormat.PNG);
 
                         break;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Zentevik.Pronto.Common;
-using Zentevik.Pronto.ServerSide;
 using Zentevik.Pronto.Editor.ViewModel;
 using Zentevik.Pronto.Editor.Properties;
 

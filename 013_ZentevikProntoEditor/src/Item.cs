@@ -5,8 +5,6 @@ using System.Resources;
 using System.Windows.Forms;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Editor.CFInterfaces;
-using Zentevik.Pronto.Editor.PayloadSource;
-using Zentevik.Pronto.Editor.Util;
 using Zentevik.Pronto.Editor.ViewModel;
 
 namespace Zentevik.Pronto.Editor

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Xml.XPath;
-using Zentevik.Pronto.AmadeusFormatIO;
 
 namespace Zentevik.Pronto.Editor
 {

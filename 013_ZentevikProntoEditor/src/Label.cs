@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Zentevik.Pronto.Editor.CFInterfaces;
-using Zentevik.Pronto.ProntoControls;
 using Zentevik.Pronto.Common;
 namespace Zentevik.Pronto.Editor
 {

@@ -645,7 +645,7 @@ namespace Zentevik.Pronto.Editor
             ResetLabelGraphics();
             Rectangle rectangle = new Rectangle(p, this.rect.Size);
 
-            if ((label.FontSize == FontSize.None) ||
+            if ((label.FontSize == (uint)FontSize.None) ||
                 ((label.UseText) && ((stringsToRender == null) || (stringsToRender.Count <= 0))) ||
                 (labelGraphics == null || labelBitmap == null))
             {

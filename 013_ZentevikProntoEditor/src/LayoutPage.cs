@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Zentevik.Pronto.ProDatabaseManager;
-using Zentevik.Pronto.Dal.UPP;
 
 namespace Zentevik.Pronto.Editor
 {

@@ -4,8 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 
 using Zentevik.Pronto.Common;
-using Zentevik.Pronto.Editor.Forms;
-using Zentevik.Pronto.Editor.ListView;
 
 using Zentevik.Pronto.Editor.CFInterfaces;                               //20061005
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows.Forms;
 using System.Text;
-using Zentevik.Pronto.Controls.MultiImageListView;
+using static Zentevik.Pronto.Controls.MultiImageListView;
 
 
 namespace Zentevik.Pronto.Editor

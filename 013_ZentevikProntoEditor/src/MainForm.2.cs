@@ -6,16 +6,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using System.Resources;
-using Zentevik.Pronto.Editor.ControlsAdapter;
 using Zentevik.Pronto.Common;
-using Zentevik.Pronto.Core.Data;
-using Zentevik.Pronto.Core.UI;
-using Zentevik.Pronto.Core.ActivityNamespace;
-using Zentevik.Pronto.Core.MetaData;
-using Zentevik.Pronto.Core.System.Settings;
-using Zentevik.Pronto.Core.Persistency;
-using Zentevik.Pronto.Club.Core;
-using Zentevik.Pronto.EquipmentSdk;
 
 namespace Zentevik.Pronto.Editor {
     public partial class MainForm : System.Windows.Forms.Form {

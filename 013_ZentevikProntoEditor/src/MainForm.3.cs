@@ -10,7 +10,6 @@ namespace Zentevik.Pronto.Editor {
     using System.Text;
     using Zentevik.Pronto.Common;
     using Zentevik.Pronto.Controls;
-    using Zentevik.Pronto.Common.Utility.Conversion;
 
     // Main form for ProntoEdit3
     public partial class MainForm : Form {
@@ -122,7 +121,7 @@ namespace Zentevik.Pronto.Editor {
                 AppConfiguration.SetValue("QSW Template Projects Path", Application.StartupPath + "\\QSWTemplateProjects");
 
                 // Application View Mode
-                AppConfiguration.SetValue("ApplicationViewMode", (int)ApplicationViewMode.Image);
+                AppConfiguration.SetValue("ApplicationViewMode", (int)UserPreferences.ApplicationViewModeEnum.Standard);
 
                 // Set the temporary folder for image conversion
                 string tempImageConvPath = null;

@@ -312,7 +312,7 @@ namespace Zentevik.Pronto.Editor
 
 			switch (startWith)
 			{
-                case StartWith.Empty:	// when desired use empty project
+                case StartWith.NewFile:	// when desired use empty project
 		        {
                         NewProject(projectDefaultType);
 			        }

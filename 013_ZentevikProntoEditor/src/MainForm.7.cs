@@ -16,16 +16,7 @@ namespace Zentevik.Pronto.Editor
 	using System.Windows.Forms;
 	using System.Xml.Serialization;
 
-	using Database;
-	using Database.Databases.ProntoConfiguration;
-
-	using Org.BouncyCastle.Asn1;
-	using Org.BouncyCastle.Asn1.X9;
-	using Org.BouncyCastle.Crypto.Parameters;
-
 	using WeifenLuo.WinFormsUI.Docking;
-
-	using Application = Zentevik.Controls.Application;
 
 	#endregion
 
@@ -96,16 +87,6 @@ namespace Zentevik.Pronto.Editor
 		/// <summary>What to open on startup.</summary>
 		public static StartWith startWith = StartWith.NewFile;
 
-		/// <summary>Types of Save available, save, or save as.</summary>
-		protected enum SaveType
-		{
-			/// <summary>Save.</summary>
-			Save,
-			
-			/// <summary>Save As.</summary>
-			SaveAs,
-		}
-
 		/// <summary>Types of StartWiths available:
 		/// Open a new file, open a specific File, open a Qsw, or open a file dialog.
 		/// </summary>
@@ -122,60 +103,6 @@ namespace Zentevik.Pronto.Editor
 
 			/// <summary>Open File Dialog.</summary>
 			AdvancedFileOpenDialog,
-		}
-
-		#endregion
-
-		#region Properties
-
-		/// <summary>Gets View Manager.</summary>
-		public static ViewManager ViewManager
-		{
-			// The value is static, so every MainForm and every caller shares one view manager
-			// rather than one per window.
-			get
-			{
-				// The backing field starts as null and this getter never creates it, so callers
-				// get null until it has been assigned and must check for that.
-				return viewManager;
-			}
-		}
-
-		/// <summary>Gets Gallery Manager.</summary>
-		public static GalleryManager GalleryManager
-		{
-			get
-			{
-				// Like the other managers, this returns the static field as it stands: no lazy
-				// creation and no use of instanceLock, so a read racing the assignment on another
-				// thread may still see null.
-				return galleryManager;
-			}
-		}
-
-		/// <summary>Gets Library Manager.</summary>
-		public static LibraryManager LibraryManager
-		{
-			get
-			{
-				// Null until the static field is set; the property has no setter, so the manager
-				// can only be replaced from inside MainForm.
-				return libraryManager;
-			}
-		}
-
-		/// <summary>Clipboard.</summary>
-		public static Clipboard Clipboard
-		{
-			// Returns the one shared clipboard, so a copy made in one place can be pasted anywhere
-			// in the application; it is null until assigned.
-			get
-			{
-				// The static Clipboard property has the same name as its type, so inside MainForm
-				// an unqualified Clipboard member access binds to this property; to reach the
-				// Windows Forms clipboard, qualify it as System.Windows.Forms.Clipboard.
-				return clipboard;
-			}
 		}
 
 		#endregion

@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Zentevik.Pronto.Core.Session;
-using Zentevik.Pronto.Core.Integrity;
 
 namespace Zentevik.Pronto.Editor
 {

@@ -1,4 +1,3 @@
-using Zentevik.Pronto.Editor.PronFiles;
 
 namespace Zentevik.Pronto.Editor
 {

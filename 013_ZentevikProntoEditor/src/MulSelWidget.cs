@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Drawing;
-using ProntoEditObject;
+using ProntoEditObject = Zentevik.Pronto.Editor;
 
 namespace Zentevik.Pronto.Editor
 {

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using Zentevik.Pronto.Common;
-using Zentevik.Pronto.Controls.MultiImageListView;
+using static Zentevik.Pronto.Controls.MultiImageListView;
 
 namespace Zentevik.Pronto.Editor
 {
@@ -124,7 +124,7 @@ namespace Zentevik.Pronto.Editor
 			}
 		}
 
-		public override Zentevik.Pronto.Dal.Action Action
+		public override Zentevik.Pronto.Editor.Action Action
 		{
 			get
 			{

@@ -17,7 +17,6 @@ using PEPResources;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Controls;
 using Zentevik.Pronto.Editor.XmlParser;
-using Zentevik.Pronto.Editor.Gallery.Export.GallerySearcher;
 
 namespace Zentevik.Pronto.Editor
 {

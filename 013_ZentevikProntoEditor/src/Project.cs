@@ -1537,7 +1537,7 @@ namespace Zentevik.Pronto.Editor
             ZipError unZipErrorCode = Zip.UnzipFile(filePath, TempFolderPath, out companyID, out productCRC);
             Zip.ZipProgress -= new ZipProgressHandler(ProjectOperationProgress);
 
-            if (unZipErrorCode != ZipError.ZIP_ERROR_SUCCESS)
+            if (unZipErrorCode != ZipError.Success)
             {
                 errorMessage = Program.RM.GetString("CorruptXCFLoadMessage");
                 projectOperation = ProjectOperation.Idle;
@@ -1711,7 +1711,7 @@ namespace Zentevik.Pronto.Editor
             projectSubOperation = ProjectSubOperation.Zip;
             ZipError ziperrorCode = Zip.ZipFiles(TempFolderPath, filePath, comments);
             Zip.ZipProgress -= new ZipProgressHandler(ProjectOperationProgress);
-            if (ziperrorCode != ZipError.ZIP_ERROR_SUCCESS)
+            if (ziperrorCode != ZipError.Success)
             {
                 errorMessage = Program.RM.GetString("SaveXCFErrorMessage");
                 projectOperation = ProjectOperation.Idle;

@@ -13,7 +13,6 @@ using System.IO;
 using System.Windows.Forms;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Editor.XmlParser;
-using Zentevik.Pronto.Common.DataModel;
 using System.Collections.ObjectModel;
 
 namespace Zentevik.Pronto.Editor
@@ -249,7 +248,7 @@ namespace Zentevik.Pronto.Editor
       }
       // The project is built for the possibly remapped type, while the XML version still comes
       // from the file's own metadata.
-      Project project = ProjectFactory.CreateProject(prontoType, configFileMetadata.XmlMajorVersion, configFileMetadata.XmlMinorVersion);
+      Project project = ProjectFactory.CreateEmptyProject(prontoType, configFileMetadata.XmlMajorVersion, configFileMetadata.XmlMinorVersion);
       if (project == null)
       {
         MessageBox.Show(Program.RM.GetString("UnSupportedXCFLoadMessage"), Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);

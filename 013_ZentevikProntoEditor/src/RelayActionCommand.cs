@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Editor.Dialogs;
-using Zentevik.Pronto.Editor.Actions.Solution;
 
 namespace Zentevik.Pronto.Editor
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Collections.ObjectModel;
 using Zentevik.Pronto.Common;
-using Zentevik.Pronto.Controls.MultiImageListView;
+using static Zentevik.Pronto.Controls.MultiImageListView;
 
 namespace Zentevik.Pronto.Editor
 {
@@ -74,7 +74,7 @@ namespace Zentevik.Pronto.Editor
 			action.RelayActionChanged		+= new EventHandler<RelayActionAttributeChangeEventArgs>(this.action_RelayActionChanged);
 		}
 
-		public override Zentevik.Pronto.Dal.Action Action
+		public override Zentevik.Pronto.Editor.Action Action
 		{
 			get
 			{

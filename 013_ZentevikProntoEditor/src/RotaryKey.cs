@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using Zentevik.Pronto.Common;
-using Zentevik.Pronto.Editor.Forms;
-using Zentevik.Pronto.Editor.ListView;
-using Zentevik.Pronto.Editor.NativeRemotehandling;
 
 using Zentevik.Pronto.Editor.CFInterfaces;                               //20061005
 

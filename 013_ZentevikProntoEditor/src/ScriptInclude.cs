@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Zentevik.Pronto.Common;
-using Zentevik.Pronto.Editor.Forms;		//20060925
 
 using Zentevik.Pronto.Editor.CFInterfaces;                               //20061005
 

@@ -5,9 +5,6 @@ using System.Windows.Forms;
 
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Editor.DbInterfaces;
-using Zentevik.Pronto.Editor.Forms;
-using Zentevik.Pronto.Editor.ListView;		//20060925
-using Zentevik.Pronto.Editor.NativeRemotehandling;
 
 using Zentevik.Pronto.Editor.CFInterfaces;                               //20061005
 

@@ -637,7 +637,7 @@ namespace Zentevik.Pronto.Editor
 
                 // An archive that unzips without error but yields no files is also treated as
                 // corrupt.
-                if (status != ZipError.ZIPERROR_NO_ERROR || unzipedFileCount == 0)
+                if (status != ZipError.Success || unzipedFileCount == 0)
                 {
                     //in this case, we need to tell user that this is a corrupt solution file
                     errorMessage = Program.RM.GetString("CorruptMXCFLoadMessage");
@@ -765,7 +765,7 @@ namespace Zentevik.Pronto.Editor
                 var zipResult = Zip.ZipFiles(TempSolutionPath, filePath, comments);
                 Zentevik.Pronto.Common.Zip.ZipProgress -= new Zentevik.Pronto.Common.ZipProgressHandler(this.SolutionOperationProgress);
 
-                if (zipResult != ZipError.ZIPERROR_NO_ERROR)
+                if (zipResult != ZipError.Success)
                 {
                     errorMessage = Program.RM.GetString("SaveXCFErrorMessage");
                     return false;

@@ -4,9 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 
 using Zentevik.Pronto.Common;
-using Zentevik.Pronto.Editor.Forms;			//20060925
-using Zentevik.Pronto.Editor.NativeRemotehandling;
-using Zentevik.Pronto.Editor.ProntoScript;   //20050606
 using Zentevik.Pronto.Editor.CFInterfaces;   //20060602 added Prontocompatibility
 
 namespace Zentevik.Pronto.Editor

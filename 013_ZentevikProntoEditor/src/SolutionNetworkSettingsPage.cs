@@ -5,15 +5,9 @@ using System.Xml.XPath;
 using System.Xml.Xsl;
 
 
-using ProntoControls.Pronto__Graphic_Editor.Base;
-using ProntoControls.Pronto__Graphic_Editor.Base.Commands;
-using ProntoControls.Pronto__Graphic_Editor.Base.Utilities;
-using ProntoControls.Pronto__Graphic_Editor.Base.Elements;
-using ProntoControls.Pronto__Graphic_Editor.Base.Objects;
 using Zentevik.Pronto.Controls;
 using Zentevik.Pronto.Editor;
 
-using ProntoEdit_Professional_3.Properties;
 
 namespace Zentevik.Pronto.Editor
 {

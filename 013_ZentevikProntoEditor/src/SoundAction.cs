@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using Zentevik.Pronto.Common;
-using Zentevik.Pronto.Editor.Forms;			//20060925
-using Zentevik.Pronto.Editor.ListView;		//20060925
 
 using Zentevik.Pronto.Editor.CFInterfaces;                           //20061005
 

@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Media;
 using Zentevik.Pronto.Common;
-using Zentevik.Pronto.Controls.MultiImageListView;
+using static Zentevik.Pronto.Controls.MultiImageListView;
 
 namespace Zentevik.Pronto.Editor
 {
@@ -79,7 +79,7 @@ namespace Zentevik.Pronto.Editor
 			action.SoundActionChanged    += new EventHandler<SoundActionAttributeChangeEventArgs>(this.action_SoundActionChanged);
 		}
 
-		public override Zentevik.Pronto.Dal.Action Action
+		public override Zentevik.Pronto.Editor.Action Action
 		{
 			get
 			{

@@ -6,7 +6,6 @@ using System.Drawing;
 
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Editor.CFInterfaces;
-using ExtensibilityManager = Zentevik.Pronto.Editor.AddIns.ExtensibilityManager;
 
 namespace Zentevik.Pronto.Editor
 {
@@ -340,8 +339,6 @@ namespace Zentevik.Pronto.Editor
 			// Currently not allowed to paste a page into system activity.
 			switch (contentType)
 			{
-				case ClipboardContentType.Element:
-					return true;
 				case ClipboardContentType.Page:
 					return false;
 				default:

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Editor.CFInterfaces;
-using ExtensibilityManager = Zentevik.Pronto.Editor.AddIns.ExtensibilityManager;
 
 namespace Zentevik.Pronto.Editor
 {

@@ -71,7 +71,7 @@ namespace Zentevik.Pronto.Editor
             {
                 // Debug-only check; in release an invalid address is still stored and sets
                 // NetworkAddressNotValid below.
-                System.Diagnostics.Debug.Assert(value != null && value.Valid);
+                System.Diagnostics.Debug.Assert(value.Valid);
                 // Skips storing, the state update and the event when the new address matches the
                 // current one.
                 if (this.networkAddress.IsSameAs(value))

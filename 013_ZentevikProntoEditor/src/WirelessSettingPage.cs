@@ -5,16 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Controls;
-using Zentevik.Pronto.Core.Diagnostics;
-using Zentevik.Pronto.Core.Interfaces;
-using Zentevik.Pronto.Core.IO;
-using Zentevik.Pronto.Core.Messaging;
-using Zentevik.Pronto.Editor.Editors.Pda;
-using Zentevik.Pronto.Editor.Simulation;
-using Zentevik.Pronto.Editor.Solutions;
-using Zentevik.Pronto.System.Communication;
-using Zentevik.Pronto.Common.Interfaces;
-using Zentevik.Pronto.Editor.Editors.AdvancedSettings;
 
 namespace Zentevik.Pronto.Editor
 {

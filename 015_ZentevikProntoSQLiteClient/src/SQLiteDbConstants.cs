@@ -171,7 +171,14 @@ namespace Zentevik.Pronto.SQLiteClient
             /// <summary>
             /// Summary description for O_ControlPanelSettings.
             /// </summary>
-            O_ControlPanelSettings          // 26
+            O_ControlPanelSettings,         // 26
+            /// <summary>
+            /// V_M_Components, V_M_Codes and V_M_CodeLink name the M_ tables when rows are written
+            /// back through the adapter, which drops the V_ prefix.
+            /// </summary>
+            V_M_Components,                 // 27
+            V_M_Codes,                      // 28
+            V_M_CodeLink                    // 29
         };
     }		
 }

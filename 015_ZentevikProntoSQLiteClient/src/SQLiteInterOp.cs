@@ -24,17 +24,23 @@ namespace Zentevik.Pronto.SQLiteClient
         extern static int sqlite3_close(IntPtr dbHandle);
 
         [DllImport(Sqlite_Dll, EntryPoint = "sqlite3_exec")]
-        extern static int sqlite3_exec(IntPtr dbHandle, string strSql, IntPtr pvCallback, IntPtr pvParam, out string strErrMsg);
+        extern static int sqlite3_exec(IntPtr dbHandle, string strSql, IntPtr pvCallback, IntPtr pvParam, out IntPtr pErrMsg);
 
         /// <summary>
         /// The result is one flat array of string pointers, header row first. It must be released
         /// with sqlite3_free_table.
         /// </summary>
         [DllImport(Sqlite_Dll, EntryPoint = "sqlite3_get_table")]
-        extern static int sqlite3_get_table(IntPtr dbHandle, string strSql, ref IntPtr strArrResult, out int nRows, out int nColumns, out string strErrMsg);
+        extern static int sqlite3_get_table(IntPtr dbHandle, string strSql, ref IntPtr strArrResult, out int nRows, out int nColumns, out IntPtr pErrMsg);
 
         [DllImport(Sqlite_Dll, EntryPoint = "sqlite3_free_table")]
         extern static void sqlite3_free_table(IntPtr strArrResult);
+
+        /// <summary>
+        /// Error texts come from the library's own allocator and go back to it here.
+        /// </summary>
+        [DllImport(Sqlite_Dll, EntryPoint = "sqlite3_free")]
+        extern static void sqlite3_free(IntPtr pErrMsg);
 
         [DllImport(Sqlite_Dll, EntryPoint = "sqlite3_changes")]
         extern static int sqlite3_changes(IntPtr dbHandle);
@@ -63,7 +69,10 @@ namespace Zentevik.Pronto.SQLiteClient
 		#region SQLiteExecute()
         internal static int SqliteExecute(IntPtr dbHandle, String strSql, IntPtr pvCallback, IntPtr pvParam, out string strErrMsg)
         {
-            int iRetVal = sqlite3_exec(dbHandle, strSql, pvCallback, pvParam, out strErrMsg);
+            IntPtr pErrMsg;
+            int iRetVal = sqlite3_exec(dbHandle, strSql, pvCallback, pvParam, out pErrMsg);
+            strErrMsg = Marshal.PtrToStringAnsi(pErrMsg);
+            sqlite3_free(pErrMsg);
 
             return iRetVal;
         }
@@ -72,7 +81,10 @@ namespace Zentevik.Pronto.SQLiteClient
 		#region SQLiteGetTable()
         internal static int SqliteGetTable(IntPtr dbHandle, String strSql, ref IntPtr strArrResult, out int nRows, out int nColumns, out string strErrMsg)
         {
-            int iRetVal = sqlite3_get_table(dbHandle, strSql, ref strArrResult, out nRows, out nColumns, out strErrMsg);
+            IntPtr pErrMsg;
+            int iRetVal = sqlite3_get_table(dbHandle, strSql, ref strArrResult, out nRows, out nColumns, out pErrMsg);
+            strErrMsg = Marshal.PtrToStringAnsi(pErrMsg);
+            sqlite3_free(pErrMsg);
 
             return iRetVal;
         }

@@ -93,9 +93,9 @@ namespace Zip
                         // the output folder itself.
                         continue;
                     }
-                    // Entry names are joined with a backslash and not checked further, so the
-                    // containment check below is what keeps writes inside the output folder.
-                    filePath = outputDirectory + @"\" + entry.Name;             
+                    // Entry names are joined with the platform separator and not checked further,
+                    // so the containment check below is what keeps writes inside the output folder.
+                    filePath = Path.Combine(outputDirectory, entry.Name);
                     // Skip entries whose path resolves outside the output directory
                     if (!IsWithinDirectory(filePath, outputDirectory))
                     {

@@ -46,7 +46,7 @@ namespace ProntoCF
         /// <summary>
         /// Appends the fields of classInfo found at cfoffset to objectItem and returns how many
         /// bytes they take, so callers can step past nested compositions. realClass is passed
-        /// unchanged through Unknown attributes.
+        /// unchanged through Ancestor attributes.
         /// </summary>
         private uint addObjectFields(CFObjectItem objectItem, Stream stream, uint cfoffset, ClassDefinition classInfo, ClassDefinition realClass)
         {
@@ -82,7 +82,7 @@ namespace ProntoCF
                         // size.
                         advance = addObjectFields(objectItem, stream, readOffset, attribInfo.RefType, attribInfo.RefType);
                     }
-                    else if (attribInfo.AttribType == AttribDefinition.AttribTypes.Unknown)
+                    else if (attribInfo.AttribType == AttribDefinition.AttribTypes.Ancestor)
                     {
                         advance = addObjectFields(objectItem, stream, readOffset, attribInfo.RefType, realClass);
                     }

@@ -17,6 +17,7 @@ namespace ProntoCF
         /// node per address is kept.
         /// </summary>
         public DocNode(CFDocument doc, CFObjectItem objectItem)
+            : this()
         {
             this.objectItem = objectItem;
             doc.AddNode(this);

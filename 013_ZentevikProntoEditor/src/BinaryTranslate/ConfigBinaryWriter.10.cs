@@ -1,11 +1,6 @@
-using Zentevik.Pronto.Editor.DatabaseSupport;
 using System.Runtime.InteropServices;
-using Zentevik.Pronto.Editor.Language;
-using Zentevik.Pronto.Editor.DebugSupport;
+using DebugSupport;
 using System.Diagnostics;
-using Zentevik.Pronto.Editor.ImageManipulation;
-using Zentevik.Pronto.Editor.ActionListEditor;
-using Zentevik.Pronto.Editor.StructureSupport;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using Common;
 
 namespace Zentevik.Pronto.Editor.BinaryTranslate {
     public partial class ConfigBinaryWriter {
@@ -104,6 +103,10 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate {
             public ushort ObjectType;
             public byte   ExtensionCount;
             public byte   RootType;
+
+            /// <summary>Bits of ExtensionCount: which optional fields follow the object.</summary>
+            [System.Flags]
+            public enum enumExtensionFlags : byte { HAS_NAME = 1 << 0, HAS_EXTRAOBJECT = 1 << 1, HAS_IMAGES = 1 << 2, HAS_PAGES = 1 << 3, HAS_HARDKEYS = 1 << 4, HAS_ITEMS = 1 << 5 }
         };
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]

@@ -4,13 +4,8 @@ using System.IO;
 using System.Diagnostics;
 using System.Reflection;
 
-using Zentevik.Pronto.Editor.Gui.TreeviewEditor;
-using Zentevik.Pronto.Editor.Gui.LineDrawing;
-using Zentevik.Pronto.Editor.Data;
-using Zentevik.Pronto.Editor.Gui;
 using System.Drawing.Design;
 
-using PIR = Zentevik.Pronto.Editor.ProntoIR;
 using ICSharpCode.SharpZipLib.GZip;
 using ICSharpCode.SharpZipLib.Tar;
 

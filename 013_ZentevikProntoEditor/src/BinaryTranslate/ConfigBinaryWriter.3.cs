@@ -684,7 +684,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                             foreach (ICfItem item in realItems)
 							{
 								// Handle each item type separately
-								if (item.ItemType != ItemType.FirmKey && item.ItemType != ItemType.Invalid) // firmkeys are not included on page items in DataModel
+								if (item.ItemType != ItemType.FirmKey && item.ItemType != ItemType.Unknown) // firmkeys are not included on page items in DataModel
 								{
 									itemId = (int)item.Id;
 									createIfNotExist = true;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Zentevik.Pronto.Editor.CFInterfaces;
 using System.Collections.ObjectModel;
-using Zentevik.Pronto.Editor.GeneratorInterface;
 
 namespace Zentevik.Pronto.Editor.BinaryTranslate
 {

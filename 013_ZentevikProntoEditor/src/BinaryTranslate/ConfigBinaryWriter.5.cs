@@ -5,10 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 
-using Zentevik.Pronto.Editor.ImageHandling;
-using Zentevik.Pronto.Editor.BinaryTranslate.Business;
-using Zentevik.P3.Protocol;
-using Zentevik.P3.File;
 
 #endregion Using Directives
 

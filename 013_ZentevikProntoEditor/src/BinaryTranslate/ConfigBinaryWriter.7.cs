@@ -6,8 +6,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using Zentevik.Pronto.Common;
-using Zentevik.Pronto.Editor.Configuration;
-using Zentevik.Pronto.Editor.Designer;
 
 using Trace = DebugSupport.Trace;
 
@@ -80,7 +78,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
         #region Constructor
         public CFwifiTuning(ConfigData configData) : base(configData)
         {
-          CFtype = (int)DatabaseServer.Service.SignatureType.OBJECT_WIFI_TUNING;
+          CFtype = (int)S_CFOBJECTTYPE.OBJECT_WIFI_TUNING;
           // Six bytes, the length of a BSSID.
           bssid = new byte[6];
         }
@@ -138,7 +136,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
             if (value!=null && value.Length > 0)
             {
               cfExtenderIdentifierString = new CFstring(configData);
-              cfExtenderIdentifierString.CFtype = (int)DatabaseServer.Service.SignatureType.OBJECT_COMMENT;
+              cfExtenderIdentifierString.CFtype = (int)S_CFOBJECTTYPE.OBJECT_COMMENT;
               cfExtenderIdentifierString.SetLabel(value);
             }
           }
@@ -159,7 +157,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
         public CFport AddPort()
         {
           CFport port = new CFport(configData);
-          port.CFtype = (int)DatabaseServer.Service.SignatureType.OBJECT_PORT;
+          port.CFtype = (int)S_CFOBJECTTYPE.OBJECT_PORT;
           Ports.Add(port);
 
           return port;
@@ -489,8 +487,8 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
               if ((dataLenPadded % 4) > 0) dataLenPadded += (4 - (dataLenPadded % 4));
 
             }
-            if (bitmap.CFtype == (int)DatabaseServer.Service.SignatureType.OBJECT_BITMAP) totalBitmapSize += Marshal.SizeOf(new S_CFBITMAP()) + dataLenPadded;
-            else if (bitmap.CFtype == (int)DatabaseServer.Service.SignatureType.OBJECT_PNG_BITMAP) totalBitmapSize += Marshal.SizeOf(new S_CFPNG()) + dataLenPadded;
+            if (bitmap.CFtype == (int)S_CFOBJECTTYPE.OBJECT_BITMAP) totalBitmapSize += Marshal.SizeOf(new S_CFBITMAP()) + dataLenPadded;
+            else if (bitmap.CFtype == (int)S_CFOBJECTTYPE.OBJECT_PNG_BITMAP) totalBitmapSize += Marshal.SizeOf(new S_CFPNG()) + dataLenPadded;
             else throw new ConfigBinaryWriterException("Unsupported bitmap type {0} in {1}", bitmap.CFtype, Trace.Function(this));
             bitmap.alreadySized = true;
           }

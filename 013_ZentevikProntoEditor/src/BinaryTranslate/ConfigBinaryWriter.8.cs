@@ -7,9 +7,6 @@ using System.Xml.Schema;
 using System.Runtime.InteropServices;
 using System.Text;
 using DebugSupport;
-using ExceptionSupport;
-using CommonApplication.XmlValidator;
-using CommonApplicationData.FileInterface;
 
 namespace Zentevik.Pronto.Editor.BinaryTranslate
 {
@@ -210,7 +207,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                         cfIPconfig.Offset = settingsOffset;
                         VisitObject(ref s_cfIP_CONF_EXT.Object, cfIPconfig);
                         VisitObject(ref s_cfIP_CONF_EXT.Object, cfIPconfig);
-                        if (cfIPconfig.IPConfigurationType == ConfigData.IPConfigurationTypes.Fixed)
+                        if (cfIPconfig.IPConfigurationType == IPConfiguration.FixedIP)
                         {
                             s_cfIP_CONF_EXT.dhcp = 0;
                             CopyStringToByteArray(s_cfIP_CONF_EXT.address, cfIPconfig.FixedIP);

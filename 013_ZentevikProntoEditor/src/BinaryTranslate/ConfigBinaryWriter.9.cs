@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using CF_TYPE = Zentevik.Pronto.Editor.BinaryTranslate.ConfigBinaryWriter.S_CFOBJECTTYPE;
 
 namespace Zentevik.Pronto.Editor.BinaryTranslate
 {

@@ -10,8 +10,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 using Zentevik.Pronto.Editor.CFInterfaces;
 using Zentevik.Pronto.Common;
-using Zentevik.SharedDB.Server;
-using DMCommon = Zentevik.Pronto.Editor.DataModel.DataModelCommon;
 
 // Datamodel -> ConfigData translator
 namespace Zentevik.Pronto.Editor.BinaryTranslate
@@ -23,11 +21,6 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 			// Datamodel -> ConfigData translator
 			private partial class DataModelReader
 			{
-				// Private attributes
-				private DataManager dataManager;
-				private ConfigData configData;
-				private string currentActivityName;
-				private string currentPageName;
 
 				#region MODULE
 				// Create module
@@ -66,7 +59,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                             module.activityType = ActivityType.ACTIVITY_TYPE_NORMAL;
 						    switch( activity.Type )
 						    {
-						    case ActivityType.System:
+						    case Zentevik.Pronto.Editor.ActivityType.System:
                                     // System activity
                                     if (activity.GetType() != typeof(SystemActivity))
                                     {
@@ -75,7 +68,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                                     configData.configRoot.CFsystemModule = module;
 							    break;
 						
-						    case ActivityType.Home:
+						    case Zentevik.Pronto.Editor.ActivityType.Home:
                                     // Home activity
                                     if (activity.GetType() != typeof(HomeActivity))
                                     {
@@ -83,7 +76,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                                     }
                                     configData.configRoot.CFhomeModule = module;
 							    break;
-						    case ActivityType.Macro:
+						    case Zentevik.Pronto.Editor.ActivityType.Macro:
                                     // Macro activity
                                     if (activity.GetType() != typeof(MacroActivity))
                                     {
@@ -91,14 +84,14 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                                     }
                                     module.activityType = ActivityType.ACTIVITY_TYPE_MACRO;
 							    break;
-						    case ActivityType.Normal:
+						    case Zentevik.Pronto.Editor.ActivityType.Normal:
 							    module.activityType = ActivityType.ACTIVITY_TYPE_NORMAL;
 							    break;
-						    case ActivityType.LutronLighting:
+						    case Zentevik.Pronto.Editor.ActivityType.LutronLighting:
                                 {
                                     LutronLightingActivity lutronActivity = activity as LutronLightingActivity;
 
-                                    module.CFtype = (UInt32)enumResourceObjectTypes.RESOURCE_TYPE_LIGHTING_LUTRON;
+                                    module.CFtype = (int)S_CFOBJECTTYPE.RESOURCE_TYPE_LIGHTING_LUTRON;
                                     module.activityType = ActivityType.ACTIVITY_TYPE_LUTRON;
                                     module.ExtenderId = (int)lutronActivity.ExtenderId;
                                     
@@ -167,7 +160,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                                     {
                                         // Create new name string
                                         CFstring nameString = new CFstring(this.configData);
-                                        nameString.CFtype = (UInt32)enumResourceObjectTypes.RESOURCE_TYPE_STRING;
+                                        nameString.CFtype = (int)S_CFOBJECTTYPE.RESOURCE_TYPE_STRING;
                                         nameString.SetLabel(scene.Name);
                                         module.SceneNameList.Add(nameString);
                                     
@@ -176,11 +169,11 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                                     }
                                 }
 							    break;
-                            case ActivityType.EscientServer:
+                            case Zentevik.Pronto.Editor.ActivityType.EscientServer:
                                 {
                                     EscientServerActivity escientActivity = (activity as EscientServerActivity);
 
-                                    module.CFtype = (UInt32)enumResourceObjectTypes.RESOURCE_TYPE_MEDIA_SERVER;
+                                    module.CFtype = (int)S_CFOBJECTTYPE.RESOURCE_TYPE_MEDIA_SERVER;
                                     module.activityType = ActivityType.ACTIVITY_TYPE_ESCIENT;
                                     module.EscientBrandName = "ESCIENT";
                                 
@@ -212,11 +205,11 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                                    }
                                 }
 							    break;
-                            case ActivityType.IMergeServer:
+                            case Zentevik.Pronto.Editor.ActivityType.IMergeServer:
                                 {
                                     IMergeServerActivity imergeActivity = (activity as IMergeServerActivity);
 
-                                    module.CFtype = (UInt32)enumResourceObjectTypes.RESOURCE_TYPE_MEDIA_SERVER;
+                                    module.CFtype = (int)S_CFOBJECTTYPE.RESOURCE_TYPE_MEDIA_SERVER;
                                     module.activityType = ActivityType.ACTIVITY_TYPE_IMERGE;
                                     module.EscientBrandName = "IMERGE";
                                    // The player name is the zone number padded to two digits: zone
@@ -245,11 +238,11 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                                    }
                                 }
 							    break;
-                            case ActivityType.WindowsMediaCenter:
+                            case Zentevik.Pronto.Editor.ActivityType.WindowsMediaCenter:
                                 {
                                     WindowsMediaCenterActivity wmcepcActivity = (activity as WindowsMediaCenterActivity);
 
-                                    module.CFtype = (UInt32)enumResourceObjectTypes.RESOURCE_TYPE_MEDIA_SERVER;
+                                    module.CFtype = (int)S_CFOBJECTTYPE.RESOURCE_TYPE_MEDIA_SERVER;
                                     module.activityType = ActivityType.ACTIVITY_TYPE_WMCEPC;
                                     module.EscientBrandName = "MCEPC";
 
@@ -309,7 +302,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 						    }
 
                             // Set automatic script includes (before reading all key actions)
-                            if ((activity.Type == ActivityType.Home) || (activity.Type == ActivityType.Normal))
+                            if ((activity.Type == Zentevik.Pronto.Editor.ActivityType.Home) || (activity.Type == Zentevik.Pronto.Editor.ActivityType.Normal))
                             {
                                 // The home activity and normal activities inherit the system
                                 // module's automatic includes. This relies on the system activity
@@ -357,7 +350,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 						    }
 
 						    // Links needed for firmkeys & pages
-						    if( (activity.Type != ActivityType.System)  &&  (activity.Type != ActivityType.Home) )
+						    if( (activity.Type != Zentevik.Pronto.Editor.ActivityType.System)  &&  (activity.Type != Zentevik.Pronto.Editor.ActivityType.Home) )
 						    {
 							    if (configData.configRoot.CFdeviceModule == null)
 							    {
@@ -510,7 +503,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                         int newActionId = configData.GetNewActionId();
                         bool   generate         = true;
                         bool   alreadyInitialized;
-                        Action action           = configData.GetAction(newActionId, (uint)enumResourceObjectTypes.RESOURCE_TYPE_POWERSENSE, generate, out alreadyInitialized);
+                        Action action           = configData.GetAction(newActionId, (int)S_CFOBJECTTYPE.RESOURCE_TYPE_POWERSENSE, generate, out alreadyInitialized);
                         ConfigPowerSenseAction psAction = action as ConfigPowerSenseAction;
 
                         // Retrieve relevant data from data model
@@ -602,7 +595,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                             generate = true;
                             // The closing action needs its own new action id, and it repeats the
                             // port and extender of the start action so the two can be paired.
-                            action = configData.GetAction(newActionId, (uint)enumResourceObjectTypes.RESOURCE_TYPE_POWERSENSE, generate, out alreadyInitialized);
+                            action = configData.GetAction(newActionId, (int)S_CFOBJECTTYPE.RESOURCE_TYPE_POWERSENSE, generate, out alreadyInitialized);
                             ConfigPowerSenseAction psAction_Closing = action as ConfigPowerSenseAction;
 
                             psAction_Closing.powerSenseStatus = ConfigPowerSenseAction.enumPowerSenseStatus.POWERSENSE_END;

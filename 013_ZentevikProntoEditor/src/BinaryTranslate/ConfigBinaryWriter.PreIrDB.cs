@@ -4,7 +4,6 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate {
     using System.IO;
     using System.Collections.ObjectModel;
 
-    using Zentevik.Pronto.Core.IO;
     using Zentevik.Pronto.Editor;
     using Zentevik.Pronto.Editor.CFInterfaces;
 
@@ -452,7 +451,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate {
                         activity.GetKeys(out keys);
 
                         foreach (ICfKey key in keys) {
-                            if (key.Type == KeyType.FirmKey) {
+                            if (key.Type == Zentevik.Pronto.Editor.KeyType.FirmKey) {
                                 // Firm keys of the system activity are never turned into buttons
                                 // here.
                                 if (activity.GetType() != typeof(SystemActivity)) {
@@ -470,12 +469,12 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate {
                                         // time that id is seen, a fresh item id is taken and that
                                         // item is used instead, so later lookups with the same key
                                         // id return an existing item.
-                                        Item item = this.configData.GetItem((int)key.Id, (int)ItemType.ItemTypeButton, true, out newFirmKey);
+                                        Item item = this.configData.GetItem((int)key.Id, (int)S_CFOBJECTTYPE.TYPE_BUTTON, true, out newFirmKey);
                                         ConfigData.RealButton firm = item as RealButton;
 
                                         if (newFirmKey) { //next time it's not new
                                             int id = this.configData.GetNewItemId();
-                                            firm = (ConfigData.RealButton)this.configData.GetItem(id, (int)ItemType.ItemTypeButton, true, out newFirmKey);
+                                            firm = (ConfigData.RealButton)this.configData.GetItem(id, (int)S_CFOBJECTTYPE.TYPE_BUTTON, true, out newFirmKey);
                                         }
 
 
@@ -490,7 +489,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate {
                                             // The GID comes straight from the key id. Firm5 is the
                                             // only key mapped to a GID of its own.
                                             firm.GID = (enumDataGID)firmKey.KeyId;
-                                            if (firmKey.KeyId == ICLib.KeyId.Firm5) // hack: firm5 is special
+                                            if (firmKey.KeyId == KeyId.Firm5) // hack: firm5 is special
                                                 firm.GID = enumDataGID.GID_FIRMKEY5;
 
                                             // set item parent page

@@ -6,13 +6,11 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Schema;
-using Zentevik.Pronto.DebugSupport;
-using Zentevik.Pronto.XML;
-using Zentevik.Pronto.ProntoDatabaseAccess;
+using DebugSupport;
 using Zentevik.Pronto.Editor.Communication;
-using Zentevik.Pronto.Editor.Common;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Editor;
+using StructureElementType = Zentevik.Pronto.Editor.BinaryTranslate.ConfigBinaryWriter.S_CFOBJECTTYPE;
 
 
 namespace Zentevik.Pronto.Editor.BinaryTranslate
@@ -993,7 +991,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 						switch (sourceItem.GID)
 						{
 							case enumDataGID.GID_FIRMKEY1:
-								hardKey = module.GetKeyWithKeyId((int)FirmKeyCode.FirmKey1);
+								hardKey = module.GetKeyWithKeyId((int)KeyId.Firm1);
 								if (hardKey != null
 									&& hardKey.CFtype == (int)StructureElementType.TYPE_FIRMKEY)
 								{
@@ -1003,7 +1001,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 								break;
 
 							case enumDataGID.GID_FIRMKEY2:
-								hardKey = module.GetKeyWithKeyId((int)FirmKeyCode.FirmKey2);
+								hardKey = module.GetKeyWithKeyId((int)KeyId.Firm2);
 								if (hardKey != null
 									&& hardKey.CFtype == (int)StructureElementType.TYPE_FIRMKEY)
 								{
@@ -1013,7 +1011,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 								break;
 
 							case enumDataGID.GID_FIRMKEY3:
-								hardKey = module.GetKeyWithKeyId((int)FirmKeyCode.FirmKey3);
+								hardKey = module.GetKeyWithKeyId((int)KeyId.Firm3);
 								if (hardKey != null
 									&& hardKey.CFtype == (int)StructureElementType.TYPE_FIRMKEY)
 								{
@@ -1023,7 +1021,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 								break;
 
 							case enumDataGID.GID_FIRMKEY4:
-								hardKey = module.GetKeyWithKeyId((int)FirmKeyCode.FirmKey4);
+								hardKey = module.GetKeyWithKeyId((int)KeyId.Firm4);
 								if (hardKey != null
 									&& hardKey.CFtype == (int)StructureElementType.TYPE_FIRMKEY)
 								{
@@ -1033,7 +1031,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 								break;
 
 							case enumDataGID.GID_FIRMKEY5:
-								hardKey = module.GetKeyWithKeyId((int)FirmKeyCode.FirmKey5);
+								hardKey = module.GetKeyWithKeyId((int)KeyId.Firm5);
 								if (hardKey != null
 									&& hardKey.CFtype == (int)StructureElementType.TYPE_FIRMKEY)
 								{

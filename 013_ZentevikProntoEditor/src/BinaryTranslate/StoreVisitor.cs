@@ -46,7 +46,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 						hardKeyArraySize = GetStructureSize(hardKeyarray);
 						FillArrayObject(ref hardKeyarray);
 						
-						hardKeyarray.TypeOfData = (ushort) DebugSupport.enumCFObjectType.CF_DT_HARD_KEY;
+						hardKeyarray.TypeOfData = (ushort) S_CFOBJECTTYPE.CF_DT_HARD_KEY;
 						for(int i=0; i<hardKeyCount; i++)
 						{
 							// Hard key offsets are stored relative to the item section, so the
@@ -82,7 +82,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 						//
 						FillArrayObject(ref pageArray);
 						
-						pageArray.TypeOfData = (ushort) DebugSupport.enumCFObjectType.CF_DT_PAGE;
+						pageArray.TypeOfData = (ushort) S_CFOBJECTTYPE.CF_DT_PAGE;
 
 						pageId = module.FirstPageId;
 						int elementIndex = 0;
@@ -233,7 +233,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 						int itemArraySize = GetStructureSize(itemArray);
 						FillArrayObject(ref itemArray);
 						
-						itemArray.TypeOfData = (ushort) DebugSupport.enumCFObjectType.CF_DT_ITEM;
+						itemArray.TypeOfData = (ushort) S_CFOBJECTTYPE.CF_DT_ITEM;
 						
 						for(int i=0; i<itemCount; i++)
 						{
@@ -520,8 +520,8 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 							buttonStruct.SubType = 0;
 						}
 
-						buttonStruct.TextColorPressed = (UInt32) ( button.TextColorPressed);
-						buttonStruct.TextBGColorPressed = (UInt32) ( button.BGColorPressed);
+						buttonStruct.TextColorPressed = (int) ( button.TextColorPressed);
+						buttonStruct.TextBGColorPressed = (int) ( button.BGColorPressed);
 
 						//add actionlist only if we have any action.
 						//buttons with empty action list is not nessesary
@@ -561,7 +561,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 						if ((button.BitmapNormalId >= 0) || (button.BitmapPressedId >= 0))
 						{
 							FillArrayObject(ref bitmapArray);
-							bitmapArray.TypeOfData = (ushort)DebugSupport.enumCFObjectType.CF_DT_BITMAP;
+							bitmapArray.TypeOfData = (ushort)S_CFOBJECTTYPE.CF_DT_BITMAP;
 							if (button.BitmapNormalId >= 0)
 							{
 								bitmapArray.Element[0] = Writer.configData.GetBitmap(button.BitmapNormalId).Offset;
@@ -647,7 +647,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 					if (panel.BitmapId >= 0)
 					{
 						FillArrayObject(ref bitmapArray);
-						bitmapArray.TypeOfData = (ushort)DebugSupport.enumCFObjectType.CF_DT_BITMAP;
+						bitmapArray.TypeOfData = (ushort)S_CFOBJECTTYPE.CF_DT_BITMAP;
 						bitmapArray.Element[0] = Writer.configData.GetBitmap(panel.BitmapId).Offset;
 							
 						panelStruct.VisualObject.cfImages = button_ofs + bitmapArraySize;

@@ -607,10 +607,10 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate {
                         System.Collections.ObjectModel.Collection<Zentevik.Pronto.Editor.CFInterfaces.ICfKey> keys;
                         activity.GetKeys(out keys);
                         foreach (Zentevik.Pronto.Editor.CFInterfaces.ICfKey key in keys) {
-                            if ((key.Type == KeyType.Hard)) {
+                            if ((key.Type == KeyType.HardKey)) {
                                 // On the System activity, the Firm1, Firm2, Firm4 and Firm5 hard
                                 // keys are skipped. Firm3 and all other keys are kept.
-                                if (((activity.Type != ActivityType.System) 
+                                if (((activity.Type != Zentevik.Pronto.Editor.ActivityType.System) 
                                             || ((key.KeyId != KeyId.Firm1) 
                                             && ((key.KeyId != KeyId.Firm2) 
                                             && ((key.KeyId != KeyId.Firm4) && (key.KeyId != KeyId.Firm5)))))) {

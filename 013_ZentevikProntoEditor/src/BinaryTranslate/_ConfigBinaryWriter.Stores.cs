@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using ICSharpCode.SharpZipLib.Zip;
-using Zentevik.Pronto.Editor.BinaryTranslate.ConfigData;
-using Zentevik.Pronto.General;
-using Zentevik.Pronto.Protocol;
-using Zentevik.Utils;
+using static Zentevik.Pronto.Editor.BinaryTranslate.ConfigBinaryWriter.ConfigData;
 
 namespace Zentevik.Pronto.Editor.BinaryTranslate
 {
@@ -14,7 +11,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
     {
         public partial class StoreVisitor : ConfigBinaryWriter.Visitor
         {
-            public override void VisitSettings(global::Zentevik.Pronto.Editor.BinaryTranslate.ConfigData.ConfigRoot.Settings cfsettings)
+            public override void VisitSettings(ConfigBinaryWriter.ConfigData.ConfigRoot.Settings cfsettings)
             {
                 try
                 {
@@ -93,7 +90,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                     // The channel is remapped only in Managed mode. In any other mode, and for
                     // channels other than 1, 6 and 11, the raw enum value is written.
                     int cftem = (int)cfsettings.Channel;
-                    if (cfsettings.WiFiModes == WiFiMode.Managed)
+                    if (cfsettings.WiFiModes == WifiMode.Managed)
                     {
                         switch (cftem)
                         {
@@ -134,7 +131,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 
                     // Check type of IPCofiguration
 
-                    if ((int)cfsettings.WiFiIPConfigurationType == (int)IPConfiguration.Fixed)
+                    if ((int)cfsettings.WiFiIPConfigurationType == (int)IPConfiguration.FixedIP)
                     {
                         VisitObject(ref settingsStruct.WiFiNetworkConfig.ip_config.Object, cfsettings);
 
@@ -296,7 +293,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                 }
             }
 
-            public override void VisitSoundElement(global::Zentevik.Pronto.Editor.BinaryTranslate.ConfigData.SoundElement soundElement)
+            public override void VisitSoundElement(ConfigBinaryWriter.ConfigData.SoundElement soundElement)
             {
                 try
                 {
@@ -442,9 +439,9 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                     if (count > 0)
                     {
                         FillArrayObject(ref arrayStruct);
-                        arrayStruct.TypeOfData = (uint)S_CFOBJECTTYPE.CF_BITMAP;
+                        arrayStruct.TypeOfData = (ushort)S_CFOBJECTTYPE.CF_BITMAP;
                         for (int i = 0; i < count; i++)
-                            arrayStruct.Element[i] = ((ConfigBinaryWriter.ConfigData.Bitmap)Writer.configData.GetBitmap(statusField.bitmapIds[i])).Offset;
+                            arrayStruct.Element[i] = ((ConfigBinaryWriter.ConfigData.ConfigBitmap)Writer.configData.GetBitmap(statusField.bitmapIds[i])).Offset;
                         // The bitmap pointer array follows the structure directly. For example,
                         // with the structure at X, cfImages is X plus the structure size.
                         statusStruct.VisualObject.cfImages = origItemOffset + realStatusFieldSize;      // Offset to bitmaparray pointers, The items are stored after the structure
@@ -548,7 +545,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                     throw new ConfigBinaryWriterException("{0}\nException in {2}() for string '{1}'", e.Message, cfString.GetLabel(), DebugSupport.Trace.Function(this));
                 }
             }
-            public override void VisitSystemRoot(global::Zentevik.Pronto.Editor.BinaryTranslate.ConfigData.ConfigRoot root)
+            public override void VisitSystemRoot(ConfigBinaryWriter.ConfigData.ConfigRoot root)
             {
                 // The system root writes nothing. Only a trace line is shown.
                 ShowInfo("{0}", DebugSupport.Trace.Function(this));
@@ -561,7 +558,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
             {
 
             }
-            public override void VisitUserRoot(global::Zentevik.Pronto.Editor.BinaryTranslate.ConfigData.ConfigRoot cfRoot)
+            public override void VisitUserRoot(ConfigBinaryWriter.ConfigData.ConfigRoot cfRoot)
             {
                 try
                 {
@@ -593,7 +590,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                     {
                         activityElementsSize = GetStructureSize(activityArrayStruct);
                         FillArrayObject(ref activityArrayStruct);
-                        activityArrayStruct.TypeOfData = (uint)S_CFOBJECTTYPE.CF_MODULE;
+                        activityArrayStruct.TypeOfData = (ushort)S_CFOBJECTTYPE.CF_MODULE;
                         for (int i = 0; i < activities; i++)
                             activityArrayStruct.Element[i] = activityList[i].Offset + moduleOffset;
                         // The root is followed by up to five offset arrays in a fixed order:
@@ -616,7 +613,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                     {
                         extenderElementsSize = GetStructureSize(extenderArrayStruct);
                         FillArrayObject(ref extenderArrayStruct);
-                        extenderArrayStruct.TypeOfData = (uint)S_CFOBJECTTYPE.CF_EXTENDER;
+                        extenderArrayStruct.TypeOfData = (ushort)S_CFOBJECTTYPE.CF_EXTENDER;
                         for (int i = 0; i < extenders; i++)
                             extenderArrayStruct.Element[i] = extenderList[i].Offset + extenderOffset;
                         // An absent activity array adds 0 here because activityElementsSize stays
@@ -636,7 +633,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                     {
                         fontElementsSize = GetStructureSize(fontArrayStruct);
                         FillArrayObject(ref fontArrayStruct);
-                        fontArrayStruct.TypeOfData = (uint)S_CFOBJECTTYPE.CF_FONT;
+                        fontArrayStruct.TypeOfData = (ushort)S_CFOBJECTTYPE.CF_FONT;
                         for (int i = 0; i < fonts; i++)
                             fontArrayStruct.Element[i] = fontList[i].Offset;
                         // The sum uses the same order as the writes below. Changing the write
@@ -656,7 +653,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                     {
                         deviceElementsSize = GetStructureSize(deviceArrayStruct);
                         FillArrayObject(ref deviceArrayStruct);
-                        deviceArrayStruct.TypeOfData = (uint)S_CFOBJECTTYPE.CF_DEVICE;
+                        deviceArrayStruct.TypeOfData = (ushort)S_CFOBJECTTYPE.CF_DEVICE;
                         for (int i = 0; i < devices; i++)
                             deviceArrayStruct.Element[i] = deviceList[i].Offset + deviceOffset;
                         userRootStruct.cfDevices = cfRootOffset + userRootSize + activityElementsSize + extenderElementsSize + fontElementsSize; // Offset to the array containing the offsets
@@ -672,7 +669,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                     {
                         int scriptLibraryElementsSize = GetStructureSize(scriptLibraryArrayStruct);
                         FillArrayObject(ref scriptLibraryArrayStruct);
-                        scriptLibraryArrayStruct.TypeOfData = (uint)S_CFOBJECTTYPE.CF_FONT;
+                        scriptLibraryArrayStruct.TypeOfData = (ushort)S_CFOBJECTTYPE.CF_FONT;
                         for (int i = 0; i < scriptLibraryCount; i++)
                             scriptLibraryArrayStruct.Element[i] = scriptLibraryList[i].Offset;
                         userRootStruct.cfScriptLibraries = cfRootOffset + userRootSize + activityElementsSize + extenderElementsSize + fontElementsSize + deviceElementsSize; //Offset to the array containing the offsets to the script library structures
@@ -865,7 +862,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                         if (ports > 0)
                         {
                             FillArrayObject(ref arrayStruct);
-                            arrayStruct.TypeOfData = (uint)S_CFOBJECTTYPE.CF_PORT;
+                            arrayStruct.TypeOfData = (ushort)S_CFOBJECTTYPE.CF_PORT;
                             for (int i = 0; i < ports; i++)
                                 arrayStruct.Element[i] = configExtender.Ports[i].Offset;
                             // The ports array follows the extender structure directly, at the
@@ -874,10 +871,10 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                         }
 
                         // Every extender type other than Nexus is written as Onyx.
-                        if (configExtender.ExtenderType == ExtenderType.Nexus)
-                            extenderStruct.SubType = (uint)S_EXTENDFLAGS.EX_NEXUS;
+                        if (configExtender.ExtenderType == enumExtenderType.EXTENDER_TYPE_BASIC)
+                            extenderStruct.SubType = (byte)S_EXTENDFLAGS.EX_NEXUS;
                         else
-                            extenderStruct.SubType = (uint)S_EXTENDFLAGS.EX_ONYX;
+                            extenderStruct.SubType = (byte)S_EXTENDFLAGS.EX_ONYX;
 
 
                         // The returned offset is the end of the extender structure, which is where

@@ -29,6 +29,6 @@ namespace Zentevik.Pronto.Editor.CFInterfaces
     /// </summary>
     public interface ICfAction : ICfElement
     {
-        ActionType Type { get; }
+        Zentevik.Pronto.Editor.ActionType Type { get; }
     }
 }

@@ -1,4 +1,3 @@
-using Zentevik.Pronto.Editor.Common;
 using System.Collections.ObjectModel;
 
 namespace Zentevik.Pronto.Editor.CFInterfaces

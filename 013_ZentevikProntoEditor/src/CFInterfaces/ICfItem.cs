@@ -19,7 +19,7 @@ namespace Zentevik.Pronto.Editor.CFInterfaces
     /// </summary>
     public interface ICfItem : ICfElement
     {
-        ItemType ItemType { get; }
+        Zentevik.Pronto.Editor.ItemType ItemType { get; }
         Point Position { get; set; }
         Size Dimension { get; set; }
         /// <summary>

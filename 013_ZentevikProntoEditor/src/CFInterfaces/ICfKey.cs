@@ -17,7 +17,7 @@ namespace Zentevik.Pronto.Editor.CFInterfaces
     /// </summary>
     public interface ICfKey : ICfProntoScriptElement
     {
-        KeyType Type { get; }
+        Zentevik.Pronto.Editor.KeyType Type { get; }
         KeyId KeyId { get; set; }
     }
 }

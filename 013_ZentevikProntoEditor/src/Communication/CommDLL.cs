@@ -554,6 +554,18 @@ namespace Zentevik.Pronto.Editor.Communication
                 throw new DownloadConfigurationFileException(exp.Message);
             }
         }
+        /// <summary>
+        /// Downloads a configuration file over the session already started, with DownloadProgress
+        /// events: 30 once the session runs, then the transfer up to 100.
+        /// </summary>
+        public static Int32 DownloadFile(string srcPath, string deviceType)
+        {
+            SetProgress(downloadSessionStartedProgressPercentage);
+            PROGRESS_DELEGATE callback = new PROGRESS_DELEGATE(EventgeneratingCopyProgressRoutine);
+            Int32 rc = DownloadConfigurationFile(deviceType, 0, srcPath, callback, IntPtr.Zero);
+            GC.KeepAlive(callback);
+            return rc;
+        }
         public static Int32 SendIRCode(string deviceType, Int32 connection, UInt32 duration, byte[] data)
         {
             try

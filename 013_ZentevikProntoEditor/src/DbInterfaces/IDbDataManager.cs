@@ -18,6 +18,6 @@ namespace Zentevik.Pronto.Editor.DbInterfaces
         int AddDevice(IDbDevice device);
         void GetDevices(out Collection<IDbDevice> dbDevices);
 
-        event EventHandler<DeviceListChangeEventArgs> DeviceListChanged;
+        event EventHandler<Zentevik.Pronto.Editor.DeviceListChangeEventArgs> DeviceListChanged;
     }
 }

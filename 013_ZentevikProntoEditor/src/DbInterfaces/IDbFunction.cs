@@ -18,6 +18,6 @@ namespace Zentevik.Pronto.Editor.DbInterfaces
         void SetReason(Function.ReasonForOutOfSync more);
         void ResetReason(Function.ReasonForOutOfSync less);
 
-        event EventHandler<FunctionNameEventArgs> NameChanged;
+        event EventHandler<Zentevik.Pronto.Editor.FunctionNameEventArgs> NameChanged;
     }
 }

@@ -5,19 +5,9 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 
-using Zentevik.Pronto.Editor.Documents;
 using Zentevik.Pronto.Editor.Framework;
-using Zentevik.Pronto.Editor.Plugin;
-using Zentevik.Pronto.Editor.Libraries;
-using Zentevik.Pronto.Editor.Modules;
-using Zentevik.Pronto.Editor.UserControls;
 
-using Bravitra.Pronto.EasyStore;
-using Bravitra.Pronto.Wizard;
-using Bravitra.Pronto.Wizard.Properties;
 using Zentevik.Pronto.Editor.Dialogs;
-using Zentevik.Pronto.Editor.Forms;
-using Zentevik.Pronto.Editor.GRC;
 using Zentevik.Pronto.Editor.Properties;
 
 #endregion

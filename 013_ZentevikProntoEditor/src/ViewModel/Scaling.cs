@@ -11,7 +11,7 @@ namespace Zentevik.Pronto.Editor.ViewModel
     /// Static helpers that map page coordinates to screen coordinates by multiplying them by the
     /// zoom scale.
     /// </summary>
-    public class Scaling
+    public static class Scaling
     {
 		public static void SetGraphicsRenderingQuality(Graphics g)
 		{
@@ -22,12 +22,12 @@ namespace Zentevik.Pronto.Editor.ViewModel
 			g.PixelOffsetMode = PixelOffsetMode.HighQuality;
 		}
 
-        public static void DrawScaledLine(Graphics g, float scale, Pen p, float x1, float y1, float x2, float y2)
+        public static void DrawScaledLine(this Graphics g, float scale, Pen p, float x1, float y1, float x2, float y2)
         {
             g.DrawLine(p, x1 * scale, y1 * scale, x2 * scale, y2 * scale);
         }
 
-        public static void DrawScaledRectangle(Graphics g, float scale, Pen p, float x, float y, float w, float h)
+        public static void DrawScaledRectangle(this Graphics g, float scale, Pen p, float x, float y, float w, float h)
         {
             g.DrawRectangle(p, x * scale, y * scale, w * scale, h * scale);
         }

@@ -27,7 +27,7 @@ namespace Zentevik.Pronto.Editor.XmlParser
         /// <param name="minorversion">The minor version</param>
         /// <param name="dataManager">This parser's data manager</param>
         /// <returns>representing XML file</returns>
-        public static PM.IXmlParser LoadXmlParser(int majorversion, int minorversion, ICfDataManager dataManager)
+        public static IXmlParser LoadXmlParser(int majorversion, int minorversion, ICfDataManager dataManager)
         {
             // A missing data manager gives null, the same result as an unknown version.
             if (dataManager == null)

@@ -2,7 +2,6 @@ namespace Zentevik.Pronto.Editor.XmlParser {
     using System;
     using System.Drawing;
     using System.Xml;
-    using Mp.Pronto.Ifc.IfcCtrlData;
     using Zentevik.Pronto.Common;
 
     /// <summary>

@@ -1212,10 +1212,10 @@ namespace Zentevik.Pronto.Editor.XmlParser
 				return;
 
 			// The value must be an unsigned integer, otherwise XmlConvert throws and the load
-			// fails; KeyId.None means the key is not added.
+			// fails; KeyId.Invalid means the key is not added.
 			KeyId keyId = (KeyId)XmlConvert.ToUInt32(keyValue);
 
-			if (keyId == KeyId.None)
+			if (keyId == KeyId.Invalid)
 				return;
 
 			//Add keyid for activity, activity-key to loop prevention
@@ -1279,7 +1279,7 @@ namespace Zentevik.Pronto.Editor.XmlParser
 
 			KeyId keyId = (KeyId)XmlConvert.ToUInt32(keyValue);
 
-			if (keyId == KeyId.None)
+			if (keyId == KeyId.Invalid)
 				return false;
 
 			//Add keyid for firmkey
@@ -2350,7 +2350,7 @@ namespace Zentevik.Pronto.Editor.XmlParser
 			// The key id must be numeric, otherwise XmlConvert throws.
 			KeyId keyId = (KeyId)XmlConvert.ToUInt32(keyString);
 
-			if (keyId == KeyId.None)
+			if (keyId == KeyId.Invalid)
 				return null;
 
 			//Check for loops
@@ -3271,7 +3271,7 @@ namespace Zentevik.Pronto.Editor.XmlParser
 		/// </summary>
 		private XmlNode GetKeyNodeFromKeyId(XmlNode deviceNode, KeyId keyId)
 		{
-			if (deviceNode == null || keyId == KeyId.None)
+			if (deviceNode == null || keyId == KeyId.Invalid)
 				return null;
 
 			XmlNode keyNode = null;

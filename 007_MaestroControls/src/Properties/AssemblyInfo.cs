@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("MaestroSimulatorFrontend")]
+[assembly: InternalsVisibleTo("Simulator.Tests")]

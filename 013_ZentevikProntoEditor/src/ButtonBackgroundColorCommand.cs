@@ -1,0 +1,53 @@
+using System.Drawing;
+
+namespace Zentevik.Pronto.Editor
+{
+    /// <summary>
+    /// Changes the background colour of a button.
+    /// Each call swaps the stored and the current value, so it serves as execute, undo and redo.
+    /// </summary>
+    public class ButtonBackgroundColorCommand : Command
+    {
+        private ButtonItem button;
+        private Color color;
+
+        public ButtonBackgroundColorCommand(ButtonItem button, Color color)
+        {
+            this.button = button;
+            this.color = color;
+            this.description = Program.RM.GetString("CommandButtonBackgroundColorDescription");
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            this.button = null;
+            base.Dispose(disposing);
+        }
+
+        public override bool Execute(object initiator)
+        {
+            this.button.SuppressNotifications = true;
+            Color previousBackgroundColor = this.button.BackgroundColor;
+            this.button.BackgroundColor = this.color;
+            this.color = previousBackgroundColor;
+            this.button.SuppressNotifications = false;
+            if (this.Notify)
+            {
+                ButtonAttributeChangeEventArgs e = new ButtonAttributeChangeEventArgs(ButtonAttributeChangeEventArgs.ChangeFlags.BackColor);
+                e.Initiator = initiator;
+                this.button.Notify(e);
+            }
+            return true;
+        }
+
+        public override bool Undo()
+        {
+            return Execute(this);
+        }
+
+        public override bool Redo()
+        {
+            return Execute(this);
+        }
+    }
+}

@@ -1,0 +1,82 @@
+namespace Zentevik.Pronto.Editor
+{
+    /// <summary>
+    /// Adds the overlay page of an activity; an activity holds at most one. While the insert is undone
+    /// the command owns the page and disposes it.
+    /// </summary>
+    public class OverlayPageInsertCommand : Command
+    {
+        private OverlayPage page;
+        private Activity activity;
+        private bool disposePage;
+
+        public OverlayPageInsertCommand(OverlayPage page, Activity activity)
+        {
+            this.page = page;
+            this.activity = activity;
+            this.description = Program.RM.GetString("CommandPageInsertCommandDescription");
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (!this.disposed)
+            {
+                if (disposing && this.disposePage && this.page != null)
+                {
+                    this.page.Dispose();
+                }
+                this.page = null;
+                this.activity = null;
+                base.Dispose(disposing);
+            }
+        }
+
+        public override bool Execute(object initiator)
+        {
+            if (!this.activity.IsInsertOverlayPageAllowed())
+            {
+                return false;
+            }
+            this.activity.SuppressNotifications = true;
+            int result = this.activity.AddPage(this.page);
+            this.activity.SuppressNotifications = false;
+            if (result == -1)
+            {
+                return false;
+            }
+            this.disposePage = false;
+            Send(ParentEventArgs<Page>.ChangeFlags.Added, this.activity.IndexOf(this.page), initiator);
+            return true;
+        }
+
+        public override bool Undo()
+        {
+            int shown = this.activity.IndexOf(this.page);
+            this.activity.SuppressNotifications = true;
+            int result = this.activity.RemovePage(this.page);
+            this.activity.SuppressNotifications = false;
+            if (result == -1)
+            {
+                return false;
+            }
+            this.disposePage = true;
+            Send(ParentEventArgs<Page>.ChangeFlags.Removed, shown, this);
+            return true;
+        }
+
+        public override bool Redo()
+        {
+            return Execute(this);
+        }
+
+        private void Send(ParentEventArgs<Page>.ChangeFlags change, int index, object initiator)
+        {
+            if (this.Notify)
+            {
+                PageListChangeEventArgs e = new PageListChangeEventArgs(change, 1, new int[] { index }, new Page[] { this.page });
+                e.Initiator = initiator;
+                this.activity.Notify(e);
+            }
+        }
+    }
+}
