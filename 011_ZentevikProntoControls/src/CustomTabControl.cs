@@ -109,7 +109,7 @@ namespace Zentevik.Pronto.Controls
             {
                 this.Selection = 1;
             }
-            else
+            else if (selection != pair.Index)
             {
                 page.Visible = false;
             }

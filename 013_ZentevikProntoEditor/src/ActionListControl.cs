@@ -52,17 +52,6 @@ namespace Zentevik.Pronto.Editor
 			/// Key presses in the edit controls; items with edit controls raise it.
 			/// </summary>
 			public virtual event EventHandler<KeyEventArgs> KeyDown;
-
-			/// <summary>
-			/// Lets a derived item raise the base event.
-			/// </summary>
-			protected void OnKeyDown(KeyEventArgs e)
-			{
-				if (KeyDown != null)
-				{
-					KeyDown(this, e);
-				}
-			}
 		}
 
 		/// <summary>
@@ -109,8 +98,6 @@ namespace Zentevik.Pronto.Editor
 			}
 		}
 
-		private const int IconCount = 11;
-
 		private readonly MultiImageListView listView = new MultiImageListView();
 		private ActionList actionList;
 		private ActionListItem editedItem;
@@ -121,15 +108,26 @@ namespace Zentevik.Pronto.Editor
 			listView.Name = "actionListView";
 			listView.Dock = DockStyle.Fill;
 			listView.MultiSelect = true;
+			// A refused action shows the warning mark, and its reason as the row's tooltip.
+			listView.ShowItemToolTips = true;
 			listView.ItemHeight = 20;
 			listView.Columns.Add("", 20);
 			listView.Columns.Add("", 400);
-			// Placeholder icons, one per action kind and one for the warning mark.
+			// One icon per action kind, in the order the items pick them: delay, sound, relay, jump,
+			// power-sensed function, channel, IR function, serial function, macro, overlay; then
+			// the warning mark. Kinds without a picture of their own get a blank one.
 			Collection<Bitmap> icons = new Collection<Bitmap>();
-			for (int i = 0; i < IconCount; i++)
-			{
-				icons.Add(new Bitmap(16, 16));
-			}
+			icons.Add(Properties.Resources.functionGeneralDelay);
+			icons.Add(new Bitmap(16, 16));
+			icons.Add(new Bitmap(16, 16));
+			icons.Add(Properties.Resources.actionIconJumpLarge);
+			icons.Add(Properties.Resources.functionPowerOnDelay);
+			icons.Add(Properties.Resources.actionIconChannelLarge);
+			icons.Add(Properties.Resources.functionIR);
+			icons.Add(Properties.Resources.functionRS);
+			icons.Add(Properties.Resources.ReusableMacro);
+			icons.Add(Properties.Resources.overlayPage);
+			icons.Add(Properties.Resources.warning);
 			listView.Icons = icons;
 			listView.DoubleClick += new EventHandler(listView_DoubleClick);
 			listView.KeyDown += new KeyEventHandler(listView_KeyDown);
@@ -578,7 +576,8 @@ namespace Zentevik.Pronto.Editor
 		}
 
 		/// <summary>
-		/// Asks for a device function and its power-sense check, and adds the function action.
+		/// Asks for a device function and its power-sense check. With one function action selected
+		/// that action is changed; otherwise a new function action is added.
 		/// </summary>
 		public void AddPowerSense()
 		{
@@ -587,11 +586,35 @@ namespace Zentevik.Pronto.Editor
 				return;
 			}
 			EndEdit(true);
+			Collection<Action> selected = GetSelectedActions();
+			FunctionAction current = selected.Count == 1 ? selected[0] as FunctionAction : null;
 			using (AddPowerSense dialog = new AddPowerSense(DataManager))
 			{
-				dialog.UsesPowerSense = true;
+				if (current != null)
+				{
+					dialog.Device = current.Device;
+					dialog.Function = current.Function;
+					dialog.UsesPowerSense = current.UsesPowerSense;
+					if (current.PowerSense != null)
+					{
+						dialog.Port = current.PowerSense.ExtenderPort;
+						dialog.PortOn = current.PowerSense.PortOn;
+						dialog.Delay = current.PowerSense.DelayAction.Delay / 1000M;
+					}
+				}
+				else
+				{
+					dialog.UsesPowerSense = true;
+				}
 				if (dialog.ShowDialog(this) != DialogResult.OK || dialog.Function == null)
 				{
+					return;
+				}
+				uint delay = Convert.ToUInt32(dialog.Delay * 1000);
+				if (current != null)
+				{
+					CommandManager.SubmitCommand(this, new FunctionActionCommand(current, dialog.Device, dialog.Function,
+						dialog.UsesPowerSense, dialog.Port, dialog.PortOn, delay));
 					return;
 				}
 				FunctionAction action = DataManager.CreateFunctionAction();
@@ -602,7 +625,7 @@ namespace Zentevik.Pronto.Editor
 				{
 					action.PowerSense.ExtenderPort = dialog.Port;
 					action.PowerSense.PortOn = dialog.PortOn;
-					action.PowerSense.DelayAction.Delay = Convert.ToUInt32(dialog.Delay * 1000);
+					action.PowerSense.DelayAction.Delay = delay;
 				}
 				InsertAction(action, false);
 			}

@@ -1540,7 +1540,7 @@ namespace Zentevik.Pronto.Editor
     {
       // Tab and Shift+Tab are handled here because Windows Forms treats them as dialog keys and
       // they never reach OnKeyDown. Returning true stops focus from leaving the control.
-      if ((msg.Msg == (int) Msg.WM_KEYDOWN) || (msg.Msg == (int) Msg.WM_SYSKEYDOWN) )
+      if ((msg.Msg == (int) Constants.WM_KEYDOWN) || (msg.Msg == (int) Constants.WM_SYSKEYDOWN) )
       {
 	      switch (keyData)
 		    {

@@ -1479,7 +1479,7 @@ namespace Zentevik.Pronto.Editor
             {
                 // The trailing newline is dropped. This only happens when at least one name was
                 // added.
-                Clipboard.SetText(stringBuilder.ToString().Substring(0, (stringBuilder.Length - 1)));// remove last '\n'
+                System.Windows.Forms.Clipboard.SetText(stringBuilder.ToString().Substring(0, (stringBuilder.Length - 1)));// remove last '\n'
             }
         }
 

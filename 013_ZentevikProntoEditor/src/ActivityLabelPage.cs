@@ -24,7 +24,7 @@ namespace Zentevik.Pronto.Editor
         /// Selects which of the element fields is current and which event is subscribed; the other
         /// fields are kept null.
         /// </summary>
-        private ElementType type = ElementType.None;
+        private ElementType type = ElementType.Unknown;
         /// <summary>
         /// Carries the unsubmitted label while it is typed, so other views can show it before a
         /// command is made; there is no constructor for a macro category.

@@ -1,9 +1,6 @@
 using System.Windows.Forms;
 using System.Runtime.Remoting;
 using Zentevik.Pronto.Editor;
-using Zentevik.Pronto.Core.IO;
-using Zentevik.Pronto.Core;
-using Zentevik.Pronto.Core.Message;
 
 namespace Zentevik.Pronto.Editor {
 	#region HomeActivityNode

@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
 using Zentevik.Pronto.Common;
-using DBServer;
 
 namespace Zentevik.Pronto.Editor
 {

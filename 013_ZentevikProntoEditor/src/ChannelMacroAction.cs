@@ -240,33 +240,68 @@ namespace Zentevik.Pronto.Editor
 
         #region Validity
 
-        private bool DeviceNotSet
+        /// <summary>
+        /// The first problem in the order channel, device, start and end functions, digits; null
+        /// when there is none.
+        /// </summary>
+        private string FindProblem()
         {
-            get { return device == null || device.Deleted || device.Removed; }
-        }
-
-        private bool ChannelNotValid
-        {
-            get
+            if (channel.Length == 0)
             {
-                if (channel.Length == 0)
-                {
-                    return true;
-                }
-                foreach (char digit in channel)
-                {
-                    if (GetDigitFunction(digit) == null)
-                    {
-                        return true;
-                    }
-                }
-                return false;
+                return "Warning_Channel_ChannelNumberEmpty";
             }
+            if (device == null)
+            {
+                return "Warning_Channel_DeviceNotSet";
+            }
+            if (device.Deleted || device.Removed)
+            {
+                return "Warning_Channel_DeviceNotAvailable";
+            }
+            if (!device.Valid)
+            {
+                return "Warning_Channel_DeviceNotValid";
+            }
+            if (startFunctionAction != null)
+            {
+                if (startFunctionAction.Function == null || startFunctionAction.Function.Deleted)
+                {
+                    return "Warning_Channel_StartFunctionNotAvailable";
+                }
+                if (!startFunctionAction.Function.Valid)
+                {
+                    return "Warning_Channel_StartFunctionInvalid";
+                }
+            }
+            if (endFunctionAction != null)
+            {
+                if (endFunctionAction.Function == null || endFunctionAction.Function.Deleted)
+                {
+                    return "Warning_Channel_EndFunctionNotAvailable";
+                }
+                if (!endFunctionAction.Function.Valid)
+                {
+                    return "Warning_Channel_EndFunctionInvalid";
+                }
+            }
+            foreach (char digit in channel)
+            {
+                Function function = GetDigitFunction(digit);
+                if (function == null)
+                {
+                    return "Warning_Channel_DigitFunctionNotAvailable";
+                }
+                if (!function.Valid)
+                {
+                    return "Warning_Channel_DigitFunctionInvalid";
+                }
+            }
+            return null;
         }
 
         public override bool Valid
         {
-            get { return base.Valid && !DeviceNotSet && !ChannelNotValid; }
+            get { return base.Valid && FindProblem() == null; }
         }
 
         public override string ValidityReason
@@ -278,15 +313,8 @@ namespace Zentevik.Pronto.Editor
                 {
                     return reason;
                 }
-                if (DeviceNotSet)
-                {
-                    return Program.RM.GetString("Warning_ChannelMacro_DeviceNotSet");
-                }
-                if (ChannelNotValid)
-                {
-                    return Program.RM.GetString("Warning_ChannelMacro_ChannelNotValid");
-                }
-                return "";
+                string problem = FindProblem();
+                return problem == null ? "" : Program.RM.GetString(problem);
             }
         }
 

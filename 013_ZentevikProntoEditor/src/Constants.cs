@@ -366,7 +366,9 @@ namespace Zentevik.Pronto.Editor
         LibraryInsert,
         LibraryMove,
         MacroInsert,
-        MacroCategoryMove
+        MacroCategoryMove,
+        ElementsExplorerInsert,
+        ElementsExplorerImageReplace
 	}
 
 	public enum DragResize

@@ -753,9 +753,9 @@ namespace Zentevik.Pronto.Editor
                 return false;
             }
             //Hide IsModel Field
-            if (dataTable.Columns.Contains(MyDbColumnHeaders.IsModel.ToString()) == true)
+            if (dataTable.Columns.Contains(MyDbComponentProperties.IsModel.ToString()) == true)
             {
-                dataTable.Columns.Remove(MyDbColumnHeaders.IsModel.ToString());
+                dataTable.Columns.Remove(MyDbComponentProperties.IsModel.ToString());
             }
 
             return true;
@@ -791,9 +791,9 @@ namespace Zentevik.Pronto.Editor
                 MemoryStream mStreamData = new MemoryStream(buffer);
                 dataTable = (DataTable)bFormatter.Deserialize(mStreamData);
                 //Hide IsModel Field
-                if (dataTable.Columns.Contains(MyDbColumnHeaders.IsModel.ToString()) == true)
+                if (dataTable.Columns.Contains(MyDbComponentProperties.IsModel.ToString()) == true)
                 {
-                    dataTable.Columns.Remove(MyDbColumnHeaders.IsModel.ToString());
+                    dataTable.Columns.Remove(MyDbComponentProperties.IsModel.ToString());
                 }
             }
             //Handling Remoting exceptions
@@ -1176,7 +1176,7 @@ namespace Zentevik.Pronto.Editor
                 {
                     if (int.TryParse(dataTable.Rows[i][MyDbFunctionHeaders.CodeLinkID.ToString()].ToString(), out codeLinkIdVal) == true)
                     {
-                        DatabaseFunctionEventArgs e = new DatabaseFunctionEventArgs(setOfCodesIdVal, codeLinkIdVal, DatabaseFunctionEventArgs.FunctionChange.Created);
+                        DatabaseFunctionEventArgs e = new DatabaseFunctionEventArgs(setOfCodesIdVal, codeLinkIdVal, DatabaseFunctionEventArgs.FunctionChange.Insert);
                         e.FunctionName = dataTable.Rows[i][MyDbFunctionHeaders.FunctionName.ToString()].ToString();
                         e.IrCode = dataTable.Rows[i][MyDbFunctionHeaders.IRCode.ToString()].ToString();
                         e.SerialCommand = dataTable.Rows[i][MyDbFunctionHeaders.SerialCode.ToString()].ToString();
@@ -1229,8 +1229,8 @@ namespace Zentevik.Pronto.Editor
                 {
                     if (int.TryParse(dataTable.Rows[i][MyDbFunctionHeaders.CodeLinkID.ToString()].ToString(), out codeLinkIdVal) == true)
                     {
-                        DatabaseFunctionEventArgs e = new DatabaseFunctionEventArgs(setOfCodesIdVal, codeLinkIdVal, DatabaseFunctionEventArgs.FunctionChange.None);
-                        e.WhatChanged = (DatabaseFunctionEventArgs.FunctionChange)(short)((short)e.WhatChanged | (short)DatabaseFunctionEventArgs.FunctionChange.All);
+                        DatabaseFunctionEventArgs e = new DatabaseFunctionEventArgs(setOfCodesIdVal, codeLinkIdVal, DatabaseFunctionEventArgs.FunctionChange.NothingChanged);
+                        e.WhatChanged = (DatabaseFunctionEventArgs.FunctionChange)(short)((short)e.WhatChanged | (short)DatabaseFunctionEventArgs.FunctionChange.AllNew);
 
                         e.FunctionName = dataTable.Rows[i][MyDbFunctionHeaders.FunctionName.ToString()].ToString();
                         e.IrCode = dataTable.Rows[i][MyDbFunctionHeaders.IRCode.ToString()].ToString();
@@ -1304,11 +1304,11 @@ namespace Zentevik.Pronto.Editor
                 {
                     return false;
                 }
-                DatabaseComponentEventArgs e = new DatabaseComponentEventArgs(setOfCodesIdVal, DatabaseComponentEventArgs.ComponentChange.None);
-                e.WhatChanged = (DatabaseComponentEventArgs.ComponentChange)(short)((short)e.WhatChanged | (short)(DatabaseComponentEventArgs.ComponentChange.Brand
-                    | DatabaseComponentEventArgs.ComponentChange.DeviceType
-                    | DatabaseComponentEventArgs.ComponentChange.Model
-                    | DatabaseComponentEventArgs.ComponentChange.ControlType));
+                DatabaseComponentEventArgs e = new DatabaseComponentEventArgs(setOfCodesIdVal, DatabaseComponentEventArgs.ComponentChange.NothingChanged);
+                e.WhatChanged = (DatabaseComponentEventArgs.ComponentChange)(short)((short)e.WhatChanged | (short)(DatabaseComponentEventArgs.ComponentChange.BrandChanged
+                    | DatabaseComponentEventArgs.ComponentChange.DeviceTypeChanged
+                    | DatabaseComponentEventArgs.ComponentChange.ModelChanged
+                    | DatabaseComponentEventArgs.ComponentChange.ControlTypeChanged));
 
                 e.Brand = DB_BRANDID;
                 e.DeviceType = DB_TYPEID;
@@ -1323,10 +1323,10 @@ namespace Zentevik.Pronto.Editor
                 if (componentProperties == true)
                 {
                     e.WhatChanged = (DatabaseComponentEventArgs.ComponentChange)(short)((short)e.WhatChanged
-                        | (short)(DatabaseComponentEventArgs.ComponentChange.GeneralDelay
-                        | DatabaseComponentEventArgs.ComponentChange.PowerOnDelay
-                        | DatabaseComponentEventArgs.ComponentChange.PortSettings
-                        | DatabaseComponentEventArgs.ComponentChange.Comments));
+                        | (short)(DatabaseComponentEventArgs.ComponentChange.GeneralDelayChanged
+                        | DatabaseComponentEventArgs.ComponentChange.PowerOnDelayChanged
+                        | DatabaseComponentEventArgs.ComponentChange.PortSettingsChanged
+                        | DatabaseComponentEventArgs.ComponentChange.CommentChanged));
 
                     e.GeneralDelay = InterpretDbStringGeneralDelay(dataTable.Rows[0][MyDbComponentProperties.GenericDelay.ToString()].ToString());
                     e.PowerOnDelay = InterpretDbStringPowerOnDelay(dataTable.Rows[0][MyDbComponentProperties.SpecificDelay.ToString()].ToString());

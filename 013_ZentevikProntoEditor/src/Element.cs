@@ -73,6 +73,7 @@ namespace Zentevik.Pronto.Editor
 		protected internal bool HasListener { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
 		protected internal bool ActiveComponentNotificationEnabled { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
 		protected internal bool changed { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
+		protected internal bool enabled { get { return notificationsEnabled; } set { notificationsEnabled = value; } }
 
 		// The element's data manager under the names some elements use for it.
 		protected internal DataManager aa { get { return dataManager; } }

@@ -1322,7 +1322,7 @@ namespace Zentevik.Pronto.Editor
 
 
             ImageDragDrop imgDrag = new ImageDragDrop();
-            imgDrag.CreateImageList(bmp.Width, bmp.Height, (int)(ImageListCreationFlags.ILC_MASK | ImageListCreationFlags.ILC_COLOR32), 1, 1);
+            imgDrag.CreateImageList(bmp.Width, bmp.Height, (int)(Constants.ILC_MASK | Constants.ILC_COLOR32), 1, 1);
             // GetHbitmap returns a GDI handle that the image list takes as its image. The managed
             // bitmap can be disposed right away.
             IntPtr hBitmap = bmp.GetHbitmap();

@@ -40,12 +40,12 @@ namespace Zentevik.Pronto.Editor
 
 			// construct labels and attach them as controls in order
 			this.Controls.Clear();
-			Label newLabel = null;
+			System.Windows.Forms.Label newLabel = null;
 			// Seven labels cover FileName through UserComments. XmlVersion is the first index
 			// without a label, and this count must match the bounds check in StringRect and Label.
 			for( int index = 0; index < 7; index++ )
 			{
-				newLabel = new Label();
+				newLabel = new System.Windows.Forms.Label();
 				newLabel.Location = StringRect( (FileDetailsIndex)index ).Location;
 				newLabel.Size = StringRect( (FileDetailsIndex)index ).Size;
 				newLabel.AutoSize = false;
@@ -212,11 +212,11 @@ namespace Zentevik.Pronto.Editor
 		/// these labels in enum order. Adding any other control ahead of them shifts every lookup.
 		/// XmlVersion and NumberOfItems have no label and return null.
 		/// </summary>
-		protected Label Label( FileDetailsIndex index )
+		protected System.Windows.Forms.Label Label( FileDetailsIndex index )
 		{
 			if( index >= 0 && index < FileDetailsIndex.XmlVersion )
 			{
-				return this.Controls[(int)index] as Label;
+				return this.Controls[(int)index] as System.Windows.Forms.Label;
 			}
 			return null;
 		}

@@ -115,11 +115,11 @@ namespace Zentevik.Pronto.Editor
             switch (reason)
             {
                 case ReasonForOutOfSync.CommandDiffers:
-                    return Program.RM.GetString("Warning_ConflictRsln_CommandDiffers");
+                    return Program.RM.GetString("Warning_Function_CommandDiffers");
                 case ReasonForOutOfSync.DurationDiffers:
-                    return Program.RM.GetString("Warning_ConflictRsln_DurationDiffers");
+                    return Program.RM.GetString("Warning_Function_DurationDiffers");
                 case ReasonForOutOfSync.RepeatDiffers:
-                    return Program.RM.GetString("Warning_ConflictRsln_RepeatDiffers");
+                    return Program.RM.GetString("Warning_Function_RepeatDiffers");
                 default:
                     return "";
             }

@@ -104,7 +104,7 @@ namespace Zentevik.Pronto.Editor
         /// </summary>
         public string FunctionName
         {
-            get { return functionName; }
+            get { return function != null ? function.Name : functionName; }
             set { functionName = value ?? ""; }
         }
 
@@ -197,26 +197,45 @@ namespace Zentevik.Pronto.Editor
 
         #region Validity
 
-        private bool DeviceNotSet
+        /// <summary>
+        /// The first problem in the order device, function, power sense; null when there is none.
+        /// </summary>
+        private string FindProblem()
         {
-            get { return device == null || device.Deleted || device.Removed; }
-        }
-
-        private bool FunctionNotSet
-        {
-            get { return function == null || function.Deleted; }
+            if (device == null)
+            {
+                return "Warning_Function_DeviceNotSet";
+            }
+            if (device.Deleted || device.Removed)
+            {
+                return "Warning_Function_DeviceNotAvailable";
+            }
+            if (!device.Valid)
+            {
+                return "Warning_Function_DeviceNotValid";
+            }
+            if (function == null)
+            {
+                return "Warning_Function_FunctionNotSet";
+            }
+            if (function.Deleted || function.Removed)
+            {
+                return "Warning_Function_FunctionNotAvailable";
+            }
+            if (!function.Valid)
+            {
+                return "Warning_Function_FunctionNotValid";
+            }
+            if (usesPowerSense && (powerSense == null || powerSense.ExtenderPort.Type != PortType.PowerSense))
+            {
+                return "Warning_Function_PowerSenseNotValid";
+            }
+            return null;
         }
 
         public override bool Valid
         {
-            get
-            {
-                if (!base.Valid || DeviceNotSet || FunctionNotSet)
-                {
-                    return false;
-                }
-                return function.Valid;
-            }
+            get { return base.Valid && FindProblem() == null; }
         }
 
         public override string ValidityReason
@@ -228,13 +247,10 @@ namespace Zentevik.Pronto.Editor
                 {
                     return reason;
                 }
-                if (DeviceNotSet)
+                string problem = FindProblem();
+                if (problem != null)
                 {
-                    return Program.RM.GetString("Warning_FunctionAction_DeviceNotSet");
-                }
-                if (FunctionNotSet)
-                {
-                    return Program.RM.GetString("Warning_FunctionAction_FunctionNotSet");
+                    return Program.RM.GetString(problem);
                 }
                 return function.ValidityReason;
             }
@@ -286,7 +302,7 @@ namespace Zentevik.Pronto.Editor
         {
             if (function == target)
             {
-                string keptName = functionName;
+                string keptName = function.Name;
                 Function = null;
                 functionName = keptName;
             }

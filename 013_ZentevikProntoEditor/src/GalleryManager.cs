@@ -2266,18 +2266,18 @@ namespace Zentevik.Pronto.Editor
 				ZipError error = Zip.UnzipFile(importArgs.gefFilePath, gallerytemp, out errorMsg, out fileCount);
 				Zip.ZipProgress -= new ZipProgressHandler(UnzipGefDbProgress);
 
-				if (error != ZipError.NoError)
+				if (error != ZipError.Success)
 				{
 					result.Result = false;
 
 					switch (error)
 					{
-						case ZipError.UnzipError:
+						case ZipError.InputZipFileInaccessible:
 							{
 								result.ErrorMessage = "Failed to import the selected GEF file as it is either inaccessible or corrupt.";
 								break;
 							}
-						case ZipError.ExportError:
+						case ZipError.OutputFolderInaccessible:
 							{
 								result.ErrorMessage = "Failed to import the selected GEF file as the installed gallery is either inaccessible or corrupt.";
 								break;
@@ -2480,17 +2480,17 @@ namespace Zentevik.Pronto.Editor
 			ZipError error = Zip.UnzipFile(importArgs.gefFilePath, gallerydb, out errorMsg, out fileCount);
 			Zip.ZipProgress -= new ZipProgressHandler(ImportGefProgress);
 
-			if (error != ZipError.NoError)
+			if (error != ZipError.Success)
 			{
 				result.Result = false;
 				switch (error)
 				{
-					case ZipError.UnzipError:
+					case ZipError.InputZipFileInaccessible:
 						{
 							result.ErrorMessage = "Failed to import the selected GEF file as it is either inaccessible or corrupt.";
 							break;
 						}
-					case ZipError.ExportError:
+					case ZipError.OutputFolderInaccessible:
 						{
 							result.ErrorMessage = "Failed to import the selected GEF file as the installed gallery is either inaccessible or corrupt.";
 							break;
@@ -2690,27 +2690,27 @@ namespace Zentevik.Pronto.Editor
 			ZipError error = Zip.ZipFiles(gallerydb, destFolder, "V_2_0_0_0");
 			Zip.ZipProgress -= new ZipProgressHandler(ExportZipProgress);
 
-			if (error != ZipError.NoError)
+			if (error != ZipError.Success)
 			{
 				result.Result = false;
 				switch(error)
 				{
-					case ZipError.EmptyGalleryError:
+					case ZipError.InputFolderEmpty:
 					{
 						result.ErrorMessage = "The gallery is empty and cannot be exported. Please reinstall the application and try again.";
 						break;
 					}
-					case ZipError.DatabaseError:
+					case ZipError.InputFolderInaccessible:
 					{
 						result.ErrorMessage = "The gallery cannot be accessed or is corrupt. Please reinstall the application and try again.";
 						break;
 					}
-					case ZipError.ZipWriteError:
+					case ZipError.OutputZipFileInaccessible:
 					{
 						result.ErrorMessage = "The target GEF file could not be written. Please select another location and try again.";
 						break;
 					}
-					case ZipError.InsufficientSpaceError:
+					case ZipError.LowDiskSpace:
 					{
 						result.ErrorMessage = "There is insufficient disk space to write at the target location or " +
 											  "\n the target location is not valid. Please select another location and try again."; 

@@ -10,7 +10,6 @@ using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using Zentevik.Pronto.Controls;
-using Zentevik.Pronto.Core.Data;
 using Zentevik.Pronto.Editor.Properties;
 
 namespace Zentevik.Pronto.Editor
@@ -254,7 +253,7 @@ namespace Zentevik.Pronto.Editor
 			this.deleteButton = this.Controls["buttonDelete"] as Button;
 			this.itemsComboBox = this.Controls["itemsComboBox"] as ComboBox;
 			this.SortComboBox = this.Controls["SortComboBox"] as ComboBox;
-			this.defaultLabel = this.Controls["DefaultItemLabel"] as Label;
+			this.defaultLabel = this.Controls["DefaultItemLabel"] as System.Windows.Forms.Label;
 
 			this.defaultPreview.DragOver += new System.Windows.Forms.DragEventHandler(this.defaultItem_DragOver);
 			this.defaultPreview.DragDrop += new System.Windows.Forms.DragEventHandler(this.defaultItem_DragDrop);

@@ -37,7 +37,7 @@ namespace Zentevik.Pronto.Editor
 
         private Zentevik.Pronto.Controls.NumericTextBoxControl layoutNumericY2;
 
-        private Label label;
+        private System.Windows.Forms.Label label;
 
         /// <summary> 
         /// The method which initializes the common properties of all the ctrls in the layout page 
@@ -261,7 +261,7 @@ namespace Zentevik.Pronto.Editor
 
                 // Cast with as: if the named control is not a Label, label stays null and the
                 // range text write in RefreshPage will fail.
-                label = (this.Controls["GrpScrollAreaonControlPanel"].Controls["LayoutLabel7"]) as Label;
+                label = (this.Controls["GrpScrollAreaonControlPanel"].Controls["LayoutLabel7"]) as System.Windows.Forms.Label;
 
                 layoutNumericX1.KeyDown += new KeyEventHandler(MaskedTextBox1_Keydown);
                 layoutNumericY1.KeyDown += new KeyEventHandler(MaskedTextBox2_Keydown);

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Zentevik.Pronto.Common.Device;
 
 namespace Zentevik.Pronto.Editor
 {

@@ -79,6 +79,7 @@ namespace Zentevik.Pronto.Editor {
 
         public void OnFileReloadDatabase(MenuCommand command)
         {
+            viewManager.DatabasePane.ReloadDatabase();
         }
 
         public void OnFileBackupMyDatabase(MenuCommand command) {

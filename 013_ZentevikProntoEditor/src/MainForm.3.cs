@@ -274,9 +274,9 @@ namespace Zentevik.Pronto.Editor {
             foreach(string szFile in systemFiles) {
 
                 ConfigFileMetadata metaData = Project.ReadConfigFileMetadata(szFile);
-                // Files whose type reads as None are left out. If every file is skipped, an empty
+                // Files whose type reads as Unknown are left out. If every file is skipped, an empty
                 // string is stored, yet the method still returns true.
-                if(metaData.ProntoType != ProntoType.None) {
+                if(metaData.ProntoType != ProntoType.Unknown) {
                     prontoTypes.Append(metaData.ProntoType.ToString());
                     prontoTypes.Append(" ");
                 }

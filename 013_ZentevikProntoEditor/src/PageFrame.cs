@@ -51,7 +51,7 @@ namespace Zentevik.Pronto.Editor
 		private float zoomFactor = 1.0f;
 		private PageDisplayMode layout = PageDisplayMode.PortraitMode;
 		private Size availableArea;
-		private Control pageOutline;
+		private Zentevik.Pronto.Controls.RectangularOutline pageOutline;
 
 		private bool snapToGrid;
 		private bool showGrid;
@@ -91,13 +91,24 @@ namespace Zentevik.Pronto.Editor
 			TabStop = true;
 			innerSelectionPen.DashStyle = DashStyle.Dot;
 			referencePen.Width = 2;
-			// Placeholder action icons, one per ActionIconType.
+			// The action icons drawn on buttons, in ActionIconType order; the small list holds the
+			// same pictures at half size.
+			Bitmap[] icons = new Bitmap[]
+			{
+				Properties.Resources.actionIconWarningLarge,
+				Properties.Resources.actionIconJumpLarge,
+				Properties.Resources.actionIconChannelLarge,
+				Properties.Resources.actionIconFunctionLarge,
+				Properties.Resources.actionIconMacroLarge,
+				Properties.Resources.actionIconProntoScriptLarge,
+				Properties.Resources.actionIconNullLarge
+			};
 			imageListSmall.ImageSize = new Size(8, 8);
 			imageListLarge.ImageSize = new Size(16, 16);
-			for (int i = 0; i < (int)ActionIconType.ActionIconCount; i++)
+			foreach (Bitmap icon in icons)
 			{
-				imageListSmall.Images.Add(new Bitmap(8, 8));
-				imageListLarge.Images.Add(new Bitmap(16, 16));
+				imageListSmall.Images.Add(icon);
+				imageListLarge.Images.Add(icon);
 			}
 		}
 
@@ -157,10 +168,31 @@ namespace Zentevik.Pronto.Editor
 		/// <summary>
 		/// The control drawn around the page frame by the pane; it is kept in step with the frame.
 		/// </summary>
-		public Control PageOutline
+		public Zentevik.Pronto.Controls.RectangularOutline PageOutline
 		{
 			get { return pageOutline; }
 			set { pageOutline = value; }
+		}
+
+		/// <summary>
+		/// The outline shows in its active colour while the frame has the focus.
+		/// </summary>
+		protected override void OnGotFocus(EventArgs e)
+		{
+			base.OnGotFocus(e);
+			if (pageOutline != null)
+			{
+				pageOutline.ShowActive = true;
+			}
+		}
+
+		protected override void OnLostFocus(EventArgs e)
+		{
+			base.OnLostFocus(e);
+			if (pageOutline != null)
+			{
+				pageOutline.ShowActive = false;
+			}
 		}
 
 		public bool SnapToGrid

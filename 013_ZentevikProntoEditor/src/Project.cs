@@ -1993,7 +1993,7 @@ namespace Zentevik.Pronto.Editor
                     foreach(Process p in simulatorProcesses) //Kill all intances of simulator
                         p.Kill();
                     Process simulator = new Process();
-                    simulator.StartInfo.FileName = "\"" + homeFolder + "\\\\" + simulatorProcessName + ".exe\"";
+                    simulator.StartInfo.FileName = homeFolder + "\\\\" + simulatorProcessName + ".exe";
                     simulator.StartInfo.Arguments = "/G:\"" + homeFolder + "\\\\appli-win32\"" +
                                                             " /P:" + prontoType.ToString() +
                                                             " /U:\"" + homeFolder + "\\Simulator.conf\"" +

@@ -17,12 +17,9 @@ using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Controls;
 using Zentevik.Pronto.Editor.Dialogs;
 
-using Zentevik.Pronto.PPUI;
-using Zentevik.Pronto.PPUI.EnumConverters;
 
 using System.Collections.Generic;
 using System.Text;
-using Zentevik.Pronto.Editor.ResourceHandler;
 
 namespace Zentevik.Pronto.Editor
 {
@@ -826,7 +823,6 @@ namespace Zentevik.Pronto.Editor
                     case ScriptItemType.Categories:
                          category = ConstructActivityCategory(dInfo, false);
                          break;
-                    case ScriptItemType.Functions:
                     default:
                          break;
                 }
@@ -892,7 +888,6 @@ namespace Zentevik.Pronto.Editor
                             case ScriptItemType.Categories:
                                 gallery = ConstructActivityCategory(dInfo, false);
                                 break;
-                            case ScriptItemType.Functions:
                             default:
                                 break;
                         }
@@ -1247,16 +1242,16 @@ namespace Zentevik.Pronto.Editor
                 ZipError result = Common.Zip.UnzipFile(importGalleryArgs.gefFilePath, scriptpath, out unziporiginfile, out numFiles);
                 Common.Zip.ZipProgress -= new ZipProgressHandler(ImportGefProgress);
 
-                if (result != ZipError.Ok)
+                if (result != ZipError.Success)
                 {
                     serr.Result = false;
                     switch (result)
                     {
-                        case ZipError.ErrReadZipSource:
+                        case ZipError.InputZipFileInaccessible:
                             //Invalid/Inaccessible GEF File
                             serr.ErrorMessage = "Failed to import the selected GEF file as it is either inaccessible or corrupt.";
                             break;
-                        case ZipError.ErrWriteUnzipDestination:
+                        case ZipError.OutputFolderInaccessible:
                             //Invalid/Inaccessible Gallery File
                             serr.ErrorMessage = "Failed to import the selected GEF file as the installed scriptModules is either inaccessible or corrupt.";
                             break;
@@ -1437,24 +1432,24 @@ namespace Zentevik.Pronto.Editor
                 ZipError result = Common.Zip.ZipFiles(scriptpath, gefFilePath, "V1.0.0.0");
                 Common.Zip.ZipProgress -= new ZipProgressHandler(ExportZipProgress);
 
-                if (result != ZipError.Ok)
+                if (result != ZipError.Success)
                 {
                     serr.Result = false;
                     switch (result)
                     {
-                        case ZipError.ErrNoSource:
+                        case ZipError.InputFolderEmpty:
                             //No files in Gallery Directory
                             serr.ErrorMessage = "The ScriptModules is empty and cannot be exported.";
                             break;
-                        case ZipError.ErrReadSource:
+                        case ZipError.InputFolderInaccessible:
                             //Invalid/Inaccessible Gallery File
                             serr.ErrorMessage = "The ScriptModules cannot be accessed or is corrupt. Please reinstall the application and try again.";
                             break;
-                        case ZipError.ErrWriteDestination:
+                        case ZipError.OutputZipFileInaccessible:
                             //Invalid/Inaccessible Destination GEF File
                             serr.ErrorMessage = "The target GEF file could not be written. Please select another location and try again.";
                             break;
-                        case ZipError.ErrDestinationDriftFull:
+                        case ZipError.LowDiskSpace:
                             //Out of space to write Destination GEF File
                             serr.ErrorMessage = "There is insufficient disk space to write at the target location or \n the target location is not valid. Please select another location and try again.";
                             break;

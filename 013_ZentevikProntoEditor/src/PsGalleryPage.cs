@@ -9,10 +9,6 @@ using System.Collections.Specialized;
 using System.Collections.ObjectModel;
 using System.Reflection;
 
-using Zentevik.Pronto.Core.DDP;
-using Zentevik.Pronto.Core.Scripting;
-using Zentevik.Pronto.Core.IO;
-using Zentevik.Pronto.Core.Communication;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Controls;
 
@@ -103,7 +99,7 @@ namespace Zentevik.Pronto.Editor
         private Zentevik.Pronto.Controls.IconListView scriptCategories;
         private TwoStateButton sortButton;
         private ComboBox SortComboBox;
-        private Label defaultLabel;
+        private System.Windows.Forms.Label defaultLabel;
         private XgfManager xgfManager;
         private Button deleteButton;
         private DragObject dragObject;
@@ -326,7 +322,7 @@ namespace Zentevik.Pronto.Editor
             scriptCategories = this.Controls["scriptCategories"] as Zentevik.Pronto.Controls.IconListView;
             scriptControl = this.Controls["scriptControl"] as GalleryControl;
             SortComboBox = this.Controls["scriptSortComboBox"] as ComboBox;
-            defaultLabel = this.Controls["DefaultItemLabel"] as Label;
+            defaultLabel = this.Controls["DefaultItemLabel"] as System.Windows.Forms.Label;
             deleteButton = this.Controls["buttonDeleteModule"] as Button;
             deleteButton.Click += new EventHandler(deleteButton_Click);
             scriptControl.GalleryItemDelete += new EventHandler<EventArgs>(scriptControl_GalleryItemDelete);

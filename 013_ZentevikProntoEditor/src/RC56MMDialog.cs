@@ -1,10 +1,7 @@
-using Zentevik.Pronto.Core.Interfaces;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Zentevik.Pronto.Core.IO;
-using Zentevik.Pronto.Core.Communication;
 
 namespace Zentevik.Pronto.Editor
 {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using Zentevik.Pronto.Common.Localization.Profile;
 using System.IO;
 namespace Zentevik.Pronto.Editor
 {

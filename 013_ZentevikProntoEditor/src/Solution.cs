@@ -59,7 +59,7 @@ namespace Zentevik.Pronto.Editor
             dataManager.ProjectListChanged += dataManager_ProjectListChanged;
 
             // attach to the control panel change settings event
-            dataManager.GetControlPanelSettings().ControlPanelSettingsChanged += Solution_ControlPanelSettingsChanged;
+            dataManager.ControlPanelSettings.ControlPanelSettingsChanged += Solution_ControlPanelSettingsChanged;
 
             // Starts with the solution-level command manager as the active one.
             ActiveCommandManager = CommandManager;

@@ -232,7 +232,7 @@ namespace Zentevik.Pronto.Editor
 
 			if( (currentCPCettings.WifiSettings.Enabled) && 
 				(currentCPCettings.WifiSettings.Encryption == WifiEncryption.WPA) &&
-				(currentCPCettings.WifiSettings.RoamingMode  == WifiRoamingMode.Auto) && advancedWiFi.Enabled)
+				(currentCPCettings.WifiSettings.RoamingMode  == WifiRoamingMode.Default) && advancedWiFi.Enabled)
 			{
 				advancedWifiWarningIcon.Visible = true;
 				// Set up the ToolTip text for the Button and Checkbox.
@@ -402,7 +402,7 @@ namespace Zentevik.Pronto.Editor
       }
       encryptionComboBox.Text = StringEnum.GetStringValue( currentWifiSettings.Encryption);
       // With no encryption, both key inputs are emptied and disabled, so no stale key is shown.
-      if (currentWifiSettings.Encryption == WifiEncryption.None)
+      if (currentWifiSettings.Encryption == WifiEncryption.Off)
       {
         passphraseRadioButton.Enabled = false;
         passphraseTextBox.Enabled = false;

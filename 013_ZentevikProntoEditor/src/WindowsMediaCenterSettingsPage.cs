@@ -299,7 +299,7 @@ namespace Zentevik.Pronto.Editor
                 {
                     // With no activity the fallback type is HostName, so the check below does not
                     // return early.
-                    NetworkAddress oldNetworkAddress;
+                    NetworkAddress oldNetworkAddress = default(NetworkAddress);
                     oldNetworkAddress.Type = NetworkAddressType.HostName;
                     oldNetworkAddress.HostName = "";
                     oldNetworkAddress.IpAddress = "";
@@ -343,7 +343,7 @@ namespace Zentevik.Pronto.Editor
 
             if (initialize && submit)
             {
-                NetworkAddress oldNetworkAddress;
+                NetworkAddress oldNetworkAddress = default(NetworkAddress);
                 oldNetworkAddress.Type = NetworkAddressType.HostName;
                 oldNetworkAddress.HostName = "";
                 oldNetworkAddress.IpAddress = "";

@@ -47,8 +47,8 @@ namespace Zentevik.Pronto.Editor
     private Button addExtenders;
     private Button advancedWiFi;
     private PictureBox advancedWifiWarningIcon;
-    private Label prontoChannel;
-    private Label setWirelessTimeout;
+    private System.Windows.Forms.Label prontoChannel;
+    private System.Windows.Forms.Label setWirelessTimeout;
     /// <summary>
     /// One-shot flag. When a network radio handler checks the Fixed IP or DHCP button itself, the
     /// next Checked handler on those buttons sees it, clears it, and skips submitting.
@@ -228,8 +228,8 @@ namespace Zentevik.Pronto.Editor
             this.grpProntoControlPanel = this.Controls["ProntoControlPanel"] as GroupBox;
             this.addExtenders = this.Controls["AddExtendersButton"] as Button;
             this.advancedWiFi = (this.Controls["ProntoControlPanel"] as GroupBox).Controls["AdvancedWiFiButton"] as Button;
-            this.setWirelessTimeout = this.Controls["LSetWirelessTimeout"] as Label;
-            this.prontoChannel = (this.grpDetails.Controls["LProntoChannel"] as Label);
+            this.setWirelessTimeout = this.Controls["LSetWirelessTimeout"] as System.Windows.Forms.Label;
+            this.prontoChannel = (this.grpDetails.Controls["LProntoChannel"] as System.Windows.Forms.Label);
             this.prontoChannel.Text = Program.RM.GetString("LProntoChannelText");
 
             this.setWifiTimeoutComboBox.Items.AddRange(this.wifitimeout);
@@ -349,7 +349,7 @@ namespace Zentevik.Pronto.Editor
                 toolTip.Active = false;
                 if (currentCPCettings.WifiSettings.Enabled
                     && currentCPCettings.WifiSettings.Encryption == WifiEncryption.WPA
-                    && currentCPCettings.WifiSettings.RoamingMode == WifiRoamingMode.Single
+                    && currentCPCettings.WifiSettings.RoamingMode == WifiRoamingMode.SingleAccessPoint
                     && advancedWiFi.Enabled)
                 {
                     this.advancedWifiWarningIcon.Visible = true;
@@ -640,7 +640,7 @@ namespace Zentevik.Pronto.Editor
             this.encryptionComboBox.Text = StringEnum.GetStringValue(this.currentCPCettings.WifiSettings.Encryption);
 
             // With no security there is no key. Both key boxes are emptied and locked.
-            if (this.currentCPCettings.WifiSettings.Encryption == WifiEncryption.NoSecurity)
+            if (this.currentCPCettings.WifiSettings.Encryption == WifiEncryption.Off)
             {
                 //Disable Radio Buttons
                 this.passphraseRadioButton.Enabled = false;

@@ -170,7 +170,7 @@ namespace Zentevik.Pronto.Editor
 				// Zips the entire temp folder, so the XML, images, libraries and preview.png saved
 				// there all go into the archive.
 				ZipError error = Zip.ZipFiles(Project.TempFolderPath, outputXgfFile, comments);
-				if(error != ZipError.NoError) return false;
+				if(error != ZipError.Success) return false;
 			}			
 			
 			return result;
@@ -214,7 +214,7 @@ namespace Zentevik.Pronto.Editor
 								// Reusable macro categories are copied first, before the activity,
 								// and their macros are rewired to the copy and returned to the
 								// caller keyed by the new category.
-								MacroCategory newCatg = catg.CreateCopy((IDataManager)this.dataManager) as MacroCategory;			
+								MacroCategory newCatg = catg.CreateCopy(this.dataManager) as MacroCategory;			
 								if(newCatg != null)
 								{								
 									this.dataManager.ReconnectMacros(catg, newCatg, 0);
@@ -225,7 +225,7 @@ namespace Zentevik.Pronto.Editor
 					}
 					// This throws if CreateCopy does not return an Activity, since newActivity is
 					// used without a null check.
-					newActivity = activity.CreateCopy((IDataManager)this.dataManager) as Activity;
+					newActivity = activity.CreateCopy(this.dataManager) as Activity;
 
 					// Restore broken links
 					newActivity.RestoreLinkToHardKeyUpdates();
@@ -237,7 +237,7 @@ namespace Zentevik.Pronto.Editor
 				Collection<Device> loadedDevices = loadManager.GetDevices();
 				for(int deviceIndex = 0; deviceIndex < loadedDevices.Count; deviceIndex++)
 				{
-					Device newDevice = loadedDevices[deviceIndex].CreateCopy((IDataManager)this.dataManager) as Device;
+					Device newDevice = loadedDevices[deviceIndex].CreateCopy(this.dataManager) as Device;
 					if(newDevice != null)
 					{
 						newDevices.Add(newDevice);
@@ -351,7 +351,7 @@ namespace Zentevik.Pronto.Editor
 
             // 1. Unzip the Xgf file to Project's Temp Folder
             ZipError error = Zip.UnzipFile(xgfFilePath, Project.TempFolderPath, out comments, out nMsg);
-            if (error != ZipError.NoError) 
+            if (error != ZipError.Success) 
                 return result;
 
             // Read "comments" and use it to determine how to deserialize

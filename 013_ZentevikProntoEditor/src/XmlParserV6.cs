@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Xml;
 using Zentevik.Pronto.Editor.CFInterfaces;
 using Zentevik.Pronto.Editor.XmlParser;
-using Zentevik.Pronto.Ccf;
 using Zentevik.Pronto.Common;
 
 namespace Zentevik.Pronto.Editor

@@ -62,16 +62,20 @@ namespace Database.Tests
             File.Delete(lockFile);
             Run("mono-service", "-l:" + lockFile + " ProntoDataService.exe");
             Server = (EditorDbServer)Activator.GetObject(typeof(EditorDbServer), "ipc://ProntoServerPort/EditorDbServer");
+            // The service answers as soon as its channel is up; the database is in memory once
+            // the last template (the function view) is there.
             for (int i = 0; ; i++)
             {
                 try
                 {
-                    if (Server.IsDBServiceAlive(1) == 1) return;
+                    DataTable functionView;
+                    if (Server.IsDBServiceAlive(1) == 1 && Server.GetTableSchema(DatabaseConstants.DatabaseView.V_FunctionGrid, out functionView) == 0 && functionView != null) return;
                 }
                 catch (Exception) when (i < 100)
                 {
-                    Thread.Sleep(200);
                 }
+                Assert.True(i < 100, "the data service did not start");
+                Thread.Sleep(200);
             }
         }
 

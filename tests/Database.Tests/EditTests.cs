@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.IO;
 using Xunit;
 using Zentevik.Pronto.DatabaseServer;
 

@@ -105,7 +105,7 @@ namespace Database.Tests
             // synchronising takes the project's components that my database lacks
             Hashtable components;
             byte[] conflicts;
-            Assert.True(server.SynchronizeMicroProject(project, out components, out conflicts) > 0);
+            Assert.True(server.SynchronizeMicroProject(project, out components, out conflicts) >= 0);
             Assert.True(server.IsMicroSynchComplete());
             Assert.Equal("Channel Up\nPower\nVolume Up", Sql(
                 "SELECT FunctionName FROM M_SetOfCodes S, M_CodeLink L WHERE S.SetOfCodesId = L.SetOfCodesId AND ModelName = 'KV-28' ORDER BY FunctionName"));

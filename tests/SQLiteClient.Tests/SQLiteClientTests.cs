@@ -76,18 +76,11 @@ namespace SQLiteClient.Tests
 
             string bad = "INSERT INTO NoSuchTable VALUES (1)";
             Assert.Equal(-10, new SQLiteCommand(ref bad).ExecuteNonQuery());
-            Assert.Equal(-2, new SQLiteImplementationProbe().EmptyResult());
-        }
 
-        // An empty result leaves the table without columns; the adapter then asks the metadata.
-        class SQLiteImplementationProbe
-        {
-            public int EmptyResult()
-            {
-                DataTable table = new DataTable();
-                string sql = "SELECT * FROM M_Codes WHERE 1 = 0";
-                return new SQLiteCommand(ref sql).ExecuteReader(ref table);
-            }
+            // an empty result leaves the table without columns; the adapter then asks the metadata
+            DataTable empty = new DataTable();
+            string none = "SELECT * FROM M_Codes WHERE 1 = 0";
+            Assert.Equal(-2, new SQLiteCommand(ref none).ExecuteReader(ref empty));
         }
 
         [Fact]

@@ -398,7 +398,9 @@ namespace MaestroSimulatorFrontend {
 			System.Drawing.Imaging.PixelFormat.Format16bppRgb565, 
 			this.Scan0);
 
-			img.Save(filename);
+			string ext = Path.GetExtension(filename).ToLowerInvariant();
+			img.Save(filename, ext == ".bmp" ? ImageFormat.Bmp : ext == ".jpg" || ext == ".jpeg" ? ImageFormat.Jpeg
+				: ext == ".gif" ? ImageFormat.Gif : ImageFormat.Png);
 		}
 
 		#region IDisposable implementation

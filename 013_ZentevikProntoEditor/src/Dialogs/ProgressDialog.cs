@@ -45,7 +45,7 @@ namespace Zentevik.Pronto.Editor.Dialogs
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
             // Alt+F4 is swallowed so the user cannot close the dialog while the operation runs.
-            if (msg.Msg == (int)(Msg.WM_SYSKEYDOWN) || msg.Msg == (int)(Msg.WM_KEYDOWN))
+            if (msg.Msg == (int)(Constants.WM_SYSKEYDOWN) || msg.Msg == (int)(Constants.WM_KEYDOWN))
             {
                 Keys key = (keyData);
                 switch (key)

@@ -158,7 +158,7 @@ namespace Zentevik.Pronto.Editor.Dialogs
 		/// </summary>
 		private void InitializeComponent()
 		{
-            this.ImagePreviewControl = new Zentevik.Pronto.Controls.FileImagePreview();
+            this.ImagePreviewControl = new Zentevik.Pronto.Editor.FileImagePreview();
             this.SuspendLayout();
             // 
             // ImagePreviewControl

@@ -56,7 +56,7 @@ namespace Zentevik.Pronto.Editor.Framework
       //This recieves pasted text from the clipboard
       if (m.Msg == WM_PASTE)
       {
-        IDataObject iData = Clipboard.GetDataObject();
+        IDataObject iData = System.Windows.Forms.Clipboard.GetDataObject();
         if (iData == null)
         {
           base.WndProc(ref m);

@@ -118,7 +118,7 @@ namespace Zentevik.Pronto.Editor.Framework
 
       if (m.Msg == WM_PASTE)
       {
-        IDataObject iData = Clipboard.GetDataObject();
+        IDataObject iData = System.Windows.Forms.Clipboard.GetDataObject();
         if (iData == null)
         {
           base.WndProc(ref m);

@@ -163,7 +163,7 @@ namespace Zentevik.Pronto.Editor.Framework {
                     if ((componentFunctionsDataGrid.CurrentCell.ColumnIndex == componentFunctionsDataGrid.Columns[FunctionColumnHeaders.SerialCode.ToString()].Index))
                     {
                         if (DatabaseAccess.InterpretDbStringSerialCommandType(componentFunctionsDataGrid.Rows[componentFunctionsDataGrid.CurrentCell.RowIndex].Cells[FunctionColumnHeaders.SerialCodeType.ToString()].Value.ToString())
-                            == SerialCommandType.ASCII)
+                            == SerialCommandType.Ascii)
                             txtSerialCodeAscii.Focus();
                         else
                             txtSerialCodeHex.Focus();

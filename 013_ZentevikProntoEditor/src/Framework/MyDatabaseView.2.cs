@@ -567,7 +567,7 @@ namespace Zentevik.Pronto.Editor.Framework
             btnTrashComponentList = (myDbTrashListGroup.Controls["btnTrashComponentList"] as Button);
             btnTrashComponentList.Click += new EventHandler(btnTrashComponentList_Click);
 
-            lblMyDbComponentList = (myDbComponentListGroup.Controls["lblMyDbComponentList"] as Label);
+            lblMyDbComponentList = (myDbComponentListGroup.Controls["lblMyDbComponentList"] as System.Windows.Forms.Label);
 
             // The columns are created after the handlers are attached, so the grids start with
             // exactly the columns listed in the two Set...GridProperties methods.

@@ -7,10 +7,7 @@ using System.Windows.Forms;
 
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Controls;
-using Zentevik.Pronto.CtrltranCore;
 using Zentevik.Pronto.Editor.DbInterfaces;
-using Zentevik.Pronto.Editor.DbServices;
-using DbSyncData = Zentevik.Pronto.Editor.DbInterfaces.DbSyncData<Zentevik.Pronto.Editor.DbInterfaces.DbFunction>;
 
 namespace Zentevik.Pronto.Editor.Framework
 {
@@ -1045,7 +1042,7 @@ namespace Zentevik.Pronto.Editor.Framework
                         // Set generic delay if one has been specified
                         IrDuration irDuration = DatabaseAccess.InterpretDbStringIRDuration(functionRow[MyDatabaseView.FunctionColumnHeaders.Duration.ToString()].ToString());
                         // A default IR duration is shown as localized text instead of a number.
-                        if (irDuration.Type == IrDurationType.Default)
+                        if (irDuration.Type == IrDurationType.WhilePressed)
                         {
                             functionRow[MyDatabaseView.FunctionColumnHeaders.Duration.ToString()] = Program.RM.GetString("Database_DefaultDuration");
                         }

@@ -69,7 +69,7 @@ namespace Zentevik.Pronto.Editor.Framework
             // must be looked up in its own parent.
             componentFunctionsGroup = base.Controls["componentFunctionsGroup"] as TextPane;
             
-            lblComponentFunctionHeader = componentFunctionsGroup.Controls["lblComponentFunctionHeader"] as Label;
+            lblComponentFunctionHeader = componentFunctionsGroup.Controls["lblComponentFunctionHeader"] as System.Windows.Forms.Label;
 
             txtIrCode = componentFunctionsGroup.Controls["txtIrCode"] as IrCodeTextBox;
             txtIrCode.TextChanged += new EventHandler(txtIrCode_TextChanged);

@@ -9,8 +9,6 @@ using System.Xml.Serialization;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Controls;
 using Zentevik.Pronto.Editor.Communication;
-using Zentevik.Pronto.Editor.Controls;
-using Zentevik.Pronto.Editor.Document;
 using Zentevik.Pronto.Editor.DbInterfaces;
 
 namespace Zentevik.Pronto.Editor.Framework
@@ -230,7 +228,7 @@ namespace Zentevik.Pronto.Editor.Framework
                     IrDuration durationInterpreted =
                         InterpretGridIrDuration(currentRow[FunctionColumnHeaders.Duration.ToString()].ToString());
 
-                    if (durationInterpreted.Type == IrDurationType.Default)
+                    if (durationInterpreted.Type == IrDurationType.WhilePressed)
                     {
                         radFunctionDefaultDuration.Checked = true;
                         nudFunctionDuration.Enabled = false;

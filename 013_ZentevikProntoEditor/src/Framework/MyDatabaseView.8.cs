@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows.Forms;
 using Zentevik.Pronto.Controls;
 using Zentevik.Pronto.Editor.Communication;
-using Zentevik.Pronto.Editor.DbEngine;
 using Zentevik.Pronto.Editor.DbInterfaces;
 using Zentevik.Pronto.Editor.Properties;
 using Zentevik.Pronto.Common;
@@ -122,7 +121,7 @@ namespace Zentevik.Pronto.Editor.Framework
             // 250 is the default test timeout. A non-default grid duration replaces it.
             int timeoutValue = Convert.ToInt32(250f);
             IrDuration durationFromGrid = this.InterpretGridIrDuration(this.componentFunctionsDataGrid.Rows[e.RowIndex].Cells[FunctionColumnHeaders.Duration.ToString()].Value.ToString());
-            if (durationFromGrid.Type != IrDurationType.Default)
+            if (durationFromGrid.Type != IrDurationType.WhilePressed)
             {
                 timeoutValue = (int)durationFromGrid.Duration;
             }
@@ -615,7 +614,7 @@ namespace Zentevik.Pronto.Editor.Framework
             {
                 case DeviceControlType.IR:
                     IDbIrFunction irFunction = function as IDbIrFunction;
-                    if (irFunction.IrDuration.Type == IrDurationType.Default)
+                    if (irFunction.IrDuration.Type == IrDurationType.WhilePressed)
                     {
                         row[MyDatabaseView.FunctionColumnHeaders.Duration.ToString()] = Program.RM.GetString("Database_DefaultDuration");
                     }
@@ -679,7 +678,7 @@ namespace Zentevik.Pronto.Editor.Framework
                             {
                                 case DeviceControlType.IR:
                                     IDbIrFunction irFunction = function as IDbIrFunction;
-                                    if (irFunction.IrDuration.Type == IrDurationType.Default)
+                                    if (irFunction.IrDuration.Type == IrDurationType.WhilePressed)
                                     {
                                         row[MyDatabaseView.FunctionColumnHeaders.Duration.ToString()] = Program.RM.GetString("Database_DefaultDuration");
                                     }

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Controls;
-using Zentevik.Pronto.Editor.ComponentFunctions;
 using Zentevik.Pronto.Editor.Dialogs;
 using PrintDocument=System.Drawing.Printing.PrintDocument;
 using PrintPageEventArgs=System.Drawing.Printing.PrintPageEventArgs;

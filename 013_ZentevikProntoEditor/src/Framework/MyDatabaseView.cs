@@ -12,14 +12,10 @@ using System.Text;
 using System.ServiceProcess;
 
 using Zentevik.Pronto.Controls;
-using Zentevik.Pronto.Editor.DataSets;
-using Zentevik.Pronto.Editor.Utilities;
 using Zentevik.Pronto.Editor.Properties;
 
 using Zentevik.Pronto.Editor.Dialogs;
 using Zentevik.Pronto.Editor.DbInterfaces;
-using Zentevik.Pronto.Editor.DatabaseServer;
-using Zentevik.Pronto.Core.Interfaces;
 using System.Media;
 
 namespace Zentevik.Pronto.Editor.Framework
@@ -72,8 +68,8 @@ namespace Zentevik.Pronto.Editor.Framework
 		private Button btnTrashComponentList;
 		private TextBox txtMyDbSearch;
 		private Button btnMyDbSearchTips;
-		private Label lblMyDbComponentList;
-		private Label lblComponentFunctionHeader;
+		private System.Windows.Forms.Label lblMyDbComponentList;
+		private System.Windows.Forms.Label lblComponentFunctionHeader;
 		private DataGridView trashDataGrid;
 		
 		/// Properties Pane Fields
@@ -139,7 +135,6 @@ namespace Zentevik.Pronto.Editor.Framework
 		private BasicIrCode basicIrCode;
 		private ProntoType prontoType;
 
-		private enum CurrentOperation { LearnIr, OtherStuff, None };
 		private CurrentOperation currentOperation;
 
 		private LearnIrWorkerArgs learnIrWorkerArgs = null;

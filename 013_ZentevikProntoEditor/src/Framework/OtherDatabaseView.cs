@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows.Forms;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Controls;
-using Zentevik.Pronto.Editor.ComponentFunctions;
 using Zentevik.Pronto.Editor.Dialogs;
 using PrintDocument=System.Drawing.Printing.PrintDocument;
 using PrintPageEventArgs=System.Drawing.Printing.PrintPageEventArgs;
