@@ -1967,7 +1967,7 @@ namespace Zentevik.Pronto.Editor
             chIpcDbClient = new IpcClientChannel(hashProperties, null);
             try
             {
-                ChannelServices.RegisterChannel(chIpcDbClient, true);
+                ChannelServices.RegisterChannel(chIpcDbClient, false);
             }
             catch (System.Security.SecurityException ex)
             {

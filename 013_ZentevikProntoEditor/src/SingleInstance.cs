@@ -22,11 +22,10 @@ namespace Zentevik.Pronto.Editor
     /// </summary>
     public class SingleInstance : IDisposable
     {
-        private const string ObjectUri = "SingleInstance";
         private const int WM_COPYDATA = 74;
 
         private string portName;
-        private IpcServerChannel channel;
+        private IpcChannel channel;
         private bool exists;
 
         public SingleInstance(string name)
@@ -41,9 +40,9 @@ namespace Zentevik.Pronto.Editor
             properties["portName"] = portName;
             try
             {
-                channel = new IpcServerChannel(properties, null);
+                channel = new IpcChannel(properties, null, null);
                 ChannelServices.RegisterChannel(channel, false);
-                RemotingServices.Marshal(new Receiver(), ObjectUri);
+                RemotingServices.Marshal(new Receiver(), portName);
             }
             catch (Exception)
             {
@@ -67,7 +66,7 @@ namespace Zentevik.Pronto.Editor
         {
             try
             {
-                Receiver receiver = (Receiver)Activator.GetObject(typeof(Receiver), "ipc://" + portName + "/" + ObjectUri);
+                Receiver receiver = (Receiver)Activator.GetObject(typeof(Receiver), "ipc://" + portName + "/" + portName);
                 int processId = receiver.Activate(path);
                 File.WriteAllText(processIdFile, processId.ToString());
             }

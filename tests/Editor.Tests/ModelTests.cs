@@ -19,6 +19,8 @@ namespace Editor.Tests
 
         public ModelTests()
         {
+            // As at the editor's start: the system projects are loaded before a project is made.
+            SystemProjectManager.Instance.Init();
             Solution solution;
             SolutionManager.Instance.New(out solution);
             project = ProjectFactory.CreateEmptyProject(ProntoType.TSU9600);
@@ -81,6 +83,10 @@ namespace Editor.Tests
         {
             ButtonItem button = dataManager.CreateButtonItem();
             ActionListControl control = new ActionListControl();
+            // Shown in a window, as on the properties pane's action page.
+            System.Windows.Forms.Form form = new System.Windows.Forms.Form();
+            form.Controls.Add(control);
+            form.Show();
             control.ActionList = button.ActionList;
 
             control.AddDelayAction();
@@ -98,6 +104,7 @@ namespace Editor.Tests
             RelayAction relay = button.ActionList.GetActions()[1] as RelayAction;
             Assert.False(relay.Valid);
             Assert.False(string.IsNullOrEmpty(relay.ValidityReason));
+            form.Close();
         }
 
         [Fact]
@@ -108,8 +115,9 @@ namespace Editor.Tests
             dataManager.AddDevice(device);
             foreach (string name in new[] { "1", "2" })
             {
-                IrFunction function = dataManager.CreateIrFunction();
+                SerialFunction function = dataManager.CreateSerialFunction();
                 function.Name = name;
+                function.Command = "key " + name;
                 device.AddFunction(function);
             }
             ChannelMacroAction macro = dataManager.CreateChannelMacroAction();
@@ -132,7 +140,7 @@ namespace Editor.Tests
         {
             Device device = dataManager.CreateDevice();
             dataManager.AddDevice(device);
-            IrFunction function = dataManager.CreateIrFunction();
+            SerialFunction function = dataManager.CreateSerialFunction();
             function.Name = "Power";
             device.AddFunction(function);
             FunctionAction action = dataManager.CreateFunctionAction();
