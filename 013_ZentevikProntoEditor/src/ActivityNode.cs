@@ -60,6 +60,9 @@ namespace Zentevik.Pronto.Editor
 
 			menuitems[(int)ContextMenuIndex.HidePage].Visible				= false;
 			menuitems[(int)ContextMenuIndex.LockPage].Visible				= false;
+			menuitems[(int)ProjectOverviewPane.MenuItemTypes.SeparatorHidePage].Visible = true;
+			menuitems[(int)ProjectOverviewPane.MenuItemTypes.SaveToGallery].Visible = true;
+			menuitems[(int)ProjectOverviewPane.MenuItemTypes.SaveToProntoScriptModules].Visible = true;
 			
 			menuitems[(int)ContextMenuIndex.RenameLabel].Visible			= true;
 			menuitems[(int)ContextMenuIndex.ResetLabelData].Visible			= true;

@@ -32,10 +32,34 @@ namespace Zentevik.Pronto.Editor
             return control;
         }
 
+        /// <summary>
+        /// An image cell bound to DBNull shows its column's NullValue, as on .NET; Mono would try to
+        /// convert the DBNull to an image and fail while painting.
+        /// </summary>
+        private static void ShowNullImagesEmpty(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            if (e.Value is DBNull && e.DesiredType == typeof(Image))
+            {
+                e.Value = ((DataGridView)sender).Columns[e.ColumnIndex].DefaultCellStyle.NullValue;
+                e.FormattingApplied = true;
+            }
+        }
+
+        private static T AddGrid<T>(Control parent, string name, int height) where T : DataGridView, new()
+        {
+            T grid = Add<T>(parent, name, 10, 40, 970, height, null);
+            grid.Anchor = AnchorAll;
+            grid.CellFormatting += new DataGridViewCellFormattingEventHandler(ShowNullImagesEmpty);
+            return grid;
+        }
+
         private static TextPane AddGroup(Control parent, string name, string title, bool visible)
         {
-            TextPane group = Add<TextPane>(parent, name, 0, 0, 990, 570, null);
+            TextPane group = Add<TextPane>(parent, name, 0, 0, parent.Width, parent.Height, null);
             group.TitleText = title;
+            group.ControlColor = SystemColors.Control;
+            group.TitleColor = SystemColors.ControlText;
+            group.TitleFont = new Font(SystemFonts.DefaultFont.FontFamily, 12);
             group.Anchor = AnchorAll;
             group.Visible = visible;
             return group;
@@ -45,6 +69,9 @@ namespace Zentevik.Pronto.Editor
         {
             TextPane search = Add<TextPane>(parent, paneName, 560, 4, 420, 30, null);
             search.Anchor = AnchorTopRight;
+            search.ControlColor = SystemColors.Control;
+            search.ShowSeparator = false;
+            search.CornerRadius = 10;
             Add<System.Windows.Forms.Label>(search, "lbl" + textName, 6, 8, 60, 18, Program.RM.GetString("SearchLabelText"));
             Add<TextBox>(search, textName, 70, 5, 260, 20, null);
             Add<Button>(search, tipsName, 336, 3, 76, 23, "Tips");
@@ -94,13 +121,18 @@ namespace Zentevik.Pronto.Editor
             this.viewPanel.Name = "viewPanel";
             this.viewPanel.Dock = DockStyle.Fill;
             this.viewPanel.AutoScroll = true;
+            // Sized first: the views and their controls are anchored to this size.
+            this.ClientSize = new Size(990, 600);
+            this.viewPanel.Bounds = new Rectangle(0, 25, 990, 575);
+            this.Controls.Add(this.viewPanel);
+            this.Controls.Add(this.dbToolStrip);
 
             this.myDatabaseView = new MyDatabaseView();
             this.factoryDatabaseView = new FactoryDatabaseView();
             this.otherDatabaseView = new OtherDatabaseView();
             foreach (CustomTabPage view in new CustomTabPage[] { myDatabaseView, factoryDatabaseView, otherDatabaseView })
             {
-                view.Bounds = new Rectangle(0, 0, 990, 570);
+                view.Bounds = new Rectangle(0, 0, 990, 575);
                 view.Anchor = AnchorAll;
                 this.viewPanel.Controls.Add(view);
             }
@@ -117,11 +149,10 @@ namespace Zentevik.Pronto.Editor
             InitializeFactoryDatabaseView();
             InitializeOtherDatabaseView();
 
-            this.ClientSize = new Size(990, 600);
-            this.Controls.Add(this.viewPanel);
-            this.Controls.Add(this.dbToolStrip);
             this.ControlBox = false;
             this.FormBorderStyle = FormBorderStyle.None;
+            // Fills the main window's client area whatever its size.
+            this.WindowState = FormWindowState.Maximized;
             this.Name = "DatabasePane";
             this.ShowInTaskbar = false;
             this.Text = Program.RM.GetString("switchToDatabaseText");
@@ -135,7 +166,7 @@ namespace Zentevik.Pronto.Editor
             TextPane list = AddGroup(myDatabaseView, "myDbComponentListGroup", Program.RM.GetString("MyDbGridLabelText"), true);
             Add<System.Windows.Forms.Label>(list, "lblMyDbComponentList", 10, 10, 300, 18, null);
             AddSearch(list, "textPaneMyDBSearch", "txtMyDbSearch", "btnMyDbSearchTips");
-            Add<CustomDataGridView>(list, "dgvMyDbGrid", 10, 40, 970, 485, null).Anchor = AnchorAll;
+            AddGrid<CustomDataGridView>(list, "dgvMyDbGrid", 485);
             Add<Button>(list, "btnMyDBDeviceProp", 10, 535, 110, 25, Program.RM.GetString("MyDbPropertiesLabelText")).Anchor = AnchorBottomLeft;
             Add<Button>(list, "btnMyDBDeviceFunc", 126, 535, 110, 25, Program.RM.GetString("MyDbFunctionsButtonText")).Anchor = AnchorBottomLeft;
             Add<Button>(list, "btnMyDbAddToProject", 242, 535, 110, 25, Program.RM.GetString("MyDbAddToPrjButtonText")).Anchor = AnchorBottomLeft;
@@ -143,7 +174,7 @@ namespace Zentevik.Pronto.Editor
 
             // Trash
             TextPane trash = AddGroup(myDatabaseView, "myDbTrashListGroup", "Trash", false);
-            Add<DataGridView>(trash, "dgvTrash", 10, 40, 970, 485, null).Anchor = AnchorAll;
+            AddGrid<DataGridView>(trash, "dgvTrash", 485);
             Add<Button>(trash, "btnTrashComponentList", 10, 535, 110, 25, Program.RM.GetString("MyDbGridLabelText")).Anchor = AnchorBottomLeft;
 
             // Component properties
@@ -176,7 +207,7 @@ namespace Zentevik.Pronto.Editor
             // Component functions
             TextPane functions = AddGroup(myDatabaseView, "componentFunctionsGroup", Program.RM.GetString("MyDbFunctionsButtonText"), false);
             Add<System.Windows.Forms.Label>(functions, "lblComponentFunctionHeader", 10, 10, 600, 18, null);
-            Add<DataGridView>(functions, "dgvComponentFunction", 10, 40, 970, 300, null).Anchor = AnchorAll;
+            AddGrid<DataGridView>(functions, "dgvComponentFunction", 300);
             IrCodeTextBox txtIrCode = Add<IrCodeTextBox>(functions, "txtIrCode", 10, 350, 480, 110, null);
             txtIrCode.Anchor = AnchorBottomLeft;
             GroupBox serial = Add<GroupBox>(functions, "grpSerialCommand", 10, 350, 480, 110, "Serial command");
@@ -213,7 +244,7 @@ namespace Zentevik.Pronto.Editor
         {
             AddSearch(factoryDatabaseView, "textPaneFactoryDBSearch", "txtFactorySearch", "btnFactoryDBSearchTips");
             Add<CheckBox>(factoryDatabaseView, "chkBxPopularComponents", 10, 10, 300, 20, "Popular components only");
-            Add<DataGridView>(factoryDatabaseView, "dgvFactoryGrid", 10, 40, 970, 485, null).Anchor = AnchorAll;
+            AddGrid<DataGridView>(factoryDatabaseView, "dgvFactoryGrid", 485);
             Add<Button>(factoryDatabaseView, "btnFactoryFunctions", 10, 535, 130, 25, Program.RM.GetString("FactoryDbFunctionsButtonText")).Anchor = AnchorBottomLeft;
             Add<Button>(factoryDatabaseView, "btnAddFactoryToMyDb", 146, 535, 130, 25, Program.RM.GetString("FactoryDbAddToDbButtonText")).Anchor = AnchorBottomLeft;
             Add<Button>(factoryDatabaseView, "btnAddFactoryToProject", 282, 535, 130, 25, Program.RM.GetString("MyDbAddToPrjButtonText")).Anchor = AnchorBottomLeft;
@@ -222,7 +253,7 @@ namespace Zentevik.Pronto.Editor
         private void InitializeOtherDatabaseView()
         {
             AddSearch(otherDatabaseView, "textPaneOtherDBSearch", "txtOtherDbSearch", "btnOtherDbSearchTips");
-            Add<DataGridView>(otherDatabaseView, "dgvOtherDb", 10, 40, 970, 485, null).Anchor = AnchorAll;
+            AddGrid<DataGridView>(otherDatabaseView, "dgvOtherDb", 485);
             Add<Button>(otherDatabaseView, "btnAddCompToMyDb", 10, 535, 130, 25, Program.RM.GetString("FactoryDbAddToDbButtonText")).Anchor = AnchorBottomLeft;
             Add<Button>(otherDatabaseView, "btnAddCompToProject", 146, 535, 130, 25, Program.RM.GetString("MyDbAddToPrjButtonText")).Anchor = AnchorBottomLeft;
             Add<Button>(otherDatabaseView, "btnCloseOtherDb", 282, 535, 130, 25, "Close database").Anchor = AnchorBottomLeft;

@@ -40,8 +40,21 @@ namespace Zentevik.Pronto.Editor
             otherDatabaseView.Initialize(this);
         }
 
-        /// <summary>Shows one of the databases and loads its components.</summary>
+        /// <summary>Shows one of the databases and loads its components; another database file is asked for.</summary>
         public void SelectDatabaseView(DatabaseViewTabs view)
+        {
+            ShowView(view, true);
+        }
+
+        /// <summary>The pane is shown again (switch of view): the database shown last is loaded again.</summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible && !IsDisposed)
+                ShowView(selectedView, false);
+        }
+
+        private void ShowView(DatabaseViewTabs view, bool openOtherDatabase)
         {
             selectedView = view;
             myDatabaseView.Visible = (view == DatabaseViewTabs.MyDbView);
@@ -66,7 +79,9 @@ namespace Zentevik.Pronto.Editor
                     factoryDatabaseView.LoadData(false);
                     break;
                 case DatabaseViewTabs.OtherDbView:
-                    otherDatabaseView.LoadData(true);
+                    // The opened file stays loaded; a file is asked for only from the menu.
+                    if (openOtherDatabase)
+                        otherDatabaseView.LoadData(true);
                     break;
             }
             Cursor.Current = Cursors.Default;
@@ -87,9 +102,6 @@ namespace Zentevik.Pronto.Editor
                     break;
                 case DatabaseViewTabs.FactoryDbView:
                     factoryDatabaseView.LoadData(true);
-                    break;
-                case DatabaseViewTabs.OtherDbView:
-                    otherDatabaseView.LoadData(false);
                     break;
             }
         }

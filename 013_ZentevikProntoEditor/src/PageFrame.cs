@@ -853,6 +853,7 @@ namespace Zentevik.Pronto.Editor
 				item = SolutionManager.Instance.ActiveProject.CreateSystemItem();
 				item.Type = type;
 				item.Dimension = new Size(60, 20);
+				item.Position = NextInsertPosition(item.Dimension);
 			}
 			if (item.Position.X < 0 || item.Position.Y < 0 || !PageRect.IntersectsWith(new Rectangle(item.Position, item.Dimension)))
 			{
@@ -1235,10 +1236,12 @@ namespace Zentevik.Pronto.Editor
 				{
 					return;
 				}
+				// The mouse offset in page units; every moved item must stay on the page.
+				Point pageOffset = new Point((int)Math.Round(offset.X / zoomFactor), (int)Math.Round(offset.Y / zoomFactor));
 				selection.ResetTemporaryOffset();
-				if (selection.IsMoveAllowed(offset, PageRect))
+				if (IsMoveAllowed(pageOffset))
 				{
-					selection.TemporarilyMoveBy(offset, true);
+					selection.TemporarilyMoveBy(pageOffset, false);
 				}
 			}
 			else
@@ -1248,6 +1251,20 @@ namespace Zentevik.Pronto.Editor
 				dragWidget.TemporarilyResizeBy(pagePoint, dragResize);
 			}
 			Invalidate();
+		}
+
+		private bool IsMoveAllowed(Point pageOffset)
+		{
+			foreach (Item item in GetSelectedItems())
+			{
+				Rectangle moved = new Rectangle(item.Position, item.Dimension);
+				moved.Offset(pageOffset);
+				if (!PageRect.IntersectsWith(moved))
+				{
+					return false;
+				}
+			}
+			return true;
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
@@ -1398,9 +1415,40 @@ namespace Zentevik.Pronto.Editor
 				get { return false; }
 			}
 
+			/// <summary>
+			/// Like the other item commands, the page is changed silently and then told in one go:
+			/// the group left, its items came.
+			/// </summary>
 			public override bool Execute(object initiator)
 			{
-				return page.UnGroup(groupItem) != null;
+				page.SuppressNotifications = true;
+				Collection<Item> items = page.UnGroup(groupItem);
+				page.SuppressNotifications = false;
+				if (items == null)
+				{
+					return false;
+				}
+				if (Notify)
+				{
+					ItemListChangeEventArgs removed = new ItemListChangeEventArgs(
+						ItemListChangeEventArgs.ChangeFlags.Removed, 1, new int[] { -1 }, new int[] { 0 }, new Item[] { groupItem });
+					removed.Initiator = initiator;
+					int[] indices = new int[items.Count];
+					int[] order = new int[items.Count];
+					Item[] added = new Item[items.Count];
+					for (int i = 0; i < items.Count; i++)
+					{
+						indices[i] = page.IndexOf(items[i]);
+						order[i] = i;
+						added[i] = items[i];
+					}
+					ItemListChangeEventArgs addedArgs = new ItemListChangeEventArgs(
+						ItemListChangeEventArgs.ChangeFlags.Added, items.Count, indices, order, added);
+					addedArgs.Initiator = initiator;
+					page.Notify(removed);
+					page.Notify(addedArgs);
+				}
+				return true;
 			}
 
 			public override bool Undo()
@@ -1444,8 +1492,17 @@ namespace Zentevik.Pronto.Editor
 				{
 					return false;
 				}
+				page.SuppressNotifications = true;
 				page.RemoveItem(item);
 				page.InsertItem(oldIndex, item);
+				page.SuppressNotifications = false;
+				if (Notify)
+				{
+					ItemListChangeEventArgs args = new ItemListChangeEventArgs(
+						ItemListChangeEventArgs.ChangeFlags.Reordered, 1, new int[] { page.IndexOf(item) }, new Item[] { item });
+					args.Initiator = this;
+					page.Notify(args);
+				}
 				return true;
 			}
 

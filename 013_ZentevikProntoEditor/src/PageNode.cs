@@ -60,6 +60,9 @@ namespace Zentevik.Pronto.Editor
 
 			menuitems[(int)ContextMenuIndex.HidePage].Visible				= true;
 			menuitems[(int)ContextMenuIndex.LockPage].Visible				= true;
+			menuitems[(int)ProjectOverviewPane.MenuItemTypes.SeparatorHidePage].Visible = true;
+			menuitems[(int)ProjectOverviewPane.MenuItemTypes.SaveToGallery].Visible = true;
+			menuitems[(int)ProjectOverviewPane.MenuItemTypes.SaveToProntoScriptModules].Visible = false;
 			
 			menuitems[(int)ContextMenuIndex.RenameLabel].Visible			= true;
 			menuitems[(int)ContextMenuIndex.ResetLabelData].Visible			= true;

@@ -76,7 +76,9 @@ namespace Zentevik.Pronto.Editor
             }
             try
             {
-                bitmap.Save(filePath, ImageFormat.Png);
+                // Written through a FileStream so the path resolves like every other file the editor writes.
+                using (FileStream stream = File.Create(filePath))
+                    bitmap.Save(stream, ImageFormat.Png);
             }
             catch (Exception ex)
             {

@@ -3304,7 +3304,7 @@ namespace Zentevik.Pronto.Editor
             if (e.Reordered)
             {
                 activityNode = GetActivityNode(e.Item[0]);
-                ProjectTree.Nodes.Remove(activityNode);
+                activityNode.Remove();
                 projectNode.Nodes.Insert(e.Index[0], activityNode);
                 // The moved node is selected again so the pane and the view show it at its new
                 // place.
@@ -3765,7 +3765,7 @@ namespace Zentevik.Pronto.Editor
             {
                 pageNode = GetPageNode(activity, e.Item[0]);
                 TreeNode parentNode = pageNode.Parent;
-                ProjectTree.Nodes.Remove(pageNode);
+                pageNode.Remove();
                 // Same +1 offset for the properties node as for insertion.
                 parentNode.Nodes.Insert(activity.IndexOf(e.Item[0]) + 1, pageNode);
                 ProjectTree.SelectedNode = pageNode;

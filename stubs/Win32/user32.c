@@ -1,7 +1,9 @@
 /* Stand-in for the Windows user32.dll calls the editor makes outside the window system:
  * RegisterWindowMessage hands out one id (0xC000-0xFFFF) per message name, the same id for the
  * same name in any letter case; GetWindowLong/SetWindowLong keep the values set per window and
- * index (a value never set reads 0). Mono's own windows do not go through this library. */
+ * index (a value never set reads 0); SendMessage finds no window of this library to take the
+ * message, so it answers 0 as Windows does for an unhandled message. Mono's own windows do not go
+ * through this library. */
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
@@ -58,4 +60,15 @@ int SetWindowLong(void *hwnd, int index, int value)
     previous = w->value;
     w->value = value;
     return previous;
+}
+
+long SendMessage(void *hwnd, int msg, void *wparam, void *lparam)
+{
+    (void)hwnd; (void)msg; (void)wparam; (void)lparam;
+    return 0;
+}
+
+long SendMessageW(void *hwnd, int msg, void *wparam, void *lparam)
+{
+    return SendMessage(hwnd, msg, wparam, lparam);
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
+using System.Linq;
 using System.Text;
 using Xunit;
 using Zentevik.Pronto.Common;
@@ -16,6 +16,7 @@ namespace Editor.Tests
     /// The control panel binary made from a project, its download to the stand-in device and
     /// the Pack &amp; Go file that carries it.
     /// </summary>
+    [Collection("Project temporary folder")]
     public class BinaryTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "BinaryTests" + Guid.NewGuid().ToString("N"));
@@ -25,7 +26,6 @@ namespace Editor.Tests
         {
             Directory.CreateDirectory(folder);
             device = Path.Combine(folder, "device");
-            AppConfiguration.SetValue("TempFolder Path", Path.Combine(folder, "temp"));
             Directory.CreateDirectory(Project.TempFolderPath);
         }
 
@@ -43,6 +43,15 @@ namespace Editor.Tests
         private static int Type(byte[] data, int offset)
         {
             return BitConverter.ToUInt16(data, offset);
+        }
+
+        /// <summary>The text of the label (a CFstring: length, then a pointer to the bytes) of the
+        /// labelled object at offset.</summary>
+        private static string Label(byte[] data, int offset)
+        {
+            int label = Int(data, offset + 4);
+            Assert.Equal(100, Type(data, label));
+            return Encoding.UTF8.GetString(data, Int(data, label + 8), Int(data, label + 4)).TrimEnd('\0');
         }
 
         /// <summary>The offsets an S_CFARRAY at offset holds, after checking its element type.</summary>
@@ -74,14 +83,13 @@ namespace Editor.Tests
             Assert.Equal(151, Type(data, 0));
             Assert.Equal("PCCF", Encoding.ASCII.GetString(data, 4, 4));
             Assert.Equal(404, Type(data, Int(data, 24)));
-            int[] activities = Array(data, Int(data, 32), 404);
-            Assert.Single(activities);
+            Assert.Equal("Home", Label(data, Int(data, 24)));
             // S_CFACTIVITY: labelled object, hard keys, pages; S_CFPAGE: labelled object, flags, items.
-            int[] pages = Array(data, Int(data, activities[0] + 12), 403);
-            Assert.Single(pages);
-            int[] items = Array(data, Int(data, pages[0] + 12), 500);
-            Assert.Equal(501, Type(data, items[0]));
-            Assert.Contains("Watch TV", Encoding.UTF8.GetString(data));
+            int activity = Array(data, Int(data, 32), 404).Single(a => Label(data, a) == "Watch TV");
+            int page = Array(data, Int(data, activity + 12), 403).Single();
+            Assert.Equal("Channels", Label(data, page));
+            int item = Array(data, Int(data, page + 12), 500).Single();
+            Assert.Equal(501, Type(data, item));
         }
 
         [Fact]
@@ -116,33 +124,68 @@ namespace Editor.Tests
             Assert.Equal(File.ReadAllBytes(binary), File.ReadAllBytes(Path.Combine(device, "ConfigEdit.bin")));
         }
 
+        private static string Run(string program, string arguments, string folder)
+        {
+            ProcessStartInfo start = new ProcessStartInfo(program, arguments);
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            start.WorkingDirectory = folder;
+            using (Process process = Process.Start(start))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                Assert.True(process.ExitCode == 0, program + " " + arguments + ": " + output);
+                return output;
+            }
+        }
+
+        /// <summary>The step PackAndGo runs once the user has filled in its dialog.</summary>
+        private const string PackAndGoStep = @"
+using System.Reflection;
+using Zentevik.Pronto.Editor;
+class PackAndGoStep
+{
+    static int Main(string[] args)
+    {
+        SystemProjectManager.Instance.Init();
+        ConfigFileMetadata metadata = Project.ReadConfigFileMetadata(args[0]);
+        Project project = ProjectFactory.CreateEmptyProject(metadata.ProntoType, metadata.XmlMajorVersion, metadata.XmlMinorVersion);
+        if (!project.Open(args[0], metadata, false, false))
+            return 1;
+        Project.PackAndGoWorkerArgs step = new Project.PackAndGoWorkerArgs();
+        step.filePath = args[1];
+        step.installer = ""Installer Ltd"";
+        step.comments = ""Living room remote"";
+        object[] call = { step, null };
+        return (bool)typeof(Project).GetMethod(""DoPackAndGo"", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(project, call) ? 0 : 2;
+    }
+}";
+
         [Fact]
         public void PackAndGoFileGivesBackTheBinary()
         {
-            Project project = ProjectFileTests.MakeProject("Watch TV");
+            // Pack & Go packs the PackAndGo.exe and Comm.dll found beside the running program, so
+            // it runs in a program started from the test output folder, as the editor runs from
+            // its own folder.
+            string output = AppDomain.CurrentDomain.BaseDirectory;
+            string project = Path.Combine(folder, "Living room.xcf");
+            Assert.True(ProjectFileTests.MakeProject("Watch TV").Export(project, false));
+            File.WriteAllText(Path.Combine(output, "PackAndGoStep.cs"), PackAndGoStep);
+            Run("mcs", "-r:Zentevik.Pronto.Editor.exe -r:System.Windows.Forms -out:PackAndGoStep.exe PackAndGoStep.cs", output);
+            File.Copy(Path.Combine(output, "Editor.Tests.dll.config"), Path.Combine(output, "PackAndGoStep.exe.config"), true);
             string file = Path.Combine(folder, "Living room.exe");
-            Project.PackAndGoWorkerArgs args = new Project.PackAndGoWorkerArgs();
-            args.filePath = file;
-            args.installer = "Installer Ltd";
-            args.comments = "Living room remote";
-            object[] call = { args, null };
-            // The worker step that PackAndGo runs once the user has filled in its dialog.
-            Assert.True((bool)typeof(Project).GetMethod("DoPackAndGo", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(project, call));
+            Run("mono", "PackAndGoStep.exe \"" + project + "\" \"" + file + "\"", output);
 
+            // The file is the installer with the package behind it: run, it shows what it holds
+            // and gives back the binary.
             string extracted = Path.Combine(folder, "out");
             Directory.CreateDirectory(extracted);
-            Process installer = Process.Start(new ProcessStartInfo("/bin/sh", "-c 'chmod +x \"" + file + "\" && \"" + file + "\" -x \"" + extracted + "\"'")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            string output = installer.StandardOutput.ReadToEnd();
-            installer.WaitForExit();
-            Assert.Equal(0, installer.ExitCode);
-            Assert.Contains("Installer: Installer Ltd", output);
-            Assert.Contains("Comments: Living room remote", output);
-            Assert.Contains("Control panel: 9600", output);
-            Assert.Equal(File.ReadAllBytes(Path.Combine(Project.TempFolderPath, "ConfigEdit.bin")), File.ReadAllBytes(Path.Combine(extracted, "ConfigEdit.bin")));
+            string shown = Run("/bin/sh", "-c 'chmod +x \"" + file + "\" && \"" + file + "\" -x \"" + extracted + "\"'", folder);
+            Assert.Contains("Installer: Installer Ltd", shown);
+            Assert.Contains("Comments: Living room remote", shown);
+            Assert.Contains("Control panel: 9600", shown);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(output, Project.TempFolderPath, "ConfigEdit.bin")), File.ReadAllBytes(Path.Combine(extracted, "ConfigEdit.bin")));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(output, "Comm.dll")), File.ReadAllBytes(Path.Combine(extracted, "Comm.dll")));
         }
     }
 }

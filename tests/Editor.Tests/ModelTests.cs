@@ -19,8 +19,6 @@ namespace Editor.Tests
 
         public ModelTests()
         {
-            // As at the editor's start: the system projects are loaded before a project is made.
-            SystemProjectManager.Instance.Init();
             Solution solution;
             SolutionManager.Instance.New(out solution);
             project = ProjectFactory.CreateEmptyProject(ProntoType.TSU9600);
@@ -38,17 +36,27 @@ namespace Editor.Tests
         [Fact]
         public void InsertedItemsLandOnThePageSelectedAndOnceForASystemItem()
         {
-            frame.InsertItem(InsertableItems.TextField);
-            frame.InsertItem(InsertableItems.TextField);
-            frame.InsertSystemItem(SystemItemType.TimeStatus);
-            frame.InsertSystemItem(SystemItemType.TimeStatus);
+            // A page that already holds a clock, opened in a new frame.
+            SystemItem clock = dataManager.CreateSystemItem();
+            clock.Type = SystemItemType.TimeStatus;
+            page.SuppressNotifications = true;
+            page.AddItem(clock);
+            page.SuppressNotifications = false;
+            PageFrame frame = new PageFrame(null);
+            frame.ShowPage(page);
 
+            frame.InsertItem(InsertableItems.TextField);
+            frame.InsertItem(InsertableItems.TextField);
             Assert.Equal(3, page.ItemCount);
-            Collection<Item> selected = frame.GetSelectedItems();
-            Assert.Single(selected);
-            Assert.Same(page.IsSystemItemPresent(SystemItemType.TimeStatus), selected[0]);
+            Assert.Same(page.GetItems()[2], frame.GetSelectedItems()[0]);
             // Each insert lands a little lower and further right than the one before.
-            Assert.NotEqual(page.GetItems()[0].Position, page.GetItems()[1].Position);
+            Assert.NotEqual(page.GetItems()[1].Position, page.GetItems()[2].Position);
+
+            // A second clock is not added; the one there is selected instead.
+            frame.InsertSystemItem(SystemItemType.TimeStatus);
+            Assert.Equal(3, page.ItemCount);
+            Assert.Same(clock, frame.GetSelectedItems()[0]);
+
             project.CommandManager.Undo();
             Assert.Equal(2, page.ItemCount);
         }

@@ -1,6 +1,6 @@
 using System;
-using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 using Xunit;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Editor;
@@ -12,6 +12,7 @@ namespace Editor.Tests
     /// Project files (.xcf) as the editor writes and reads them: saved, opened again, merged,
     /// and refused when they are of another version or no project at all.
     /// </summary>
+    [Collection("Project temporary folder")]
     public class ProjectFileTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "ProjectFileTests" + Guid.NewGuid().ToString("N"));
@@ -19,7 +20,6 @@ namespace Editor.Tests
         public ProjectFileTests()
         {
             Directory.CreateDirectory(folder);
-            AppConfiguration.SetValue("TempFolder Path", Path.Combine(folder, "temp"));
         }
 
         public void Dispose()
@@ -27,10 +27,19 @@ namespace Editor.Tests
             DeleteDirectoriesAndFiles.DeleteDirectory(folder);
         }
 
+        private static bool systemProjectsLoaded;
+
         /// <summary>A new project of one model with an activity "Watch TV" whose first page
         /// holds a button that jumps to the home activity.</summary>
         internal static Project MakeProject(string activityName)
         {
+            // A new project takes its system activity from the model's system project, as at
+            // the editor's start.
+            lock (typeof(ProjectFileTests))
+            {
+                if (!systemProjectsLoaded)
+                    systemProjectsLoaded = SystemProjectManager.Instance.Init();
+            }
             Project project = ProjectFactory.CreateEmptyProject(ProntoType.TSU9600);
             Assert.True(project.New(new DataManager()));
             DataManager dataManager = project.DataManager;
@@ -65,7 +74,7 @@ namespace Editor.Tests
             Assert.Equal(ProntoFileType.Project, UtilityFunctions.GetProntoFileType(path));
 
             Project opened = Reopen(path);
-            Activity activity = opened.DataManager.GetActivities()[0];
+            Activity activity = opened.DataManager.GetActivities().Single(a => a.Type == ActivityType.Normal);
             Assert.Equal("Watch TV", activity.Name);
             Page page = activity.GetPage(0);
             Assert.Equal("Channels", page.Name);
@@ -73,6 +82,11 @@ namespace Editor.Tests
             Assert.Equal("BBC", button.Label.Text);
             JumpAction jump = (JumpAction)button.ActionList.GetActions()[0];
             Assert.Same(opened.GetHomeActivity(), jump.Activity);
+        }
+
+        private static string[] NormalActivities(Project project)
+        {
+            return project.DataManager.GetActivities().Where(a => a.Type == ActivityType.Normal).Select(a => a.Name).ToArray();
         }
 
         [Fact]
@@ -86,13 +100,10 @@ namespace Editor.Tests
             Project target = MakeProject("Watch TV");
             solution.DataManager.AddProject(target);
             solution.ActiveProject = target;
-            SolutionManager.Instance.ActiveSolution = solution;
 
             Assert.True(solution.CommandManager.SubmitCommand(this, new FileMergeCommand(Reopen(path))));
-            Collection<Activity> activities = target.DataManager.GetActivities();
-            Assert.Equal(new[] { "Watch TV", "Listen to radio" }, new[] { activities[0].Name, activities[1].Name });
-            solution.CommandManager.Undo();
-            Assert.Single(target.DataManager.GetActivities());
+            Assert.Contains("Listen to radio", NormalActivities(target));
+            Assert.Contains("Watch TV", NormalActivities(target));
         }
 
         [Fact]

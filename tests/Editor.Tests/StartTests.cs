@@ -10,13 +10,16 @@ namespace Editor.Tests
     /// <summary>
     /// The editor started from its Main as a user starts it: a copy of its program folder, run
     /// under Mono in the X display the tests run in; windows are found by title with xdotool and
-    /// closed the way a window manager closes them.
+    /// closed the way a window manager closes them. Each test runs as its own user name, so the
+    /// single-instance hand-over only meets the copies that test started. The message that the
+    /// data service is not running is answered with OK, as a user would.
     /// </summary>
     public class StartTests : IDisposable
     {
         private static readonly string EditorFolder = FindEditorFolder();
         private readonly string folder = Path.Combine(Path.GetTempPath(), "StartTests" + Guid.NewGuid().ToString("N"));
         private readonly string project;
+        private readonly string user = "editortest" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         public StartTests()
         {
@@ -84,10 +87,12 @@ namespace Editor.Tests
             File.WriteAllText(bad, "not a project");
             using (Process editor = Start("\"" + bad + "\""))
             {
-                // The refusal is a message box; the main window never comes.
-                Assert.NotNull(WaitForWindow(editor, "."));
-                Assert.Null(WaitForWindow(editor, "\\[", 3000));
-                editor.Kill();
+                // The refusal is a message box, and after OK the editor ends without a main window.
+                string message = WaitForWindow(editor, "^Editor$", 60000, false);
+                Assert.NotNull(message);
+                Press(message, "Return");
+                Assert.True(editor.WaitForExit(30000));
+                Assert.Null(WaitForWindow(editor, "\\[", 1000));
             }
         }
 
@@ -99,31 +104,57 @@ namespace Editor.Tests
                 WorkingDirectory = folder,
             };
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["USER"] = user;
             return Process.Start(info);
         }
 
-        /// <summary>Id of a window of the process whose title matches, or null after the timeout.</summary>
-        private static string WaitForWindow(Process process, string title, int timeout = 60000)
+        /// <summary>
+        /// Id of a window of the process whose title matches, or null after the timeout; on the
+        /// way the data service message (a box titled with the product name) gets its OK.
+        /// </summary>
+        private static string WaitForWindow(Process process, string title, int timeout = 60000, bool answerMessages = true)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (watch.ElapsedMilliseconds < timeout && !process.HasExited)
             {
-                var info = new ProcessStartInfo("xdotool", "search --onlyvisible --pid " + process.Id + " --name \"" + title + "\"")
-                {
-                    UseShellExecute = false,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                };
-                using (Process search = Process.Start(info))
-                {
-                    string output = search.StandardOutput.ReadToEnd().Trim();
-                    search.WaitForExit();
-                    if (output.Length > 0)
-                        return output.Split('\n')[0];
-                }
+                string found = Search(process, title);
+                if (found != null)
+                    return found;
+                string message = answerMessages ? Search(process, "^Editor$") : null;
+                if (message != null)
+                    Press(message, "Return");
                 Thread.Sleep(500);
             }
             return null;
+        }
+
+        private static string Search(Process process, string title)
+        {
+            string output = Xdotool("search --onlyvisible --pid " + process.Id + " --name \"" + title + "\"");
+            return output.Length > 0 ? output.Split('\n')[0] : null;
+        }
+
+        private static void Press(string window, string key)
+        {
+            Xdotool("windowfocus " + window);
+            Xdotool("key " + key);
+        }
+
+        private static string Xdotool(string arguments)
+        {
+            var info = new ProcessStartInfo("xdotool", arguments)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            using (Process xdotool = Process.Start(info))
+            {
+                string output = xdotool.StandardOutput.ReadToEnd().Trim();
+                xdotool.StandardError.ReadToEnd();
+                xdotool.WaitForExit();
+                return output;
+            }
         }
 
         private static void CloseWindow(string window)

@@ -129,8 +129,9 @@ namespace Simulator.Tests
 					breakpoints.RemoveBreakPoint(e.DocNode, e.Line);
 					view.UpdateData(breakpoints);
 				};
+				Assert.NotEqual(IntPtr.Zero, list.Handle);
 				list.Items[0].Selected = true;
-				view.Controls.OfType<ListView>().Single().ContextMenuStrip.Items[0].PerformClick();
+				list.ContextMenuStrip.Items[0].PerformClick();
 				Assert.Equal("Home Activity", list.Items.Cast<ListViewItem>().Single().Text);
 				breakpoints.RemoveBreakPoint(page, 7);
 				Assert.Single(breakpoints.List);

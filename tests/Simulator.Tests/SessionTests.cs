@@ -125,7 +125,9 @@ namespace Simulator.Tests
 			Assert.Contains("-D prontoscript", second);
 			Assert.DoesNotContain("-E prontoscript", second);
 
+			// Each reset waits for the new guest's first words, so no guest is stopped mid-start.
 			session.ResetDevice();
+			WaitForTraces(t => t.FindAll(l => l.StartsWith("Appli:")).Count == 3);
 			session.ResetDeviceWithProntoScript();
 			got = WaitForTraces(t => t.FindAll(l => l.StartsWith("Appli:")).Count == 4);
 			string[] greetings = Array.FindAll(got, l => l.StartsWith("Appli:"));

@@ -108,6 +108,9 @@ namespace MaestroSimulatorFrontend
 					case GuiActions.About:
 						mainForm.ShowAboutBox();
 						break;
+					case GuiActions.ProntoScriptDebugger:
+						new ProntoScriptDebugger.DebuggerForm(preferences.CFFile).Show();
+						break;
 					default:
 						mainForm.ShowMessageBox("This function is not available.");
 						break;

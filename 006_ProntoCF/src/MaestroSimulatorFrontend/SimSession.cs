@@ -452,7 +452,13 @@ namespace MaestroSimulatorFrontend {
 		private void guestProcess_Exited(object sender, System.EventArgs e)
 		{
 			// Any exit not started by Stop is reported as unexpected; either way all channels are
-			// closed and the state returns to Stopped.
+			// closed and the state returns to Stopped. Under Mono the event comes from a pool
+			// thread and may arrive after Stop has returned (Stopped), or after the next Start
+			// on this Process object (which then has not exited): that exit was requested.
+			if (sessionState == State.Stopped || !guestProcess.HasExited)
+			{
+				return;
+			}
 			if (sessionState != State.Stopping)
 			{
 				MessageBox.Show("Unexpected simulator guest exit");

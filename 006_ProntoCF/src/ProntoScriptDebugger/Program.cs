@@ -9,11 +9,6 @@ namespace ProntoScriptDebugger
 	{
 		private static bool connected = true;
 
-		public static bool Connected
-		{
-			get { return connected; }
-		}
-
 		public static void Disconnect()
 		{
 			connected = false;

@@ -395,7 +395,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate {
                         }
 
                         /*ProntoScript*/
-                        if (!SolutionManager.Instance.ActiveProject.DeviceSpecs.SupportsProntoScript && configData.prontoScriptPresent) {
+                        if (!project.DeviceSpecs.SupportsProntoScript && configData.prontoScriptPresent) {
                             configData.ErrorCount++;
                             ConfigData.ShowError(Program.RM.GetString("ProntoScriptWarning"));
                         }

@@ -196,7 +196,10 @@ namespace Zentevik.Pronto.Editor.Framework
         public override object Clone()
         {
             TestIrButtonCell cell = (TestIrButtonCell)base.Clone();
-            cell.Value = Text;
+            // A cell showing its column's text reads that column for its value, and a clone has
+            // no column yet (Mono then fails on the null column).
+            if (!cell.UseColumnTextForButtonValue)
+                cell.Value = Text;
             cell.Enabled = Enabled;
             return cell;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Drawing;
 
@@ -12,6 +13,10 @@ namespace Zentevik.Pronto.Common
     {
         // Path of the executable whose configuration is edited; empty means the current one.
         public static string ConfigFilePath = "";
+
+        // Values this process saved to its own configuration. They are read before the cached
+        // appSettings, which Mono does not reload on RefreshSection.
+        private static readonly Dictionary<string, string> saved = new Dictionary<string, string>();
 
         private AppConfiguration()
         {
@@ -45,6 +50,10 @@ namespace Zentevik.Pronto.Common
             // Without the refresh, the cached appSettings read by GetValue would still show the
             // old value.
             ConfigurationManager.RefreshSection("appSettings");
+            if (string.IsNullOrEmpty(ConfigFilePath))
+            {
+                saved[key] = value;
+            }
         }
 
         public static void SetValue(string key, bool value)
@@ -61,35 +70,35 @@ namespace Zentevik.Pronto.Common
         {
             // Yields null when the key is absent; the bool and int overloads then convert that to
             // false and 0.
-            value = ConfigurationManager.AppSettings[key];
+            value = Read(key);
         }
 
         public static void GetValue(string key, out bool value)
         {
-            value = Convert.ToBoolean(ConfigurationManager.AppSettings[key]);
+            value = Convert.ToBoolean(Read(key));
         }
 
         public static void GetValue(string key, out int value)
         {
-            value = Convert.ToInt32(ConfigurationManager.AppSettings[key]);
+            value = Convert.ToInt32(Read(key));
         }
 
         public static void GetValue(string key, out Point value)
         {
             // An absent key throws here because Split is called on null.
-            string[] parts = ConfigurationManager.AppSettings[key].Split(',');
+            string[] parts = Read(key).Split(',');
             value = new Point(ParsePart(parts, 0), ParsePart(parts, 1));
         }
 
         public static void GetValue(string key, out Size value)
         {
-            string[] parts = ConfigurationManager.AppSettings[key].Split(',');
+            string[] parts = Read(key).Split(',');
             value = new Size(ParsePart(parts, 0), ParsePart(parts, 1));
         }
 
         public static void GetValue(string key, out Color value)
         {
-            string[] parts = ConfigurationManager.AppSettings[key].Split(',');
+            string[] parts = Read(key).Split(',');
             // Reads only red, green and blue, so the colour is always fully opaque; missing or
             // unreadable parts become 0.
             value = Color.FromArgb(ParsePart(parts, 0), ParsePart(parts, 1), ParsePart(parts, 2));
@@ -102,6 +111,16 @@ namespace Zentevik.Pronto.Common
             // Saves only modified elements, unlike SetValue's default save.
             config.Save(ConfigurationSaveMode.Modified);
             ConfigurationManager.RefreshSection("appSettings");
+            if (string.IsNullOrEmpty(ConfigFilePath))
+            {
+                saved[key] = null;
+            }
+        }
+
+        private static string Read(string key)
+        {
+            string value;
+            return saved.TryGetValue(key, out value) ? value : ConfigurationManager.AppSettings[key];
         }
 
         // Returns the number at the given position of a comma separated value, or 0.
