@@ -15,10 +15,10 @@ using Zentevik.Pronto.Common;
 namespace Zentevik.Pronto.Editor
 {
     /// <summary>
-    /// Finds out whether a copy of the editor runs under the given name, and hands a command line
-    /// path to that copy. The first copy holds a local IPC endpoint named after the name; a later
-    /// copy reaches it there, and the first copy receives the path as WM_COPYDATA in its main
-    /// window.
+    /// Finds out whether a copy of the editor runs under the given name for this user, and hands a
+    /// command line path to that copy. The first copy holds a local IPC endpoint named after the
+    /// name and the user; a later copy reaches it there, and the first copy receives the path as
+    /// WM_COPYDATA in its main window.
     /// </summary>
     public class SingleInstance : IDisposable
     {

@@ -76,6 +76,7 @@ int main(int argc, char **argv)
     printf("Installer: %.*s\n", installerLen, (char *)pkg + pos);
     int32_t commLen = readInt();
     int32_t commStart = readInt();
+    pos = commStart;
     int32_t binLen = readInt();
     int32_t binStart = readInt();
     /* Before the bin: the name "ConfigEdit.bin" and its length, and before those the model as a
