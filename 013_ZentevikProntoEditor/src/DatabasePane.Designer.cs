@@ -49,6 +49,8 @@ namespace Zentevik.Pronto.Editor
         {
             T grid = Add<T>(parent, name, 10, 40, 970, height, null);
             grid.Anchor = AnchorAll;
+            // The views work on whole rows (SelectedRows).
+            grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             grid.CellFormatting += new DataGridViewCellFormattingEventHandler(ShowNullImagesEmpty);
             return grid;
         }

@@ -31,7 +31,7 @@ namespace Zentevik.Pronto.Editor
         {
             try
             {
-                log = File.Exists(logFilePath) ? File.ReadAllText(logFilePath) : String.Empty;
+                log = File.ReadAllText(logFilePath);
             }
             catch (IOException)
             {
@@ -59,11 +59,11 @@ namespace Zentevik.Pronto.Editor
             SuspendLayout();
 
             messageLabel.Location = new Point(12, 9);
-            messageLabel.Size = new Size(460, 40);
+            messageLabel.Size = new Size(460, 52);
             messageLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 
-            logTextBox.Location = new Point(12, 52);
-            logTextBox.Size = new Size(460, 260);
+            logTextBox.Location = new Point(12, 64);
+            logTextBox.Size = new Size(460, 248);
             logTextBox.Multiline = true;
             logTextBox.ReadOnly = true;
             logTextBox.ScrollBars = ScrollBars.Both;

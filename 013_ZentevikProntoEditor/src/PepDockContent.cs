@@ -61,6 +61,19 @@ namespace Zentevik.Pronto.Editor
         }
 
         /// <summary>
+        /// Brings the pane forward. The dock panel gives the focus back to the control that last
+        /// held it in the pane through Windows calls; on Mono that is done here.
+        /// </summary>
+        public new void Activate()
+        {
+            base.Activate();
+            if (!ContainsFocus && ActiveControl != null)
+            {
+                ActiveControl.Focus();
+            }
+        }
+
+        /// <summary>
         /// Get or sets a property indicating ViewManager object
         /// </summary>
         public ViewManager ViewManager

@@ -8,17 +8,28 @@ namespace Zentevik.Pronto.Editor
     /// <summary>
     /// The main window's dock panel. It carries the theme that draws the panes, and takes the
     /// skin that the designer code gives it as the colours of that theme. The dock panel learns
-    /// which document is active from a Windows focus hook; where that hook does not exist (Mono),
-    /// the active document is brought in line with the document pane's shown tab when the
-    /// application is idle.
+    /// which document and content are active from a Windows focus hook; where that hook does not
+    /// exist (Mono), the active document is brought in line with the document pane's shown tab,
+    /// and the active content is the content that last held the focus, when the application is idle.
     /// </summary>
     public class PepDockPanel : DockPanel
     {
+        private static readonly bool onMono = Type.GetType("Mono.Runtime") != null;
+        private IDockContent focusedContent;
+
         public PepDockPanel()
         {
             Theme = new PlainTheme();
-            if (Type.GetType("Mono.Runtime") != null)
+            if (onMono)
+            {
                 Application.Idle += new EventHandler(Application_Idle);
+                ContentAdded += new EventHandler<DockContentEventArgs>(PepDockPanel_ContentAdded);
+            }
+        }
+
+        public new IDockContent ActiveContent
+        {
+            get { return onMono ? focusedContent : base.ActiveContent; }
         }
 
         public new DockPanelSkin Skin
@@ -27,6 +38,21 @@ namespace Zentevik.Pronto.Editor
             set { ((PlainTheme)Theme).Skin = value; }
         }
 
+        private void PepDockPanel_ContentAdded(object sender, DockContentEventArgs e)
+        {
+            IDockContent content = e.Content;
+            content.DockHandler.Form.Enter += delegate
+            {
+                Console.Error.WriteLine("JDBG enter " + content + " " + F(FindForm()));
+                if (content != focusedContent)
+                {
+                    focusedContent = content;
+                    OnActiveContentChanged(EventArgs.Empty);
+                }
+            };
+        }
+
+        static string F(Control c) { if (c == null) return "-"; if (c.Focused) return c.GetType().Name + ":" + c.Name; foreach (Control k in c.Controls) { string r = F(k); if (r != "-") return c.GetType().Name + "/" + r; } return "-"; }
         private void Application_Idle(object sender, EventArgs e)
         {
             if (IsDisposed)
@@ -38,8 +64,10 @@ namespace Zentevik.Pronto.Editor
             {
                 // Resuming the layout of all windows makes the dock panel read the active
                 // windows again.
+                Console.Error.WriteLine("JDBG refresh before " + F(FindForm()));
                 SuspendLayout(true);
                 ResumeLayout(true, true);
+                Console.Error.WriteLine("JDBG refresh after " + F(FindForm()));
             }
         }
     }

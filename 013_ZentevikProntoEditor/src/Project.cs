@@ -455,7 +455,7 @@ namespace Zentevik.Pronto.Editor
                             // Random.Next() is already non-negative, so Math.Abs has no effect
                             // here.
                             uint uid = (uint) Math.Abs(rnd.Next());
-                            tempImagePath = Solution.TempImageConvPath + @"\" + uid.ToString();
+                            tempImagePath = Path.Combine(Solution.TempImageConvPath, uid.ToString());
                         }
                         while (Directory.Exists(tempImagePath));
                     }
@@ -1993,7 +1993,7 @@ namespace Zentevik.Pronto.Editor
                     foreach(Process p in simulatorProcesses) //Kill all intances of simulator
                         p.Kill();
                     Process simulator = new Process();
-                    simulator.StartInfo.FileName = homeFolder + "\\\\" + simulatorProcessName + ".exe";
+                    simulator.StartInfo.FileName = Path.Combine(homeFolder, simulatorProcessName + ".exe");
                     simulator.StartInfo.Arguments = "/G:\"" + homeFolder + "\\\\appli-win32\"" +
                                                             " /P:" + prontoType.ToString() +
                                                             " /U:\"" + homeFolder + "\\Simulator.conf\"" +

@@ -121,7 +121,7 @@ namespace Zentevik.Pronto.Editor {
             }
             // The folder name is the model's string form under the configured path, e.g.
             // "<path>\<model>". Only *.xcf files directly in that folder are listed.
-            string path = String.Format("{0}\\{1}", templateProjectFolderPath, 
+            string path = Path.Combine(templateProjectFolderPath, 
                 Project.GetStringFromProntoType(prontoType));
             if (Directory.Exists(path)) {
                 filenames.AddRange(Directory.GetFiles(path, "*.xcf"));

@@ -1600,7 +1600,7 @@ namespace Zentevik.Pronto.Editor
         //Event handler that triggers when ActiveContent of DockPanel is changed
         private void DockPanelActiveContentChanged(object sender, EventArgs e)
         {
-            DockPanel dockPanel = sender as DockPanel;
+            PepDockPanel dockPanel = sender as PepDockPanel;
 
             if (dockPanel.ActiveContent != null)
             {

@@ -2,11 +2,12 @@
  * A code is kept as a list of 16-bit words in the "Pronto hex" layout: type, carrier frequency
  * divider, number of burst pairs in the once sequence, number in the repeat sequence, then the
  * burst pairs (on and off times in carrier cycles). Its text form is the words as four hex digits
- * separated by spaces. The binary form (ECF) that the control panel learns and sends is the same
- * words, big-endian. Learned codes have type 0000 (modulated) or 0100 (unmodulated); RC5 (5000),
- * RC5x (5001) and RC6 mode 0 (6000) codes hold a system and a command word and are expanded into
- * learned bursts by a conversion to ECF. Other formats (SIF, protected codes) are not known here:
- * FromString refuses them. Exported names and types are those BasicIrCode.cs imports. */
+ * each, separated by spaces (spaces are optional when read). The binary form (ECF) that the
+ * control panel learns and sends is the same words, big-endian. Learned codes have type 0000
+ * (modulated) or 0100 (unmodulated); RC5 (5000), RC5x (5001), RC6 mode 0 (6000) and RC6A (606A,
+ * 626A) codes hold a system and a command word (and a data or customer word) and are expanded
+ * into learned bursts by a conversion to ECF. Other formats (SIF, protected codes) are not known
+ * here: FromString refuses them. Exported names and types are those BasicIrCode.cs imports. */
 #include <ctype.h>
 #include <stdint.h>
 #include <stdlib.h>
@@ -36,29 +37,28 @@ void *DeleteBasicIrCodeClass(void *instance)
 int FromString(IrCode *code, const char *text)
 {
     IrCode parsed;
+    int digits = 0;
+    unsigned value = 0;
     parsed.format = FMT_HEX;
     parsed.count = 0;
     if (!text)
         return 0;
-    while (*text) {
-        if (isspace((unsigned char)*text)) {
-            text++;
+    /* Four hex digits a word; white space between digits is ignored. */
+    for (; *text; text++) {
+        if (isspace((unsigned char)*text))
             continue;
-        }
-        int digits = 0;
-        unsigned value = 0;
-        while (text[digits] && !isspace((unsigned char)text[digits])) {
-            if (!isxdigit((unsigned char)text[digits]) || digits == 4)
-                return 0;
-            value = value * 16 + (unsigned)(isdigit((unsigned char)text[digits]) ? text[digits] - '0' : (tolower((unsigned char)text[digits]) - 'a' + 10));
-            digits++;
-        }
-        if (digits != 4 || parsed.count == MAX_WORDS)
+        if (!isxdigit((unsigned char)*text))
             return 0;
-        parsed.words[parsed.count++] = (uint16_t)value;
-        text += digits;
+        value = value * 16 + (unsigned)(isdigit((unsigned char)*text) ? *text - '0' : tolower((unsigned char)*text) - 'a' + 10);
+        if (++digits == 4) {
+            if (parsed.count == MAX_WORDS)
+                return 0;
+            parsed.words[parsed.count++] = (uint16_t)value;
+            digits = 0;
+            value = 0;
+        }
     }
-    if (parsed.count < 4)
+    if (digits != 0 || parsed.count < 4)
         return 0;
     memcpy(code, &parsed, sizeof parsed);
     return 1;
@@ -77,16 +77,20 @@ static int learnedValid(const IrCode *code)
     return 1;
 }
 
-/* An RC5/RC5x/RC6 code: one pair holding system and command within the protocol's ranges. */
+/* An RC5/RC5x/RC6/RC6A code: system, command (and for RC5x the data, for RC6A the customer
+ * code) within the protocol's ranges, one pair for RC5 and RC6, two for RC5x and RC6A. */
 static int rcValid(const IrCode *code)
 {
     const uint16_t *w = code->words;
-    if (code->count != 6 || w[2] + w[3] != 1)
+    int pairs = w[2] + w[3];
+    if (code->count < 4 || code->count != 4 + 2 * pairs)
         return 0;
     switch (w[0]) {
-    case 0x5000: return w[4] < 32 && w[5] < 64;
-    case 0x5001: return w[4] < 32 && w[5] < 128;
-    case 0x6000: return w[4] < 256 && w[5] < 256;
+    case 0x5000: return pairs == 1 && w[4] < 32 && w[5] < 64;
+    case 0x5001: return pairs == 2 && w[4] < 32 && w[5] < 128 && w[6] < 64;
+    case 0x6000: return pairs == 1 && w[4] < 256 && w[5] < 256;
+    case 0x606A: return pairs == 2 && w[4] < 256 && w[5] < 256 && w[6] < 128;
+    case 0x626A: return pairs == 2 && w[4] < 256 && w[5] < 256 && w[6] >= 0x8000;
     default: return 0;
     }
 }
@@ -137,32 +141,51 @@ static void fromLevels(IrCode *code, uint16_t divider, const int *levels, int n,
     code->count = 4 + 2 * pairs;
 }
 
+/* Appends count bits of value, high bit first, as half-bit levels: a one is on then off when
+ * oneOnFirst, else off then on. */
+static int addBits(int *levels, int n, unsigned value, int count, int oneOnFirst)
+{
+    int bit;
+    for (bit = count - 1; bit >= 0; bit--) {
+        int b = (value >> bit) & 1;
+        levels[n++] = oneOnFirst ? b : !b;
+        levels[n++] = oneOnFirst ? !b : b;
+    }
+    return n;
+}
+
 static int expandRc(IrCode *code)
 {
-    int levels[128], n = 0, bit;
-    unsigned system = code->words[4], command = code->words[5];
-    if (code->words[0] == 0x6000) {
-        /* RC6 mode 0 at 36 kHz, unit 16 cycles: leader, start bit, mode 000, double-length
-         * trailer bit, 8 system bits, 8 command bits; a one is on then off. */
-        for (bit = 0; bit < 6; bit++) levels[n++] = 1;
+    int levels[160], n = 0;
+    unsigned type = code->words[0], system = code->words[4], command = code->words[5];
+    if (type == 0x6000 || type == 0x606A || type == 0x626A) {
+        /* RC6 at 36 kHz, unit 16 cycles: leader, start bit, mode (000, or 110 for RC6A), a
+         * double-length trailer bit, [customer code,] 8 system bits, 8 command bits. */
+        int i;
+        for (i = 0; i < 6; i++) levels[n++] = 1;
         levels[n++] = 0; levels[n++] = 0;
-        levels[n++] = 1; levels[n++] = 0;
-        for (bit = 0; bit < 3; bit++) { levels[n++] = 0; levels[n++] = 1; }
+        n = addBits(levels, n, 1, 1, 1);
+        n = addBits(levels, n, type == 0x6000 ? 0 : 6, 3, 1);
         levels[n++] = 0; levels[n++] = 0; levels[n++] = 1; levels[n++] = 1;
-        for (bit = 7; bit >= 0; bit--) { int b = (system >> bit) & 1; levels[n++] = b; levels[n++] = !b; }
-        for (bit = 7; bit >= 0; bit--) { int b = (command >> bit) & 1; levels[n++] = b; levels[n++] = !b; }
+        if (type == 0x606A)
+            n = addBits(levels, n, code->words[6], 8, 1);
+        else if (type == 0x626A)
+            n = addBits(levels, n, code->words[6], 16, 1);
+        n = addBits(levels, n, system, 8, 1);
+        n = addBits(levels, n, command, 8, 1);
         fromLevels(code, 0x0073, levels, n, 16);
         return 1;
     }
-    /* RC5 at 36 kHz, unit 32 cycles: two start bits (the second is the inverted seventh command
-     * bit for RC5x), toggle 0, 5 system bits, 6 command bits; a one is off then on. */
-    int bits[14];
-    bits[0] = 1;
-    bits[1] = !((command >> 6) & 1);
-    bits[2] = 0;
-    for (bit = 0; bit < 5; bit++) bits[3 + bit] = (system >> (4 - bit)) & 1;
-    for (bit = 0; bit < 6; bit++) bits[8 + bit] = (command >> (5 - bit)) & 1;
-    for (bit = 0; bit < 14; bit++) { levels[n++] = !bits[bit]; levels[n++] = bits[bit]; }
+    /* RC5 at 36 kHz, unit 32 cycles: start bit, second start bit (the inverted seventh command
+     * bit for RC5x), toggle 0, 5 system bits, 6 command bits, for RC5x 6 data bits; a one is
+     * off then on. */
+    n = addBits(levels, n, 1, 1, 0);
+    n = addBits(levels, n, !((command >> 6) & 1), 1, 0);
+    n = addBits(levels, n, 0, 1, 0);
+    n = addBits(levels, n, system, 5, 0);
+    n = addBits(levels, n, command & 0x3F, 6, 0);
+    if (type == 0x5001)
+        n = addBits(levels, n, code->words[6], 6, 0);
     fromLevels(code, 0x0073, levels, n, 32);
     return 1;
 }

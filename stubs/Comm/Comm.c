@@ -177,7 +177,7 @@ static int storeFile(const char *srcPath, PROGRESS_DELEGATE callback, void *data
 {
     const char *name;
     FILE *in, *out;
-    char buffer[16384];
+    char path[4096], buffer[16384];
     size_t n;
     int64_t total, done = 0;
 
@@ -185,11 +185,16 @@ static int storeFile(const char *srcPath, PROGRESS_DELEGATE callback, void *data
         return COMPOSITE_DEVICE_NOT_FOUND;
     if (!sessionOpen)
         return NO_ACTIVE_SESSION;
-    if (!srcPath || !*srcPath)
+    if (!srcPath || !*srcPath || strlen(srcPath) >= sizeof path)
         return INCORRECT_FILEPATH;
     if (batteryLevel() < 2)
         return BATTERY_LEVEL;
-    in = fopen(srcPath, "rb");
+    /* The editor builds its paths with Windows separators. */
+    strcpy(path, srcPath);
+    for (char *c = path; *c; c++)
+        if (*c == '\\')
+            *c = '/';
+    in = fopen(path, "rb");
     if (!in)
         return FILE_NOT_FOUND;
     fseek(in, 0, SEEK_END);
@@ -199,10 +204,8 @@ static int storeFile(const char *srcPath, PROGRESS_DELEGATE callback, void *data
         fclose(in);
         return DISK_CAPACITY;
     }
-    name = strrchr(srcPath, '/');
-    if (strrchr(srcPath, '\\') > name)
-        name = strrchr(srcPath, '\\');
-    out = openDeviceFile(name ? name + 1 : srcPath, "wb");
+    name = strrchr(path, '/');
+    out = openDeviceFile(name ? name + 1 : path, "wb");
     if (!out) {
         fclose(in);
         return DOWNLOAD_FAILED;

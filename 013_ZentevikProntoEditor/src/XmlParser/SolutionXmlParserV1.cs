@@ -177,7 +177,7 @@ namespace Zentevik.Pronto.Editor.XmlParser
                     {
                         if (ReadElement(reader))
                         {
-                            string projectPath = Solution.TempSolutionPath + "\\" + reader.Value;
+                            string projectPath = Path.Combine(Solution.TempSolutionPath, reader.Value);
                             // The file name is joined to the temporary working folder, so an entry
                             // with ".." segments could resolve outside it; such an entry fails the
                             // whole load with the corrupt-project message instead of opening that
@@ -288,7 +288,7 @@ namespace Zentevik.Pronto.Editor.XmlParser
         {
             // The trailing separator stops a sibling folder that shares the prefix from matching,
             // e.g. "C:\Temp\Sol" must not accept "C:\Temp\Sol2\a.xcf".
-            string fullFolder = Path.GetFullPath(folder + "\\");
+            string fullFolder = Path.GetFullPath(folder + Path.DirectorySeparatorChar);
             string fullPath = Path.GetFullPath(path);
             return fullPath.StartsWith(fullFolder, StringComparison.OrdinalIgnoreCase);
         }
