@@ -62,7 +62,8 @@ namespace Zentevik.Pronto.Editor
 
         /// <summary>
         /// Brings the pane forward. The dock panel gives the focus back to the control that last
-        /// held it in the pane through Windows calls; on Mono that is done here.
+        /// held it in the pane, and learns that the pane is active, through Windows calls; on Mono
+        /// that is done here.
         /// </summary>
         public new void Activate()
         {
@@ -70,6 +71,11 @@ namespace Zentevik.Pronto.Editor
             if (!ContainsFocus && ActiveControl != null)
             {
                 ActiveControl.Focus();
+            }
+            PepDockPanel panel = DockPanel as PepDockPanel;
+            if (panel != null)
+            {
+                panel.SetFocusedContent(this);
             }
         }
 

@@ -21,10 +21,7 @@ namespace Zentevik.Pronto.Editor
         {
             Theme = new PlainTheme();
             if (onMono)
-            {
                 Application.Idle += new EventHandler(Application_Idle);
-                ContentAdded += new EventHandler<DockContentEventArgs>(PepDockPanel_ContentAdded);
-            }
         }
 
         public new IDockContent ActiveContent
@@ -38,18 +35,18 @@ namespace Zentevik.Pronto.Editor
             set { ((PlainTheme)Theme).Skin = value; }
         }
 
-        private void PepDockPanel_ContentAdded(object sender, DockContentEventArgs e)
+        /// <summary>
+        /// Records the content that holds the focus and tells the listeners, where the dock panel
+        /// can't learn it itself (Mono).
+        /// </summary>
+        internal void SetFocusedContent(IDockContent content)
         {
-            IDockContent content = e.Content;
-            content.DockHandler.Form.Enter += delegate
+            if (onMono && content != focusedContent)
             {
-                Console.Error.WriteLine("JDBG enter " + content + " " + F(FindForm()));
-                if (content != focusedContent)
-                {
-                    focusedContent = content;
-                    OnActiveContentChanged(EventArgs.Empty);
-                }
-            };
+                focusedContent = content;
+                Console.Error.WriteLine("JDBG focus " + content + " " + F(FindForm()));
+                OnActiveContentChanged(EventArgs.Empty);
+            }
         }
 
         static string F(Control c) { if (c == null) return "-"; if (c.Focused) return c.GetType().Name + ":" + c.Name; foreach (Control k in c.Controls) { string r = F(k); if (r != "-") return c.GetType().Name + "/" + r; } return "-"; }
@@ -68,6 +65,14 @@ namespace Zentevik.Pronto.Editor
                 SuspendLayout(true);
                 ResumeLayout(true, true);
                 Console.Error.WriteLine("JDBG refresh after " + F(FindForm()));
+            }
+            foreach (IDockContent content in Contents)
+            {
+                if (content.DockHandler.Form.ContainsFocus)
+                {
+                    SetFocusedContent(content);
+                    break;
+                }
             }
         }
     }
