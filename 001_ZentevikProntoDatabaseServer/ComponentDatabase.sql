@@ -11,7 +11,7 @@ CREATE TABLE M_Brands (BrandId INTEGER PRIMARY KEY, BrandName TEXT);
 CREATE TABLE M_DeviceTypes (TypeId INTEGER PRIMARY KEY, TypeName TEXT);
 CREATE TABLE M_SetOfCodes (SetOfCodesId INTEGER PRIMARY KEY, BrandId INTEGER, TypeId INTEGER, ModelName TEXT, IsModel TEXT DEFAULT '1',
     GenericDelay TEXT, SpecificDelay TEXT, StartBits TEXT, StopBits TEXT, Parity TEXT, Port TEXT, BaudRate TEXT,
-    Author TEXT, CodeDate TEXT, Approved TEXT, Version TEXT, IsDelete TEXT DEFAULT '0', ControlType VARCHAR(2) DEFAULT 'IR');
+    Author TEXT, CodeDate TEXT, Approved TEXT, Version TEXT, IsDelete TEXT DEFAULT '0', Comments TEXT DEFAULT '', ControlType VARCHAR(2) DEFAULT 'IR');
 CREATE TABLE M_CodeLink (CodeLinkId INTEGER PRIMARY KEY, SetOfCodesId INTEGER, CodeId INTEGER, UniversalNameId TEXT,
     FunctionName TEXT, Duration TEXT, Ratings TEXT, RepeatFlag CHAR(1) DEFAULT '0');
 CREATE TABLE M_Codes (CodeId INTEGER PRIMARY KEY, Source TEXT, IrCode TEXT, SerialCode TEXT, EthernetCode TEXT,
@@ -20,8 +20,8 @@ CREATE TABLE M_Codes (CodeId INTEGER PRIMARY KEY, Source TEXT, IrCode TEXT, Seri
 CREATE TABLE F_Brands (BrandId INTEGER PRIMARY KEY, BrandName TEXT);
 CREATE TABLE F_DeviceTypes (TypeId INTEGER PRIMARY KEY, TypeName TEXT);
 CREATE TABLE F_SetOfCodes (SetOfCodesId INTEGER PRIMARY KEY, BrandId INTEGER, TypeId INTEGER, ModelName TEXT, IsModel TEXT DEFAULT '1',
-    GenericDelay TEXT, SpecificDelay TEXT, StartBits TEXT, StopBits TEXT, Parity TEXT, Port TEXT, BaudRate TEXT,
-    Author TEXT, CodeDate TEXT, Approved TEXT, Version TEXT, ControlType VARCHAR(2) DEFAULT 'IR');
+    ControlType VARCHAR(2) DEFAULT 'IR', GenericDelay TEXT, SpecificDelay TEXT, StartBits TEXT, StopBits TEXT, Parity TEXT, Port TEXT, BaudRate TEXT,
+    Author TEXT, CodeDate TEXT, Approved TEXT, Version TEXT, Comments TEXT DEFAULT '');
 CREATE TABLE F_CodeLink (CodeLinkId INTEGER PRIMARY KEY, SetOfCodesId INTEGER, CodeId INTEGER, UniversalNameId TEXT,
     FunctionName TEXT, Duration TEXT, Ratings TEXT, RepeatFlag CHAR(1) DEFAULT '0');
 CREATE TABLE F_Codes (CodeId INTEGER PRIMARY KEY, Source TEXT, IrCode TEXT, SerialCode TEXT, EthernetCode TEXT,
@@ -34,7 +34,7 @@ CREATE TABLE O_Brands (BrandId INTEGER PRIMARY KEY, BrandName TEXT);
 CREATE TABLE O_DeviceTypes (TypeId INTEGER PRIMARY KEY, TypeName TEXT);
 CREATE TABLE O_SetOfCodes (SetOfCodesId INTEGER PRIMARY KEY, BrandId INTEGER, TypeId INTEGER, ModelName TEXT, IsModel TEXT DEFAULT '1',
     GenericDelay TEXT, SpecificDelay TEXT, StartBits TEXT, StopBits TEXT, Parity TEXT, Port TEXT, BaudRate TEXT,
-    Author TEXT, CodeDate TEXT, Approved TEXT, Version TEXT, IsDelete TEXT DEFAULT '0', ControlType VARCHAR(2) DEFAULT 'IR');
+    Author TEXT, CodeDate TEXT, Approved TEXT, Version TEXT, IsDelete TEXT DEFAULT '0', Comments TEXT DEFAULT '', ControlType VARCHAR(2) DEFAULT 'IR');
 CREATE TABLE O_CodeLink (CodeLinkId INTEGER PRIMARY KEY, SetOfCodesId INTEGER, CodeId INTEGER, UniversalNameId TEXT,
     FunctionName TEXT, Duration TEXT, Ratings TEXT, RepeatFlag CHAR(1) DEFAULT '0');
 CREATE TABLE O_Codes (CodeId INTEGER PRIMARY KEY, Source TEXT, IrCode TEXT, SerialCode TEXT, EthernetCode TEXT,
@@ -62,9 +62,9 @@ UPDATE PSys_MetaDataMembers SET ObjBucket1 = 'BrandId', ObjBucket2 = 'TypeId', B
 INSERT INTO F_Brands VALUES (1, 'Sony'), (2, 'Philips'), (3, 'Denon');
 INSERT INTO F_DeviceTypes VALUES (1, 'TV'), (2, 'DVD Player'), (3, 'Amplifier');
 INSERT INTO F_SetOfCodes VALUES
-    (1, 1, 1, 'KV-28', '1', '0.01', '0.5', '', '', '', '', '', 'Factory', '2008-01-15', '1', '1.0', 'IR'),
-    (2, 2, 2, 'DVP-3000', '1', '0.01', '0.5', '', '', '', '', '', 'Factory', '2008-02-20', '1', '1.0', 'IR'),
-    (3, 3, 3, 'AVR-1000', '1', '0.01', '0.5', '1', '1', 'None', '1', '9600', 'Factory', '2008-03-10', '1', '1.0', 'RS');
+    (1, 1, 1, 'KV-28', '1', 'IR', '0.01', '0.5', '', '', '', '', '', 'Factory', '2008-01-15', '1', '1.0', ''),
+    (2, 2, 2, 'DVP-3000', '1', 'IR', '0.01', '0.5', '', '', '', '', '', 'Factory', '2008-02-20', '1', '1.0', ''),
+    (3, 3, 3, 'AVR-1000', '1', 'RS', '0.01', '0.5', '1', '1', 'None', '1', '9600', 'Factory', '2008-03-10', '1', '1.0', '');
 INSERT INTO F_Codes VALUES
     (1, 'Factory', '0000 0067 0000 000D 0060 0018 0030 0018 0030 0018 0030 0018 0018 0018 0030 0018 0018 0018 0018 0018 0030 0018 0018 0018 0018 0018 0018 0018 0018 03F6', '', '', '0', '0'),
     (2, 'Factory', '0000 0067 0000 000D 0060 0018 0018 0018 0030 0018 0018 0018 0018 0018 0030 0018 0018 0018 0018 0018 0030 0018 0018 0018 0018 0018 0018 0018 0018 03F6', '', '', '0', '0'),
@@ -86,7 +86,7 @@ INSERT INTO AKACodeNames VALUES
 INSERT INTO M_Brands VALUES (1, 'Sony');
 INSERT INTO M_DeviceTypes VALUES (1, 'TV');
 INSERT INTO M_SetOfCodes VALUES
-    (1, 1, 1, 'Living Room TV', '1', '0.01', '0.5', '', '', '', '', '', 'User', '2009-05-04', '0', '1.0', '0', 'IR');
+    (1, 1, 1, 'Living Room TV', '1', '0.01', '0.5', '', '', '', '', '', 'User', '2009-05-04', '0', '1.0', '0', '', 'IR');
 INSERT INTO M_Codes VALUES
     (1, 'User', '0000 0067 0000 000D 0060 0018 0030 0018 0030 0018 0030 0018 0018 0018 0030 0018 0018 0018 0018 0018 0030 0018 0018 0018 0018 0018 0018 0018 0018 03F6', '', '', '0', '0');
 INSERT INTO M_CodeLink VALUES (1, 1, 1, '1', 'Power', '0', '', '0');

@@ -321,7 +321,7 @@ namespace Zentevik.Pronto.Common
             int index = inputDirectory.Length;
             // The cut position skips the separator after the input folder, so entry names are
             // relative. For "C:\in" (length 5) a file "C:\in\x.txt" becomes "x.txt".
-            if (inputDirectory.Substring(inputDirectory.Length - 1) != "\\")
+            if (inputDirectory.Substring(inputDirectory.Length - 1) != Path.DirectorySeparatorChar.ToString())
             {
                 index = index + 1;
             }

@@ -1997,10 +1997,10 @@ namespace Zentevik.Pronto.Editor
 				try
 				{
 					string dirName = StringEnum.GetStringValue(include.LibraryType as Enum);
-					string libtypedirpath = libraryDirPath + "\\" + dirName;
+					string libtypedirpath = Path.Combine(libraryDirPath, dirName);
 					if(!System.IO.Directory.Exists(libtypedirpath))
 						System.IO.Directory.CreateDirectory(libtypedirpath);
-					include.FileInfo.CopyTo(libtypedirpath + "\\" + include.Filename, true);
+					include.FileInfo.CopyTo(Path.Combine(libtypedirpath, include.Filename), true);
 					count++;
 				}
 				catch(Exception exception)

@@ -230,7 +230,7 @@ namespace Zentevik.Pronto.Editor
             StringBuilder NewCategoryPath = new StringBuilder(GalleryFolderPath);
             // Always creates a folder named "NewCategory"; creating an existing directory does not
             // fail, so a second call returns the same name.
-            NewCategoryPath.Append("\\"+type.ToString()+"\\"+categoryName);
+            NewCategoryPath.Append(Path.DirectorySeparatorChar+type.ToString()+Path.DirectorySeparatorChar+categoryName);
             try
             {
                 DirectoryInfo galleryCategoryInfo = Directory.CreateDirectory(NewCategoryPath.ToString());
@@ -246,7 +246,7 @@ namespace Zentevik.Pronto.Editor
         {
             AppConfiguration.GetValue("Gallery Path", out itemFilePath);
             StringBuilder ItemPath = new StringBuilder(itemFilePath);
-            ItemPath.Append(string.Format("\\{0}\\", itemType.ToString()));
+            ItemPath.Append(Path.DirectorySeparatorChar + itemType.ToString() + Path.DirectorySeparatorChar);
 
             // Activities are stored under an orientation subfolder chosen from the active
             // project's layout, and categoryName is ignored for them.
@@ -261,14 +261,14 @@ namespace Zentevik.Pronto.Editor
                         ItemPath.Append(StringEnum.GetStringValue(PageDisplayMode.LandscapeMode));
                         break;
                 }
-                ItemPath.Append("\\");
+                ItemPath.Append(Path.DirectorySeparatorChar);
             }
             else
             {
                 // "Miscellaneous" items live directly in the type folder, matching how loose files
                 // are loaded as that category.
                 if(categoryName != "Miscellaneous")
-                    ItemPath.Append(string.Format("{0}\\", categoryName));
+                    ItemPath.Append(categoryName + Path.DirectorySeparatorChar);
             }
 
             ItemPath.Append(itemName);
@@ -1430,7 +1430,7 @@ namespace Zentevik.Pronto.Editor
 			{
 				StringBuilder path = new StringBuilder();
 				path.Append(GalleryFolderPath);
-				path.Append("\\");
+				path.Append(Path.DirectorySeparatorChar);
 				path.Append(type.ToString());
 
 				string itempath = path.ToString();
@@ -2217,10 +2217,10 @@ namespace Zentevik.Pronto.Editor
 				e.Result = result;
 
 				// Generate temporary location
-				string userProfilePath = Environment.GetEnvironmentVariable("USERPROFILE");
+				string userProfilePath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 				// The temp folder is emptied first so files from an earlier import are not handed
 				// to the native import.
-				string gallerytemp = userProfilePath + "\\Local Settings\\Temp\\Gallery";
+				string gallerytemp = Path.Combine(userProfilePath, "Local Settings", "Temp", "Gallery");
 
 				if (Directory.Exists(gallerytemp))
 				{

@@ -646,7 +646,7 @@ namespace Zentevik.Pronto.Editor
                 // Drops the leading '.' of the relative name. ".\Bitmaps\Bitmap_id42.png" appended
                 // to "C:\work" yields "C:\work\Bitmaps\Bitmap_id42.png", so filesDirPath is
                 // expected without a trailing separator.
-                tmpName = fileName.Substring(1);
+                tmpName = fileName.Substring(1).Replace('\\', System.IO.Path.DirectorySeparatorChar);
 
             }
 
@@ -762,7 +762,7 @@ namespace Zentevik.Pronto.Editor
 
                 // Same path rule as Load: the leading '.' is dropped and the rest is appended to
                 // filesDirPath.
-                tmpName = fileName.Substring(1);
+                tmpName = fileName.Substring(1).Replace('\\', System.IO.Path.DirectorySeparatorChar);
 
             }
 

@@ -21,7 +21,7 @@ namespace Zentevik.Pronto.Editor
         /// MessageLog.txt in the temporary folder.
         /// </summary>
         public ImportXcfMessageLogForm(string importedFilePath)
-            : this(Project.TempFolderPath + @"\MessageLog.txt",
+            : this(Path.Combine(Project.TempFolderPath, "MessageLog.txt"),
                    "Project Conversion Report",
                    "The project " + Path.GetFileName(importedFilePath) + " was made with an older version and has been converted. Please check the following items:")
         {

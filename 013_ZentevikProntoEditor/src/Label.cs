@@ -327,9 +327,9 @@ namespace Zentevik.Pronto.Editor
 				string windowsDir = System.Environment.SystemDirectory;
 				// Drops the last segment of the system directory to get the Windows directory, and
 				// the font file is looked up in its Fonts folder.
-				windowsDir = windowsDir.Substring(0, windowsDir.LastIndexOf('\\'));
+				windowsDir = windowsDir.Substring(0, windowsDir.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
 				
-				fontPath = windowsDir + "\\Fonts\\" + fontFileName;
+				fontPath = System.IO.Path.Combine(windowsDir, "Fonts", fontFileName);
                 return fontPath;
 			}
 		}

@@ -588,7 +588,7 @@ namespace Zentevik.Pronto.Editor {
             try {
                 // The discovery tool is expected next to the editor executable; its start
                 // parameter comes from the resource strings.
-                String executable = System.IO.Path.GetDirectoryName(Application.ExecutablePath)+"\\ExtenderDiscovery.exe";
+                String executable = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Application.ExecutablePath), "ExtenderDiscovery.exe");
                 String param = Program.RM.GetString("ExtenderDiscoveryToolParameter");
                 System.Diagnostics.Process.Start(executable,param);
             }

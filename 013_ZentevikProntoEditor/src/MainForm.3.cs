@@ -65,7 +65,7 @@ namespace Zentevik.Pronto.Editor {
                 if (string.IsNullOrEmpty(prontoProjectsPath)) {
                     // The default is "<Documents>\Pronto Projects". The folder is only recorded
                     // here, not created.
-                    prontoProjectsPath = string.Format("{0}\\Pronto Projects", Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+                    prontoProjectsPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Pronto Projects");
                     AppConfiguration.SetValue("Pronto Projects Path", prontoProjectsPath);
                 }
                 // Default database opening folder
@@ -77,23 +77,23 @@ namespace Zentevik.Pronto.Editor {
                     AppConfiguration.SetValue("Last File Open Path", prontoProjectsPath);
                 }
                 // Set path to the included files
-                string galleryPath = Application.StartupPath + "\\Gallery";
+                string galleryPath = Path.Combine(Application.StartupPath, "Gallery");
                 AppConfiguration.SetValue("Gallery Path", galleryPath);
-                string scriptPath = Application.StartupPath + "\\ProntoScriptModules";
+                string scriptPath = Path.Combine(Application.StartupPath, "ProntoScriptModules");
                 AppConfiguration.SetValue("ProntoScriptModule Path", scriptPath);
                 string includesFolderPath = Application.StartupPath; // Program will auto check "Includes" folder for default libraries
                 AppConfiguration.SetValue("IncludesFolder Path", includesFolderPath);
-                string tempSolutionPath = Application.StartupPath + "\\Data";
+                string tempSolutionPath = Path.Combine(Application.StartupPath, "Data");
                 AppConfiguration.SetValue("TempSolution Path", tempSolutionPath);
                 // Nested inside the solution path, giving "<StartupPath>\Data\Data".
-                string tempFolderPath = tempSolutionPath + "\\Data";
+                string tempFolderPath = Path.Combine(tempSolutionPath, "Data");
                 AppConfiguration.SetValue("TempFolder Path", tempFolderPath);
-                string scriptImportFolderPath = Application.StartupPath + "\\ProntoScripts";
+                string scriptImportFolderPath = Path.Combine(Application.StartupPath, "ProntoScripts");
                 AppConfiguration.SetValue("ProntoScriptsFolder Path", scriptImportFolderPath);
-                string soundFolderPath = Application.StartupPath + "\\Sounds";
+                string soundFolderPath = Path.Combine(Application.StartupPath, "Sounds");
                 AppConfiguration.SetValue("SoundsFolder Path", soundFolderPath);
                 // Simulator used to store data needed by the Pronto Simulator
-                string simulatorFolderPath = Application.StartupPath + "\\Simulator";
+                string simulatorFolderPath = Path.Combine(Application.StartupPath, "Simulator");
                 AppConfiguration.SetValue("SimulatorFolder Path", simulatorFolderPath);
 
                 // Setup UserFolders paths
@@ -116,9 +116,9 @@ namespace Zentevik.Pronto.Editor {
                 }
 
                 // Setup System Project Paths
-                string systemFilePath = Application.StartupPath + "\\SystemProjects";
+                string systemFilePath = Path.Combine(Application.StartupPath, "SystemProjects");
                 AppConfiguration.SetValue("SystemProjectFolder Path", systemFilePath);
-                AppConfiguration.SetValue("QSW Template Projects Path", Application.StartupPath + "\\QSWTemplateProjects");
+                AppConfiguration.SetValue("QSW Template Projects Path", Path.Combine(Application.StartupPath, "QSWTemplateProjects"));
 
                 // Application View Mode
                 AppConfiguration.SetValue("ApplicationViewMode", (int)UserPreferences.ApplicationViewModeEnum.Standard);
@@ -127,7 +127,7 @@ namespace Zentevik.Pronto.Editor {
                 string tempImageConvPath = null;
                 AppConfiguration.GetValue("TempImageConv Path", out tempImageConvPath);
                 if(string.IsNullOrEmpty(tempImageConvPath)) {
-                    AppConfiguration.SetValue("TempImageConv Path", Application.StartupPath + "\\PEPTempImageConv");
+                    AppConfiguration.SetValue("TempImageConv Path", Path.Combine(Application.StartupPath, "PEPTempImageConv"));
                 }
                 
                 // Setup the application data path
@@ -149,8 +149,8 @@ namespace Zentevik.Pronto.Editor {
                     key = key.OpenSubKey(RM.GetString("SubKey"));
                     object o = key.GetValue(RM.GetString("SubKeyFrom"));
                     // A missing value also leaves the path empty. Otherwise the file name is added
-                    // after a backslash, for example "C:\Db" becoming "C:\Db\<DataBaseFileName>".
-                    if(o != null) { databasePath = o + "\\" + RM.GetString("DataBaseFileName"); }
+                    // after a separator, for example "C:\Db" becoming "C:\Db\<DataBaseFileName>".
+                    if(o != null) { databasePath = Path.Combine(o.ToString(), RM.GetString("DataBaseFileName")); }
                 }
                 catch(Exception) {
                     databasePath = "";

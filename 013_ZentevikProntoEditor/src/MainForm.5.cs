@@ -131,7 +131,7 @@ namespace Zentevik.Pronto.Editor
             try
             {
                 string startupPath = System.Windows.Forms.Application.StartupPath;
-                Process.Start("iexplore.exe", startupPath + "\\Help\\WebHelp\\index.htm");
+                Process.Start("iexplore.exe", Path.Combine(startupPath, "Help", "WebHelp", "index.htm"));
             }
             catch
             {
@@ -528,7 +528,7 @@ namespace Zentevik.Pronto.Editor
             {
                 // The dock layout is written to the app data folder. A failure here is logged but
                 // never blocks closing.
-                dockPanel.SaveAsXml(Project.AppDataPath + "\\panels.xml");
+                dockPanel.SaveAsXml(Path.Combine(Project.AppDataPath, "panels.xml"));
             }
             catch (Exception ex)
             {

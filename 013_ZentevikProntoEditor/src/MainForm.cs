@@ -662,7 +662,7 @@ namespace Zentevik.Pronto.Editor
                         if ( !string.IsNullOrEmpty( prontoProjectsPath ) )
                         {
                             string currentYear = DateTime.Now.Year.ToString();
-                            initialDirectory = prontoProjectsPath + "\\" + currentYear;
+                            initialDirectory = Path.Combine(prontoProjectsPath, currentYear);
 
                             if ( !Directory.Exists( initialDirectory ) )
                             {

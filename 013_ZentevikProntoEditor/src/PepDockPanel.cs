@@ -43,13 +43,24 @@ namespace Zentevik.Pronto.Editor
         {
             if (onMono && content != focusedContent)
             {
+                // As with the focus hook, the active document is read before the change is told.
+                RefreshActiveDocument();
                 focusedContent = content;
-                Console.Error.WriteLine("JDBG focus " + content + " " + F(FindForm()));
                 OnActiveContentChanged(EventArgs.Empty);
             }
         }
 
-        static string F(Control c) { if (c == null) return "-"; if (c.Focused) return c.GetType().Name + ":" + c.Name; foreach (Control k in c.Controls) { string r = F(k); if (r != "-") return c.GetType().Name + "/" + r; } return "-"; }
+        private void RefreshActiveDocument()
+        {
+            if (ActiveDocumentPane != null && ActiveDocumentPane.ActiveContent != ActiveDocument)
+            {
+                // Resuming the layout of all windows makes the dock panel read the active
+                // windows again.
+                SuspendLayout(true);
+                ResumeLayout(true, true);
+            }
+        }
+
         private void Application_Idle(object sender, EventArgs e)
         {
             if (IsDisposed)
@@ -57,15 +68,7 @@ namespace Zentevik.Pronto.Editor
                 Application.Idle -= new EventHandler(Application_Idle);
                 return;
             }
-            if (ActiveDocumentPane != null && ActiveDocumentPane.ActiveContent != ActiveDocument)
-            {
-                // Resuming the layout of all windows makes the dock panel read the active
-                // windows again.
-                Console.Error.WriteLine("JDBG refresh before " + F(FindForm()));
-                SuspendLayout(true);
-                ResumeLayout(true, true);
-                Console.Error.WriteLine("JDBG refresh after " + F(FindForm()));
-            }
+            RefreshActiveDocument();
             foreach (IDockContent content in Contents)
             {
                 if (content.DockHandler.Form.ContainsFocus)

@@ -541,7 +541,7 @@ namespace Zentevik.Pronto.Editor
                 Log.Assert(!string.IsNullOrEmpty(scriptsFolder), "ProntoScriptsFolderPath is not set !");
                 if (string.IsNullOrEmpty(scriptsFolder))
                 {
-                    scriptsFolder = Application.StartupPath + @"\ProntoScripts";
+                    scriptsFolder = Path.Combine(Application.StartupPath, "ProntoScripts");
                 }
                 return scriptsFolder;
             }
@@ -1069,7 +1069,7 @@ namespace Zentevik.Pronto.Editor
                 if (errorInDownload)
                 {
                     //append to file
-                    StreamWriter sw = new StreamWriter(Project.TempFolderPath + @"\MessageLog.txt",true);
+                    StreamWriter sw = new StreamWriter(Path.Combine(Project.TempFolderPath, "MessageLog.txt"),true);
                     if (sw != null)
                     {
                         sw.WriteLine();
@@ -1083,7 +1083,7 @@ namespace Zentevik.Pronto.Editor
                 else
                 {
                     //create new file
-                    StreamWriter sw = new StreamWriter(Project.TempFolderPath + @"\MessageLog.txt");
+                    StreamWriter sw = new StreamWriter(Path.Combine(Project.TempFolderPath, "MessageLog.txt"));
                     if (sw != null)
                     {
                         errorInDownload = true;
@@ -1098,7 +1098,7 @@ namespace Zentevik.Pronto.Editor
 
             if (errorInDownload)
             {
-                ImportXcfMessageLogForm importMessageLogForm = new ImportXcfMessageLogForm(Project.TempFolderPath + @"\MessageLog.txt",
+                ImportXcfMessageLogForm importMessageLogForm = new ImportXcfMessageLogForm(Path.Combine(Project.TempFolderPath, "MessageLog.txt"),
                                 "Configuration File Download Report",
                                 "Download was successful, but some items were discarded because they were not correctly configured in the Editor. Please check the warning icons on the items for details.");
                 if (!importMessageLogForm.IsEmptyLog)
@@ -1158,7 +1158,7 @@ namespace Zentevik.Pronto.Editor
 
             if (errorInDownload)
             {
-                ImportXcfMessageLogForm importMessageLogForm = new ImportXcfMessageLogForm(Project.TempFolderPath + @"\MessageLog.txt",
+                ImportXcfMessageLogForm importMessageLogForm = new ImportXcfMessageLogForm(Path.Combine(Project.TempFolderPath, "MessageLog.txt"),
                                 "Configuration file generation report",
                                 "PackAndGo was successfull but some items were discarded because they were not correctly set in the editor. Please check warning icons.");
                 if (!importMessageLogForm.IsEmptyLog)
@@ -1556,7 +1556,7 @@ namespace Zentevik.Pronto.Editor
             XmlProgressHandler xmlProgressHandler = new XmlProgressHandler(ProjectOperationProgress);
             xmlParser.Subscribe(xmlProgressHandler);
             projectSubOperation = ProjectSubOperation.LoadXml;
-            String configXmlFilePath = TempFolderPath + @"\ConfigEdit.xml";
+            String configXmlFilePath = Path.Combine(TempFolderPath, "ConfigEdit.xml");
             bool result = xmlParser.Load(configXmlFilePath);
             xmlParser.UnSubscribe(xmlProgressHandler);
             if (result == false)
@@ -1664,7 +1664,7 @@ namespace Zentevik.Pronto.Editor
             dataManager.ResolveBeforeSave();
             
             //Generate preview image
-            String previewImagePath = TempFolderPath + @"\preview.png";
+            String previewImagePath = Path.Combine(TempFolderPath, "preview.png");
             PreviewImageGenerator previewImageGenerator = new PreviewImageGenerator();
             previewImageGenerator.Generate(dataManager, previewImagePath);
             previewImageGenerator.Dispose();
@@ -1692,7 +1692,7 @@ namespace Zentevik.Pronto.Editor
             XmlProgressHandler xmlProgressHandler = new XmlProgressHandler(ProjectOperationProgress);
             xmlParser.Subscribe(xmlProgressHandler);
             projectSubOperation = ProjectSubOperation.SaveXml;
-            bool xmlSaveResult = xmlParser.Save(TempFolderPath + @"\ConfigEdit.xml");
+            bool xmlSaveResult = xmlParser.Save(Path.Combine(TempFolderPath, "ConfigEdit.xml"));
             xmlParser.UnSubscribe(xmlProgressHandler);
 
             if (!xmlSaveResult)
@@ -1748,7 +1748,7 @@ namespace Zentevik.Pronto.Editor
 
                 projectSubOperation = ProjectSubOperation.GenerateBinary;
                 ConfigBinaryWriter.BinaryConversionProgress += new BinaryConversionProgressHandler(ProjectOperationProgress);
-                string binaryFilePath = TempFolderPath + @"\ConfigEdit.bin";
+                string binaryFilePath = Path.Combine(TempFolderPath, "ConfigEdit.bin");
                 int numberFails;
                 bool convResult = ConfigBinaryWriter.GenerateBinaryFile(this, binaryFilePath, out numberFails);
                 ConfigBinaryWriter.BinaryConversionProgress -= new BinaryConversionProgressHandler(ProjectOperationProgress);
@@ -1832,7 +1832,7 @@ namespace Zentevik.Pronto.Editor
                 }
                 projectSubOperation = ProjectSubOperation.GenerateBinary;
                 ConfigBinaryWriter.BinaryConversionProgress += new BinaryConversionProgressHandler(ProjectOperationProgress);
-                string binaryFilePath = TempFolderPath + @"\ConfigEdit.bin";
+                string binaryFilePath = Path.Combine(TempFolderPath, "ConfigEdit.bin");
                 int numberFails;
                 bool convResult = ConfigBinaryWriter.GenerateBinaryFile(this, binaryFilePath, out numberFails);
                 ConfigBinaryWriter.BinaryConversionProgress -= new BinaryConversionProgressHandler(ProjectOperationProgress);
@@ -1861,7 +1861,7 @@ namespace Zentevik.Pronto.Editor
                     // create the .exe file
                     FileStream output = File.Open(args.filePath, FileMode.Create, FileAccess.ReadWrite);
                     // Read the installer to the buffer
-                    string installerPath = Path.GetDirectoryName(Application.ExecutablePath) + @"\PackAndGo.exe";
+                    string installerPath = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "PackAndGo.exe");
                     FileStream fileInput = File.Open(installerPath, FileMode.Open, FileAccess.Read);
                     byte[] buffer = new Byte[fileInput.Length];
                     fileInput.Read(buffer, 0, Convert.ToInt32(fileInput.Length));
@@ -1874,7 +1874,7 @@ namespace Zentevik.Pronto.Editor
                     string CONFIG_BIN = "ConfigEdit.bin";
                     binaryWriter.Write(CONFIG_BIN.ToCharArray());
                     binaryWriter.Write((Int32)CONFIG_BIN.Length);
-                    FileStream fileInput1 = File.Open(TempFolderPath + @"\ConfigEdit.bin", FileMode.Open, FileAccess.Read);
+                    FileStream fileInput1 = File.Open(Path.Combine(TempFolderPath, "ConfigEdit.bin"), FileMode.Open, FileAccess.Read);
                     long nPosition = output.Position;
                     buffer = new byte[fileInput1.Length];
                     fileInput1.Read(buffer, 0, Convert.ToInt32(fileInput1.Length));
@@ -1883,7 +1883,7 @@ namespace Zentevik.Pronto.Editor
                     binaryWriter.Write((int)fileInput1.Length);
                     fileInput1.Close();
                     // write the Comm.dll to the file
-                    string commDllPath = Path.GetDirectoryName(Application.ExecutablePath) + @"\Comm.dll";
+                    string commDllPath = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Comm.dll");
                     FileStream fileInput2 = File.Open(commDllPath, FileMode.Open, FileAccess.Read);
                     nPosition = output.Position;
                     buffer = new byte[fileInput2.Length];
@@ -1965,7 +1965,7 @@ namespace Zentevik.Pronto.Editor
 
                 projectSubOperation = ProjectSubOperation.GenerateBinary;
                 ConfigBinaryWriter.BinaryConversionProgress += new BinaryConversionProgressHandler(ProjectOperationProgress);
-                string binaryFilePath = TempFolderPath + @"\ConfigEdit.bin";
+                string binaryFilePath = Path.Combine(TempFolderPath, "ConfigEdit.bin");
                 int numberFails;
                 bool convResult = ConfigBinaryWriter.GenerateBinaryFile(this, binaryFilePath, out numberFails);
                 ConfigBinaryWriter.BinaryConversionProgress -= new BinaryConversionProgressHandler(ProjectOperationProgress);
@@ -1994,9 +1994,9 @@ namespace Zentevik.Pronto.Editor
                         p.Kill();
                     Process simulator = new Process();
                     simulator.StartInfo.FileName = Path.Combine(homeFolder, simulatorProcessName + ".exe");
-                    simulator.StartInfo.Arguments = "/G:\"" + homeFolder + "\\\\appli-win32\"" +
+                    simulator.StartInfo.Arguments = "/G:\"" + Path.Combine(homeFolder, "appli-win32") + "\"" +
                                                             " /P:" + prontoType.ToString() +
-                                                            " /U:\"" + homeFolder + "\\Simulator.conf\"" +
+                                                            " /U:\"" + Path.Combine(homeFolder, "Simulator.conf") + "\"" +
                                                             " \"" + binaryFilePath + "\"" +
                                                             " /D:initialcalibration" + 
                                                             " /D:tcpsocket" +

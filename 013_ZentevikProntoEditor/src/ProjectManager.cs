@@ -187,10 +187,10 @@ namespace Zentevik.Pronto.Editor
 
       // Template path layout, for example for TSU9600: <templates path>\<folder for the type>\QSW
       // Template TSU9600.xcf. The file name uses the enum name, not GetStringFromProntoType.
-      string singleProjectsPath = string.Format("{0}\\{1}", projectsPath, Project.GetStringFromProntoType(prontoType));
+      string singleProjectsPath = Path.Combine(projectsPath, Project.GetStringFromProntoType(prontoType));
       if (Directory.Exists(singleProjectsPath))
       {
-        string prptProject = singleProjectsPath + "\\QSW Template " + prontoType.ToString() + ".xcf";
+        string prptProject = Path.Combine(singleProjectsPath, "QSW Template " + prontoType.ToString() + ".xcf");
         if (prptProject != string.Empty)
         {
           projectMetadata.DefaultProject = LoadProject(prptProject, false, false);

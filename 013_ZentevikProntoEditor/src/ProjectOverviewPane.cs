@@ -2482,7 +2482,7 @@ namespace Zentevik.Pronto.Editor
                 {
                     // Turns the saved file path into its category folder. Example:
                     // "C:\Modules\Audio\Volume.xgf" with item "Volume" gives "C:\Modules\Audio".
-                    string categoryPath = filePath.Replace("\\" + itemName + ".xgf", "");
+                    string categoryPath = filePath.Replace(Path.DirectorySeparatorChar + itemName + ".xgf", "");
                     DirectoryInfo categoryDirectory = new DirectoryInfo(categoryPath);
                     MainForm.ScriptManager.PupulateNewCategory(categoryDirectory);
                 }
@@ -4944,7 +4944,7 @@ namespace Zentevik.Pronto.Editor
                     if (!string.IsNullOrEmpty(projectsPath))
                     {
                         string year = DateTime.Now.Year.ToString();
-                        initialDirectory = projectsPath + "\\" + year;
+                        initialDirectory = Path.Combine(projectsPath, year);
                         if (!Directory.Exists(initialDirectory))
                         {
                             Directory.CreateDirectory(initialDirectory);

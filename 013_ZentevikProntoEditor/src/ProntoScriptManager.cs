@@ -223,9 +223,9 @@ namespace Zentevik.Pronto.Editor
             // exists, so a second call returns the same name.
             string newCategory = "NewCategory";
             StringBuilder newCategoryPath = new StringBuilder(ScriptFolderPath);
-            newCategoryPath.Append("\\");
+            newCategoryPath.Append(Path.DirectorySeparatorChar);
             newCategoryPath.Append(type.ToString());
-            newCategoryPath.Append("\\");
+            newCategoryPath.Append(Path.DirectorySeparatorChar);
             newCategoryPath.Append(newCategory);
 
             try
@@ -266,12 +266,12 @@ namespace Zentevik.Pronto.Editor
         {
             AppConfiguration.GetValue("ProntoScriptModule Path", out itemFilePath);
             StringBuilder sb = new StringBuilder(itemFilePath);
-            sb.Append(string.Format("\\{0}\\", itemType.ToString()));
+            sb.Append(Path.DirectorySeparatorChar + itemType.ToString() + Path.DirectorySeparatorChar);
             // Miscellaneous items sit directly in the type folder, with no category subfolder.
             // This matches the naming in ConstructActivityCategory.
             if (categoryName != "Miscellaneous")
             {
-                sb.Append(string.Format("{0}\\", categoryName));
+                sb.Append(categoryName + Path.DirectorySeparatorChar);
             }
             sb.Append(itemName);
             sb.Append(".xgf");
@@ -770,7 +770,7 @@ namespace Zentevik.Pronto.Editor
                 //checking whether the respective folder exists 
                 StringBuilder path = new StringBuilder();
                 path.Append(ScriptFolderPath);
-                path.Append("\\");
+                path.Append(Path.DirectorySeparatorChar);
                 path.Append(type.ToString());
                 string typePath = path.ToString();
                 if (!Directory.Exists(typePath))

@@ -458,7 +458,7 @@ namespace Zentevik.Pronto.Editor
                 // Recovers the new category folder by cutting "\name.xgf" off the saved path, for
                 // example "Cat\Power.xgf" becomes "Cat". This works only when the file keeps the
                 // stripped name and the .xgf extension.
-                string categoryPath = filename.Replace("\\" + strippedname + ".xgf", "");
+                string categoryPath = filename.Replace(Path.DirectorySeparatorChar + strippedname + ".xgf", "");
                 DirectoryInfo directoryInfo = new DirectoryInfo(categoryPath);
 
                 MainForm.ScriptManager.PupulateNewCategory(directoryInfo);

@@ -721,7 +721,7 @@ namespace Zentevik.Pronto.Editor
 
                 // Written as Name.<project extension> into the temp solution folder, so each
                 // project name maps to one file there.
-                bool saveOk = project.SaveToNewestVersion(TempSolutionPath + "\\" + project.Name + "." + Program.RM.GetString("prontoFileExtension"), false);
+                bool saveOk = project.SaveToNewestVersion(Path.Combine(TempSolutionPath, project.Name + "." + Program.RM.GetString("prontoFileExtension")), false);
 
                 project.ProjectOperationProgressChanged -= new EventHandler<ProgressChangedEventArgs>(this.SolutionOperationProgress);
 
@@ -887,7 +887,7 @@ namespace Zentevik.Pronto.Editor
 
             CurrentSolutionSubOperation = SolutionSubOperation.SaveXml;
             // The fixed file name MasterProject.xml is also what ReadXML loads.
-            bool saveOK = xmlParser.Save(TempSolutionPath + "\\" + "MasterProject.xml");
+            bool saveOK = xmlParser.Save(Path.Combine(TempSolutionPath, "MasterProject.xml"));
             xmlParser.UnSubscribe(progressHandler);
 
             if (!saveOK)
@@ -920,7 +920,7 @@ namespace Zentevik.Pronto.Editor
             xmlParser.Subscribe(progressHandler);
 
             solutionSubOperation = SolutionSubOperation.LoadXml;
-            string masterProjectPath = TempSolutionPath + "\\" + "MasterProject.xml";
+            string masterProjectPath = Path.Combine(TempSolutionPath, "MasterProject.xml");
             // The parser is expected to set errorMessage when it returns false.
             bool loadOk = xmlParser.Load(masterProjectPath, out errorMessage);
             xmlParser.UnSubscribe(progressHandler);

@@ -187,7 +187,7 @@ namespace Zentevik.Pronto.Editor
 					string directory = Path.GetDirectoryName(project.FilePath);
 					// For example, a project at D:\Remotes\Den.hsp gives D:\Remotes\Den plus "."
 					// plus Solution.FileExtension, next to the project file.
-					solution.FilePath = directory+@"\"+projectFileName+"."+Solution.FileExtension;
+					solution.FilePath = Path.Combine(directory, projectFileName+"."+Solution.FileExtension);
 				}
 			}
 			// Null when the file is missing or the project could not be loaded.

@@ -244,7 +244,7 @@ namespace Zentevik.Pronto.Editor
                 {
                     return this.fileName;
                 }
-                path += "\\";
+                path += Path.DirectorySeparatorChar;
                 path += this.fileName;
                 path += fileExtension;
                 return path;

@@ -326,7 +326,7 @@ namespace Zentevik.Pronto.Editor
                 try
                 {
                     // A failed delete is only logged; the reset continues.
-                    System.IO.File.Delete(Project.AppDataPath + "\\panels.xml");
+                    System.IO.File.Delete(System.IO.Path.Combine(Project.AppDataPath, "panels.xml"));
                 }
                 catch (Exception e)
                 {
@@ -359,11 +359,11 @@ namespace Zentevik.Pronto.Editor
 
             // With reset, the default layout is used even if deleting panels.xml failed, so a
             // broken saved layout never gets reloaded during a reset.
-            if (System.IO.File.Exists(Project.AppDataPath + "\\panels.xml") && !reset)
+            if (System.IO.File.Exists(System.IO.Path.Combine(Project.AppDataPath, "panels.xml")) && !reset)
             {
                 try
                 {
-                    mf.DockPanel.LoadFromXml(Project.AppDataPath + "\\panels.xml", new DeserializeDockContent(DockPanelDeserialize));
+                    mf.DockPanel.LoadFromXml(System.IO.Path.Combine(Project.AppDataPath, "panels.xml"), new DeserializeDockContent(DockPanelDeserialize));
                 }
                 catch (Exception e)
                 {

@@ -109,7 +109,7 @@ namespace Zentevik.Pronto.Editor
 			this.dataManager.SaveLibraries(Project.TempFolderPath, activity, out userStop);
 
 			PreviewImageGenerator previewImageGenerator = new PreviewImageGenerator();
-			previewImageGenerator.Generate(activity, Project.TempFolderPath + @"\preview.png");
+			previewImageGenerator.Generate(activity, Path.Combine(Project.TempFolderPath, "preview.png"));
 			previewImageGenerator.Dispose();
 
 			// True adds includes to the XML, which only activity exports request; pages are saved
@@ -133,7 +133,7 @@ namespace Zentevik.Pronto.Editor
 			this.images = this.dataManager.ResolveAndSaveAllImages(page);
 
 			PreviewImageGenerator previewImageGenerator = new PreviewImageGenerator();
-			previewImageGenerator.Generate(page, Project.TempFolderPath + @"\preview.png");
+			previewImageGenerator.Generate(page, Path.Combine(Project.TempFolderPath, "preview.png"));
 			previewImageGenerator.Dispose();
 
 			bool ret = SaveXgf(outputXgfFile, false);
@@ -144,7 +144,7 @@ namespace Zentevik.Pronto.Editor
 		protected bool SaveXgf(string outputXgfFile, bool addIncludes)
 		{
 			bool result = false;
-			string xmlFileName = Project.TempFolderPath + @"\ConfigEdit.xml";
+			string xmlFileName = Path.Combine(Project.TempFolderPath, "ConfigEdit.xml");
 
 			// Only major versions 5 and 6 are written, both through the V6 parser; any other major
 			// version leaves result false and no archive is produced.
@@ -374,7 +374,7 @@ namespace Zentevik.Pronto.Editor
             }
 
             // 2. Deserialize and populate the Xml into a ICfActivity object
-			string xmlFileName = Project.TempFolderPath + @"\ConfigEdit.xml";
+			string xmlFileName = Path.Combine(Project.TempFolderPath, "ConfigEdit.xml");
             // Major version 5 is read with the V5 parser and 6 with V6; any other major leaves
             // result false.
             switch (configFileMetadata.XmlMajorVersion)

@@ -729,7 +729,7 @@ namespace Zentevik.Pronto.Editor
                     // - The Library filename (which is unique since it is stored with the ID as part of
                     //   the filename by the LibraryManager).
                     reader.Read();                   
-                    string path = Project.TempFolderPath + "\\" + subFolder + "\\" + reader.Value;
+                    string path = System.IO.Path.Combine(Project.TempFolderPath, subFolder, reader.Value);
 
                     ICfInclude lastReadInclude = dataManager.GetScriptInclude(id);
 

@@ -110,8 +110,8 @@ namespace MaestroSimulatorFrontend {
 
 			// Start the guest up in the desired configuration.
 			ProcessStartInfo processInfo = new ProcessStartInfo();
-			processInfo.WorkingDirectory = installDir + "\\bin";
-			processInfo.FileName = installDir + "\\bin\\Appli.exe";
+			processInfo.WorkingDirectory = Path.Combine(installDir, "bin");
+			processInfo.FileName = Path.Combine(installDir, "bin", "Appli.exe");
 
 			if (preferences.GuestShowConsole)
 			{

@@ -274,9 +274,9 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate {
                     try {
                         // Bitmaps are loaded only when the image conversion output exists. Without
                         // images.xml, the configuration is built with no bitmaps at all.
-                        if (File.Exists(project.TempImageConvPath + "\\images.xml")) {
+                        if (File.Exists(Path.Combine(project.TempImageConvPath, "images.xml"))) {
                             XmlDocument configDoc = new XmlDocument();
-                            configDoc.Load(project.TempImageConvPath + "\\images.xml");
+                            configDoc.Load(Path.Combine(project.TempImageConvPath, "images.xml"));
                             // Every image node must have an id attribute and the filename, hash,
                             // transparancy/mask, transparancy/color and size child nodes. A
                             // missing node or a value that fails to convert throws here, outside
@@ -302,7 +302,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate {
                                     bitmap.TransparencyColor = transparentColor;
                                     bitmap.AlphaBlendedTransparency = transparant;
                                     bitmap.HashCodeBeforeResize = hash;
-                                    using(FileStream file = new FileStream(project.TempImageConvPath + "\\" + id + ".png", FileMode.Open)) {
+                                    using(FileStream file = new FileStream(Path.Combine(project.TempImageConvPath, id + ".png"), FileMode.Open)) {
                                         
                                         int readPos = 0;
                                         int readCount = 100;

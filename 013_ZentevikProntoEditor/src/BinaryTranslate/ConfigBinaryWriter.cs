@@ -588,7 +588,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                 // lastError is static and reset at the start of each run. Nothing shown sets it to
                 // anything else, so it reports the same value after every run.
                 lastError = enumConversionError.CONVERSION_ERROR_UNSUPPORTED_ELEMENTS;
-                messageLog = new StreamWriter(Project.TempFolderPath + "\\MessageLog.txt");
+                messageLog = new StreamWriter(Path.Combine(Project.TempFolderPath, "MessageLog.txt"));
 
                 messageLog.WriteLine("Binary configuration file generation message log:");
                 messageLog.WriteLine();
@@ -765,7 +765,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 						{
 							Directory.CreateDirectory(Project.TempImageConvPath);
 						}
-						XMLFile = new XmlTextWriter(Project.TempImageConvPath + "\\images.xml", System.Text.Encoding.UTF8);
+						XMLFile = new XmlTextWriter(Path.Combine(Project.TempImageConvPath, "images.xml"), System.Text.Encoding.UTF8);
 						XMLFile.WriteStartDocument();
 						XMLFile.WriteStartElement("images");
 
@@ -795,7 +795,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 							//save images...
 							try
 							{
-								FileStream bitmap = new FileStream(Project.TempImageConvPath + "\\" + kvp.Key.ToString() + ".png", System.IO.FileMode.Create);
+								FileStream bitmap = new FileStream(Path.Combine(Project.TempImageConvPath, kvp.Key.ToString() + ".png"), System.IO.FileMode.Create);
 								bitmap.Write(kvp.Value.Data, 0, kvp.Value.Data.Length);
 								bitmap.Close();
 							}

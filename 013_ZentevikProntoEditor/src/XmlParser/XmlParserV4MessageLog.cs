@@ -18,7 +18,7 @@ namespace Zentevik.Pronto.Editor.XmlParser
                 // The StreamWriter constructor overwrites any existing MessageLog.txt, so each
                 // instance starts an empty log. If the file cannot be created, the error is
                 // swallowed and messagelogfile stays null.
-                messagelogfile = new StreamWriter(Project.TempFolderPath + @"\" + "MessageLog.txt");
+                messagelogfile = new StreamWriter(Path.Combine(Project.TempFolderPath, "MessageLog.txt"));
             }
             catch
             {

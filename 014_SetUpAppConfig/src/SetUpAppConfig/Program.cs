@@ -21,16 +21,16 @@ namespace SetUpAppConfig
             // const - do not make changes here.
             const string AppName = "ProntoEdit Professional 3";
             const string VendorFolderName = "Zentevik";
-            // Starts with a backslash so it can be appended straight to the CommonApplicationData
+            // Starts with a separator so it can be appended straight to the CommonApplicationData
             // folder, giving e.g. C:\ProgramData\Zentevik\ProntoEdit Professional 3.
-            const string CommonPhilProntoProFolderName = "\\" + VendorFolderName + "\\" + AppName;
+            string CommonPhilProntoProFolderName = Path.DirectorySeparatorChar + VendorFolderName + Path.DirectorySeparatorChar + AppName;
 
             // Command line passes original path to installation folder name.
             string installFolderPath = args[0];
             // The installer passes the install folder as args[0]; a missing argument throws before
             // anything is written. The settings land in the configuration file of this executable,
             // e.g. "C:\Apps" gives "C:\Apps\ProntoEdit Professional 3.exe".
-            string programPath = installFolderPath + "\\" + AppName + ".exe";
+            string programPath = Path.Combine(installFolderPath, AppName + ".exe");
             // Must be set before the first SetValue, otherwise the helper's own configuration file
             // is edited instead.
             Zentevik.Pronto.Common.AppConfiguration.ConfigFilePath = programPath;
@@ -45,7 +45,7 @@ namespace SetUpAppConfig
             // e.g. Environment.GetFolderPath(Environment.SpecialFolder.Personal)
             // On English system, typically it is:-
             // C:\Users\{You}\Documents\Pronto Projects
-            string personalProntoProjectsPath = String.Format("{0}\\Pronto Projects", Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+            string personalProntoProjectsPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Pronto Projects");
             // The same Documents based path seeds every "last used" and import folder, so all file
             // dialogs start in one place.
             Zentevik.Pronto.Common.AppConfiguration.SetValue("Pronto Projects Path", personalProntoProjectsPath);
@@ -58,9 +58,9 @@ namespace SetUpAppConfig
             // For English computer is:-
             // C:\ProgramData\Zentevik\ProntoEdit Professional 3
             // Generated dynamically based on system locale.
-            string galleryFolder = String.Format("{0}\\Gallery", Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + CommonPhilProntoProFolderName);
+            string galleryFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + CommonPhilProntoProFolderName, "Gallery");
             Zentevik.Pronto.Common.AppConfiguration.SetValue("Gallery Path", galleryFolder);
-            string moduleFolder = String.Format("{0}\\ProntoScriptModules", Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + CommonPhilProntoProFolderName);
+            string moduleFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + CommonPhilProntoProFolderName, "ProntoScriptModules");
             Zentevik.Pronto.Common.AppConfiguration.SetValue("ProntoScriptModule Path", moduleFolder);
 
             // TEMP / TMP Folder Path:-
@@ -68,24 +68,24 @@ namespace SetUpAppConfig
             // C:\Users\{You - Your Username}\AppData\Local\Temp
             // %TEMP% OR %TMP%
             // %USERPROFILE%\AppData\Local\Temp
-            string solutionFolder = "%TEMP%\\PEPData";
+            string solutionFolder = Path.Combine("%TEMP%", "PEPData");
             // Stored with %TEMP% unexpanded, so the value resolves per user when read, not to the
             // installing account's temp folder.
             Zentevik.Pronto.Common.AppConfiguration.SetValue("TempSolution Path", solutionFolder);
             // Kept under the solution folder, so it has to stay built from solutionFolder.
-            string tempFolder = solutionFolder + "\\Data";
+            string tempFolder = Path.Combine(solutionFolder, "Data");
             Zentevik.Pronto.Common.AppConfiguration.SetValue("TempFolder Path", tempFolder);
 
-            string tempImageConvFolder = "%TEMP%\\PEPTempImageConv";
+            string tempImageConvFolder = Path.Combine("%TEMP%", "PEPTempImageConv");
             Zentevik.Pronto.Common.AppConfiguration.SetValue("TempImageConv Path", tempImageConvFolder);
 
             string appBase = String.Format("{0}", Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + CommonPhilProntoProFolderName);
             Zentevik.Pronto.Common.AppConfiguration.SetValue("AppData Path", appBase);
 
-            string simulationFolder = installFolderPath + "\\Simulator";
+            string simulationFolder = Path.Combine(installFolderPath, "Simulator");
             Zentevik.Pronto.Common.AppConfiguration.SetValue("SimulatorFolder Path", simulationFolder);
 
-            string scriptsFolder = String.Format("{0}\\ProntoScripts", Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + CommonPhilProntoProFolderName);
+            string scriptsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + CommonPhilProntoProFolderName, "ProntoScripts");
             Zentevik.Pronto.Common.AppConfiguration.SetValue("ProntoScriptsFolder Path", scriptsFolder);
 
             string includesFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + CommonPhilProntoProFolderName;
@@ -94,10 +94,10 @@ namespace SetUpAppConfig
             string defaultPronto = "TSU9600";
             Zentevik.Pronto.Common.AppConfiguration.SetValue("Default ProntoType", defaultPronto);
 
-            string systemProjectsFolder = installFolderPath + "\\SystemProjects";
+            string systemProjectsFolder = Path.Combine(installFolderPath, "SystemProjects");
             Zentevik.Pronto.Common.AppConfiguration.SetValue("SystemProjectFolder Path", systemProjectsFolder);
 
-            string soundFolder = String.Format("{0}\\Sounds", Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + CommonPhilProntoProFolderName);
+            string soundFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + CommonPhilProntoProFolderName, "Sounds");
             Zentevik.Pronto.Common.AppConfiguration.SetValue("SoundsFolder Path", soundFolder);
 
             // The database path is args[1]; with only one argument this throws after all the
@@ -113,7 +113,7 @@ namespace SetUpAppConfig
             // Stored as the text "10"; the bool settings above are stored as "False".
             Zentevik.Pronto.Common.AppConfiguration.SetValue("GridInterval", 10);
 
-            string projectFolder = installFolderPath + "\\QSWTemplateProjects";
+            string projectFolder = Path.Combine(installFolderPath, "QSWTemplateProjects");
             Zentevik.Pronto.Common.AppConfiguration.SetValue("QSW Template Projects Path", projectFolder);
 
             // Stored as a single signed ARGB integer, e.g. white is -1, not as the "r,g,b" text
