@@ -65,6 +65,8 @@ namespace Zentevik.Pronto.Editor {
             InitializeComponent();
             this.datamanager = SolutionManager.Instance.ActiveProject.DataManager;
             this.commandmanager = SolutionManager.Instance.ActiveProject.CommandManager;
+            // The Edit menu undoes on the active command manager; the extender changes go to the project's.
+            SolutionManager.Instance.ActiveSolution.ActiveCommandManager = this.commandmanager;
 
             // extender type column index is 1
             this.extenderTypeColumn = this.extenderList.Columns[1].Index;

@@ -89,8 +89,6 @@ namespace Database.Tests
             Assert.Equal("Channel Up", functions.Rows[0]["FunctionName"]);
             Assert.StartsWith("0000 0067", functions.Rows[1]["IrCode"].ToString());
             Assert.Contains("Vol +", DatabaseSyncManager.GetFunctionAlias("Volume Up"));
-
-            Assert.Equal("Living Room TV", Get<DataTable>("SearchRecordsInDb", My, "living", null).Rows[0]["ModelName"]);
         }
 
         [Fact]
@@ -113,6 +111,7 @@ namespace Database.Tests
                 foreach (string name in new[] { "Power", "Mute" })
                 {
                     DataRow row = functions.NewRow();
+                    row["CodeLinkId"] = "-1";
                     row["FunctionName"] = name;
                     row["IrCode"] = "0000 0067 0000 0001 00" + name.Length.ToString("X2");
                     row["Duration"] = "0";

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text;
+using ProntoCF;
 using Xunit;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Editor;
@@ -35,36 +35,6 @@ namespace Editor.Tests
             DeleteDirectoriesAndFiles.DeleteDirectory(folder);
         }
 
-        private static int Int(byte[] data, int offset)
-        {
-            return BitConverter.ToInt32(data, offset);
-        }
-
-        private static int Type(byte[] data, int offset)
-        {
-            return BitConverter.ToUInt16(data, offset);
-        }
-
-        /// <summary>The text of the label (a CFstring: length, then a pointer to the bytes) of the
-        /// labelled object at offset.</summary>
-        private static string Label(byte[] data, int offset)
-        {
-            int label = Int(data, offset + 4);
-            Assert.Equal(100, Type(data, label));
-            return Encoding.UTF8.GetString(data, Int(data, label + 8), Int(data, label + 4)).TrimEnd('\0');
-        }
-
-        /// <summary>The offsets an S_CFARRAY at offset holds, after checking its element type.</summary>
-        private static int[] Array(byte[] data, int offset, int elementType)
-        {
-            Assert.Equal(101, Type(data, offset));
-            Assert.Equal(elementType, Type(data, offset + 4));
-            int[] elements = new int[BitConverter.ToUInt16(data, offset + 6)];
-            for (int i = 0; i < elements.Length; i++)
-                elements[i] = Int(data, offset + 8 + 4 * i);
-            return elements;
-        }
-
         private string Binary(Project project)
         {
             string path = Path.Combine(Project.TempFolderPath, "ConfigEdit.bin");
@@ -74,22 +44,29 @@ namespace Editor.Tests
             return path;
         }
 
+        private static CFObjectItem Target(CFDocument doc, CFObjectItem item, string field)
+        {
+            return (CFObjectItem)doc.Item(item.Fields.First(f => f.AttribInfo.Name == field).U32Value);
+        }
+
         [Fact]
         public void BinaryHoldsTheActivitiesPagesAndItems()
         {
-            byte[] data = File.ReadAllBytes(Binary(ProjectFileTests.MakeProject("Watch TV")));
+            // Read back by the simulator's CF reader (006 ProntoCF) with its grammar; labels keep
+            // the writer's closing zero.
+            CFDocument doc;
+            using (FileStream binary = File.OpenRead(Binary(ProjectFileTests.MakeProject("Watch TV"))))
+                doc = new CFImporter(new GrammarDefinition(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Grammar.xml"))).FromCF(binary);
+            doc.Parse();
 
-            // S_CFUSERROOT: the root object, its signature, then home, system and activities.
-            Assert.Equal(151, Type(data, 0));
-            Assert.Equal("PCCF", Encoding.ASCII.GetString(data, 4, 4));
-            Assert.Equal(404, Type(data, Int(data, 24)));
-            Assert.Equal("Home", Label(data, Int(data, 24)));
-            // S_CFACTIVITY: labelled object, hard keys, pages; S_CFPAGE: labelled object, flags, items.
-            int activity = Array(data, Int(data, 32), 404).Single(a => Label(data, a) == "Watch TV");
-            int page = Array(data, Int(data, activity + 12), 403).Single();
-            Assert.Equal("Channels", Label(data, page));
-            int item = Array(data, Int(data, page + 12), 500).Single();
-            Assert.Equal(501, Type(data, item));
+            DocActivity[] activities = doc.Root.Children.Cast<DocActivity>().ToArray();
+            Assert.Equal(new[] { "Home Activity", "System Activity", "Activity", "Activity" }, activities.Select(a => a.TypeLabel));
+            DocPage page = activities.Single(a => a.TitleLabel == "Watch TV\0").Pages.Single();
+            Assert.Equal("Channels\0", page.TitleLabel);
+            CFObjectItem button = Target(doc, Target(doc, page.ObjectItem, "cfItems"), "element");
+            Assert.Equal("cfButton", button.ClassInfo.Name);
+            Assert.Equal("BBC\0", doc.GetCFString(button.Fields.First(f => f.AttribInfo.Name == "cfLabel").U32Value));
+            Assert.Equal("cfActivityJump", Target(doc, Target(doc, Target(doc, button, "cfActionList"), "cfActions"), "element").ClassInfo.Name);
         }
 
         [Fact]

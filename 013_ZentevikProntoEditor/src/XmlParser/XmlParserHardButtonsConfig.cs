@@ -280,10 +280,10 @@ namespace Zentevik.Pronto.Editor.XmlParser {
         /// <returns>Image</returns>
         private ImageSource ReadImage(XmlElement element) {
             ImageSource ret = new ImageSource();
-            // The element text is appended as-is, so it must not begin with a separator if
-            // TempFolderPath already ends in one. No path combining or validation is done.
+            // The element text (Windows separators, e.g. "\base.png") is appended, so it must not
+            // begin with a separator if TempFolderPath already ends in one.
             string filename = Project.TempFolderPath;
-            filename += element.InnerText;
+            filename += element.InnerText.Replace('\\', System.IO.Path.DirectorySeparatorChar);
             // Whether a missing file throws or yields an empty image depends on
             // ImageSource.FromFile.
             ret.FromFile(filename);

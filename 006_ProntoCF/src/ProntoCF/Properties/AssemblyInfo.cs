@@ -2,3 +2,4 @@ using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("ProntoScriptDebugger")]
 [assembly: InternalsVisibleTo("Simulator.Tests")]
+[assembly: InternalsVisibleTo("Editor.Tests")]
