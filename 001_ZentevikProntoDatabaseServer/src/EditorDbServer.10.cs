@@ -353,7 +353,10 @@ namespace Zentevik.Pronto.DatabaseServer
                             dtProperties.AcceptChanges();
                         }
 
-                        if (dtProperties.TableName == SQLiteDbConstants.DatabaseView.V_M_SetOfCodes.ToString())
+                        // The editor's component rows (V_M_SetOfCodes) and its property rows
+                        // (M_SetOfCodes, from GetComponentProperties) both hold the component
+                        // columns first, in table order.
+                        if (dtProperties.TableName == SQLiteDbConstants.DatabaseView.V_M_SetOfCodes.ToString() || dtProperties.TableName == SQLiteDbConstants.DatabaseView.M_SetOfCodes.ToString())
                         {
                             for (int j = 1; j < oDbServer.oMemoryDb.dtMyDbComponentProperties.Columns.Count; j++)
                             {

@@ -62,10 +62,10 @@ namespace Zentevik.Pronto.Editor {
 			Insert				= 0x0080,
 			
             /// <summary>
-            /// Just to see how many flags used and what the max value can be.
-            /// Should be not used.
+            /// Every field of an entry changed (NameChanged through SerialRepeatChanged); an
+            /// update of a function sends it. Neither DeleteState nor Insert is part of it.
             /// </summary>
-            AllNew		        = 0x007F
+            AllNew		        = 0x003F
 		}
 
 		/// <summary>

@@ -1997,7 +1997,7 @@ namespace Zentevik.Pronto.Editor
                     simulator.StartInfo.Arguments = "/G:\"" + Path.Combine(homeFolder, "appli-win32") + "\"" +
                                                             " /P:" + prontoType.ToString() +
                                                             " /U:\"" + Path.Combine(homeFolder, "Simulator.conf") + "\"" +
-                                                            " \"" + binaryFilePath + "\"" +
+                                                            " \"" + Path.GetFullPath(binaryFilePath) + "\"" +
                                                             " /D:initialcalibration" + 
                                                             " /D:tcpsocket" +
                                                             " /D:extender" +

@@ -64,6 +64,23 @@ namespace Database.Tests
             return Get<DataTable>("InsertNewComponent", table).Rows[0]["SetOfCodesId"].ToString();
         }
 
+        // New IR functions as the function grid adds them.
+        void AddFunctions(string id, params string[] names)
+        {
+            DataTable functions = Get<DataTable>("GetTableSchema", DatabaseAccess.DatabaseTable.V_FunctionsGrid, null);
+            functions.PrimaryKey = null;
+            foreach (string name in names)
+            {
+                DataRow row = functions.NewRow();
+                row["CodeLinkId"] = "-1";
+                row["FunctionName"] = name;
+                row["IrCode"] = "0000 0067 0000 0001 00" + name.Length.ToString("X2");
+                row["Duration"] = "0";
+                functions.Rows.Add(row);
+            }
+            Get<DataTable>("InsertNewFunctions", id, functions);
+        }
+
         DataRow MyComponent(string id)
         {
             return Get<DataTable>("GetComponents", My, id, null).Rows[0];
@@ -106,27 +123,21 @@ namespace Database.Tests
                 Assert.Equal("Marantz|Receiver|SR-5|Living room rack", Sql("SELECT BrandName, TypeName, ModelName, Comments FROM M_SetOfCodes S, M_Brands B, M_DeviceTypes T " +
                     "WHERE S.BrandId = B.BrandId AND S.TypeId = T.TypeId AND SetOfCodesId = " + id));
 
-                DataTable functions = Get<DataTable>("GetTableSchema", DatabaseAccess.DatabaseTable.V_FunctionsGrid, null);
-                functions.PrimaryKey = null;
-                foreach (string name in new[] { "Power", "Mute" })
-                {
-                    DataRow row = functions.NewRow();
-                    row["CodeLinkId"] = "-1";
-                    row["FunctionName"] = name;
-                    row["IrCode"] = "0000 0067 0000 0001 00" + name.Length.ToString("X2");
-                    row["Duration"] = "0";
-                    functions.Rows.Add(row);
-                }
-                Get<DataTable>("InsertNewFunctions", id, functions);
+                AddFunctions(id, "Power", "Mute");
                 Assert.Equal(2, functionEvents.Count(e => e.Insert && e.ComponentId.ToString() == id));
                 Assert.Equal("Mute|0000 0067 0000 0001 0004\nPower|0000 0067 0000 0001 0005", Sql(
                     "SELECT FunctionName, IrCode FROM M_CodeLink L, M_Codes C WHERE L.CodeId = C.CodeId AND SetOfCodesId = " + id + " ORDER BY FunctionName"));
 
                 // rename as the grid does: the names go back in the id columns
-                DataTable component = MyComponent(id).Table;
-                component.Rows[0]["BrandId"] = "Marantz";
-                component.Rows[0]["TypeId"] = "Receiver";
-                component.Rows[0]["ModelName"] = "SR-6";
+                DataTable component = Get<DataTable>("GetTableSchema", DatabaseAccess.DatabaseTable.V_M_SetofCodes, null);
+                DataRow renamed = component.NewRow();
+                renamed["SetOfCodesId"] = id;
+                renamed["BrandId"] = "Marantz";
+                renamed["TypeId"] = "Receiver";
+                renamed["ModelName"] = "SR-6";
+                renamed["ControlType"] = "IR";
+                renamed["IsDelete"] = "0";
+                component.Rows.Add(renamed);
                 Assert.True(Call(access, "UpdateComponent", component, false));
                 Assert.Equal("SR-6", Sql("SELECT ModelName FROM M_SetOfCodes WHERE SetOfCodesId = " + id));
                 Assert.Contains(componentEvents, e => e.ModelChanged && e.Model == "SR-6" && e.Brand == "Marantz");
@@ -205,6 +216,17 @@ namespace Database.Tests
             }
         }
 
+        // A new project, active in a new solution as the editor's start makes it.
+        static Project NewProject()
+        {
+            Solution solution;
+            SolutionManager.Instance.New(out solution);
+            Project project = ProjectFactory.CreateEmptyProject(ProntoType.TSU9600);
+            solution.DataManager.AddProject(project);
+            solution.ActiveProject = project;
+            return project;
+        }
+
         // A device of the project that my database does not hold, added as the editor adds one.
         static Device NewProjectDevice(Project project, string model)
         {
@@ -226,13 +248,16 @@ namespace Database.Tests
         [Fact]
         public void AddsADatabaseComponentToTheProjectAndTakesAProjectDeviceIntoMyDatabase()
         {
-            Project project = ProjectFactory.CreateEmptyProject(ProntoType.TSU9600);
+            Project project = NewProject();
             DatabaseSyncManager sync = project.DbSyncManager;
 
             // my database -> project
-            Assert.True(sync.AddComponentsFromDbToProject(My, "1"));
+            string component = NewComponent("NR-7", "Behind the TV");
+            AddFunctions(component, "Power");
+            Assert.True(sync.AddComponentsFromDbToProject(My, component));
             Device added = project.DataManager.GetDevices()[0];
-            Assert.Equal("Living Room TV", added.Model);
+            Assert.Equal("NR-7", added.Model);
+            Assert.Equal("Behind the TV", added.Comments);
             Collection<IDbFunction> functions;
             ((IDbDevice)added).GetFunctions(out functions);
             Assert.Equal("Power", functions[0].Name);
@@ -253,17 +278,21 @@ namespace Database.Tests
         [Fact]
         public void AChangeInMyDatabaseMarksTheProjectOutOfSyncUntilResolved()
         {
-            Project project = ProjectFactory.CreateEmptyProject(ProntoType.TSU9600);
+            Project project = NewProject();
             DatabaseSyncManager sync = project.DbSyncManager;
             Device device = NewProjectDevice(project, "Art 40");
             sync.SyncDatabaseAndProject(true, false);
             int id = int.Parse(Sql("SELECT SetOfCodesId FROM M_SetOfCodes WHERE ModelName = 'Art 40'"));
 
-            // the code of Power is changed in my database
-            DataTable functions = Get<DataTable>("GetComponentFunctions", My, id.ToString(), null);
-            int functionId = int.Parse(functions.Rows[0]["CodeLinkId"].ToString());
-            functions.Rows[0]["IrCode"] = "0000 0067 0000 0001 0022";
-            Get<DataTable>("UpdateComponentFunctions", functions);
+            // the code of Power is changed in my database, as the function grid sends it
+            DataRow power = Get<DataTable>("GetComponentFunctions", My, id.ToString(), null).Rows[0];
+            int functionId = int.Parse(power["CodeLinkId"].ToString());
+            DataTable changed = Get<DataTable>("GetTableSchema", DatabaseAccess.DatabaseTable.V_FunctionsGrid, null);
+            DataRow row = changed.NewRow();
+            foreach (DataColumn column in changed.Columns) row[column] = power[column.ColumnName];
+            row["IrCode"] = "0000 0067 0000 0001 0022";
+            changed.Rows.Add(row);
+            Get<DataTable>("UpdateComponentFunctions", changed);
             bool inProject, inSync;
             string reason;
             sync.GetComponentFunctionStatus(id, functionId, out inProject, out inSync, out reason);
@@ -272,7 +301,8 @@ namespace Database.Tests
             Assert.NotEmpty(reason);
 
             // the conflict dialog's "to project" takes my database's code
-            Assert.True(Call(sync, "UpdateConflictInProject", "0000 0067 0000 0001 0022", false, new IrDuration(), id, functionId));
+            IrDuration duration = DatabaseAccess.InterpretDbStringIRDuration(power["Duration"].ToString());
+            Assert.True(Call(sync, "UpdateConflictInProject", "0000 0067 0000 0001 0022", false, duration, id, functionId), "code to project");
             Collection<IDbFunction> projectFunctions;
             ((IDbDevice)device).GetFunctions(out projectFunctions);
             Assert.Equal("0000 0067 0000 0001 0022", ((IDbIrFunction)projectFunctions[0]).IrCode);
@@ -284,10 +314,10 @@ namespace Database.Tests
             component.Rows[0]["BrandId"] = "Loewe";
             component.Rows[0]["TypeId"] = "TV";
             component.Rows[0]["Comments"] = "On the stand";
-            Assert.True(Call(access, "UpdateComponent", component, true));
+            Assert.True(Call(access, "UpdateComponent", component, true), "comments to my database");
             sync.GetComponentStatus(id, out inProject, out inSync, out reason);
             Assert.False(inSync);
-            Assert.True(Call(sync, "UpdateConflictInProject", id, "On the stand"));
+            Assert.True(Call(sync, "UpdateConflictInProject", id, "On the stand"), "comments to project");
             Assert.Equal("On the stand", device.Comments);
             sync.GetComponentStatus(id, out inProject, out inSync, out reason);
             Assert.True(inSync, reason);

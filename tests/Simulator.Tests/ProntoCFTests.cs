@@ -30,19 +30,19 @@ namespace Simulator.Tests
 				bytes.CopyTo(image, dataAt);
 			};
 
-			header(0x00, 151, 2); u32(0x04, 0x20); u32(0x10, 0x100);
-			header(0x20, 404, 1); u32(0x24, 0x60); u32(0x28, 0x80); u32(0x30, 0x70);
-			text(0x60, 0x200, "Home");
-			text(0x70, 0x208, "HomeAct");
-			header(0x80, 101, 0); u16(0x86, 1); u32(0x88, 0xA0);
-			header(0xA0, 403, 1); u32(0xA4, 0xC0); u32(0xAC, 0xD0);
-			text(0xC0, 0x210, "Page1");
+			header(0x00, 151, 2); u32(0x18, 0x40); u32(0x34, 0x100);
+			header(0x40, 404, 1); u32(0x44, 0x80); u32(0x4C, 0xA0); u32(0x54, 0x90);
+			text(0x80, 0x200, "Home");
+			text(0x90, 0x208, "HomeAct");
+			header(0xA0, 101, 0); u16(0xA6, 1); u32(0xA8, 0xB0);
+			header(0xB0, 403, 1); u32(0xB4, 0xD0); u32(0xC8, 0xE0);
+			text(0xD0, 0x210, "Page1");
 			byte[] script = Encoding.UTF8.GetBytes("System.print('hi');\0");
-			header(0xD0, 107, 0); u32(0xD4, (uint) script.Length); u32(0xD8, 0x240);
+			header(0xE0, 107, 0); u32(0xE4, (uint) script.Length); u32(0xE8, 0x240);
 			script.CopyTo(image, 0x240);
 			header(0x100, 101, 0); u16(0x106, 1); u32(0x108, 0x120);
 			byte[] library = Encoding.UTF8.GetBytes("var lib = 1;");
-			header(0x120, 108, 0); u32(0x124, 0x140); u16(0x128, 0x101); u32(0x12C, (uint) library.Length); u32(0x130, 0x280);
+			header(0x120, 108, 0); u32(0x124, 0x140); u32(0x128, (uint) library.Length); u32(0x12C, 0x280); u16(0x130, 0x101);
 			library.CopyTo(image, 0x280);
 			text(0x140, 0x220, "lib.js");
 			return image;
@@ -70,7 +70,7 @@ namespace Simulator.Tests
 			DocNode library = doc.Root.Children[1];
 			Assert.Equal("lib.js", library.Label);
 			Assert.Equal("var lib = 1;", library.Script);
-			Assert.Same(page, doc.GetNode(0xA0));
+			Assert.Same(page, doc.GetNode(0xB0));
 
 			StringBuilder xml = new StringBuilder();
 			using (XmlWriter writer = XmlWriter.Create(xml))
@@ -86,7 +86,7 @@ namespace Simulator.Tests
 			exported.LoadXml(xml.ToString());
 			Assert.Equal(new[] { "cfUserRoot", "cfActivity", "cfString", "cfString", "cfArray", "cfPage", "cfString", "cfScript", "cfArray", "cfFile", "cfString" },
 				exported.DocumentElement.ChildNodes.Cast<XmlNode>().Select(n => n.Name));
-			Assert.Equal("cfref://0x00000020", exported.SelectSingleNode("/cf/cfUserRoot/cfHome").InnerText);
+			Assert.Equal("cfref://0x00000040", exported.SelectSingleNode("/cf/cfUserRoot/cfHome").InnerText);
 			Assert.Equal("NULL", exported.SelectSingleNode("/cf/cfUserRoot/cfSystem").InnerText);
 			Assert.Equal("403", exported.SelectSingleNode("/cf/cfPage/ClassId").InnerText);
 		}
@@ -95,15 +95,15 @@ namespace Simulator.Tests
 		public void BadImagesAreRefused()
 		{
 			byte[] image = SampleImage();
-			BitConverter.GetBytes((ushort) 999).CopyTo(image, 0xA0);
+			BitConverter.GetBytes((ushort) 999).CopyTo(image, 0xB0);
 			Assert.Equal("Unknown object Id #999", Assert.Throws<ApplicationException>(() => Import(image)).Message);
 
 			image = SampleImage();
-			BitConverter.GetBytes(0x22u).CopyTo(image, 0x04);
+			BitConverter.GetBytes(0x22u).CopyTo(image, 0x18);
 			Assert.StartsWith("Invalid pointer 00000022", Assert.Throws<ApplicationException>(() => Import(image)).Message);
 
 			image = SampleImage();
-			BitConverter.GetBytes(0x1000u).CopyTo(image, 0x64);
+			BitConverter.GetBytes(0x1000u).CopyTo(image, 0x84);
 			Assert.StartsWith("Invalid data length", Assert.Throws<ApplicationException>(() => Import(image)).Message);
 		}
 
@@ -115,7 +115,7 @@ namespace Simulator.Tests
 			BPList breakpoints = new BPList();
 			breakpoints.AddBreakPoint(page, 1);
 			breakpoints.AddBreakPoint(home, 3);
-			breakpoints.AddBreakPoint(doc.GetNode(0xA0), 1);
+			breakpoints.AddBreakPoint(doc.GetNode(0xB0), 1);
 
 			using (BreakpointListView view = new BreakpointListView())
 			{

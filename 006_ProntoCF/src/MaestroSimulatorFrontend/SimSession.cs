@@ -111,7 +111,7 @@ namespace MaestroSimulatorFrontend {
 			// Start the guest up in the desired configuration.
 			ProcessStartInfo processInfo = new ProcessStartInfo();
 			processInfo.WorkingDirectory = Path.Combine(installDir, "bin");
-			processInfo.FileName = Path.Combine(installDir, "bin", "Appli.exe");
+			processInfo.FileName = Path.GetFullPath(Path.Combine(installDir, "bin", "Appli.exe"));
 
 			if (preferences.GuestShowConsole)
 			{
