@@ -13,9 +13,6 @@ namespace Setup.Tests
     {
         const string EditorExe = "ProntoEdit Professional 3.exe";
 
-        // The program builds Windows paths with backslashes; MONO_IOMAP maps them.
-        static readonly Dictionary<string, string> IoMap = new Dictionary<string, string> { { "MONO_IOMAP", "all" } };
-
         static string InstallFolder()
         {
             string folder = Programs.TempFolder();
@@ -51,7 +48,7 @@ namespace Setup.Tests
             string folder = InstallFolder();
             string output;
 
-            Assert.Equal(0, Programs.Run("SetUpAppConfig.exe", "\"" + folder + "\" /data/ComponentDatabase.db", out output, IoMap));
+            Assert.Equal(0, Programs.Run("SetUpAppConfig.exe", "\"" + folder + "\" /data/ComponentDatabase.db", out output));
 
             // The editor keeps window places and colours as "x,y" texts in the same file.
             AppConfiguration.ConfigFilePath = Path.Combine(folder, EditorExe);
@@ -76,7 +73,7 @@ namespace Setup.Tests
             string folder = InstallFolder();
             string output;
 
-            Assert.NotEqual(0, Programs.Run("SetUpAppConfig.exe", "\"" + folder + "\"", out output, IoMap));
+            Assert.NotEqual(0, Programs.Run("SetUpAppConfig.exe", "\"" + folder + "\"", out output));
 
             string config = File.ReadAllText(Path.Combine(folder, EditorExe + ".config"));
             Assert.Contains("SoundsFolder Path", config);
