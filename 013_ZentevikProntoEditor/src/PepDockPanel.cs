@@ -9,8 +9,9 @@ namespace Zentevik.Pronto.Editor
     /// The main window's dock panel. It carries the theme that draws the panes, and takes the
     /// skin that the designer code gives it as the colours of that theme. The dock panel learns
     /// which document and content are active from a Windows focus hook; where that hook does not
-    /// exist (Mono), the active document is brought in line with the document pane's shown tab,
-    /// and the active content is the content that last held the focus, when the application is idle.
+    /// exist (Mono), the active document is brought in line with the document pane's shown tab
+    /// when the application is idle, and the active content is the pane last activated
+    /// (PepDockContent.Activate) or found holding the focus when idle.
     /// </summary>
     public class PepDockPanel : DockPanel
     {
