@@ -246,7 +246,8 @@ namespace Zentevik.Pronto.Editor
         {
             AddSearch(factoryDatabaseView, "textPaneFactoryDBSearch", "txtFactorySearch", "btnFactoryDBSearchTips");
             Add<CheckBox>(factoryDatabaseView, "chkBxPopularComponents", 10, 10, 300, 20, "Popular components only");
-            AddGrid<DataGridView>(factoryDatabaseView, "dgvFactoryGrid", 485);
+            // The factory grid only browses: every virtual row is a component, none is a new row.
+            AddGrid<DataGridView>(factoryDatabaseView, "dgvFactoryGrid", 485).AllowUserToAddRows = false;
             Add<Button>(factoryDatabaseView, "btnFactoryFunctions", 10, 535, 130, 25, Program.RM.GetString("FactoryDbFunctionsButtonText")).Anchor = AnchorBottomLeft;
             Add<Button>(factoryDatabaseView, "btnAddFactoryToMyDb", 146, 535, 130, 25, Program.RM.GetString("FactoryDbAddToDbButtonText")).Anchor = AnchorBottomLeft;
             Add<Button>(factoryDatabaseView, "btnAddFactoryToProject", 282, 535, 130, 25, Program.RM.GetString("MyDbAddToPrjButtonText")).Anchor = AnchorBottomLeft;
