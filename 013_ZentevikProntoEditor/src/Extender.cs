@@ -18,9 +18,6 @@ namespace Zentevik.Pronto.Editor
 		// Callback for attribute change.
 		public event EventHandler<ExtenderAttributeChangeEventArgs> ExtenderAttributeChanged;
 
-		// Set by the first Notify; until then attribute events are not raised.
-		private bool enabled;
-
 		protected virtual void OnExtenderAttributeChanged(object sender, ExtenderAttributeChangeEventArgs e)
 		{
 			// Until Notify sets enabled, attribute events are suppressed, although links are still

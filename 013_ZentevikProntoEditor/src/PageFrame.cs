@@ -88,6 +88,7 @@ namespace Zentevik.Pronto.Editor
 			         ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw |
 			         ControlStyles.Selectable, true);
 			AutoScroll = true;
+			AllowDrop = true;
 			TabStop = true;
 			innerSelectionPen.DashStyle = DashStyle.Dot;
 			referencePen.Width = 2;
@@ -1168,6 +1169,108 @@ namespace Zentevik.Pronto.Editor
 		public void IncreaseHorizontalSpacing() { Space(false, 1, false); }
 		public void DecreaseHorizontalSpacing() { Space(false, -1, false); }
 		public void RemoveHorizontalSpacing() { Space(false, null, false); }
+
+		#endregion
+
+		#region Gallery drop
+
+		/// <summary>
+		/// A gallery button, channel icon or panel dropped on the page is inserted there with its
+		/// pictures; with Shift it gives its pictures to the button or panel under the cursor.
+		/// </summary>
+		protected override void OnDragOver(DragEventArgs drgevent)
+		{
+			base.OnDragOver(drgevent);
+			drgevent.Effect = DragDropEffects.None;
+			DragObject dragObject = drgevent.Data.GetData(typeof(DragObject)) as DragObject;
+			if (dragObject != null && pageWidget != null && IsEditAllowedOnCurPage() && GetDropTarget(dragObject, drgevent) != null)
+			{
+				drgevent.Effect = drgevent.AllowedEffect;
+			}
+		}
+
+		protected override void OnDragDrop(DragEventArgs drgevent)
+		{
+			base.OnDragDrop(drgevent);
+			DragObject dragObject = drgevent.Data.GetData(typeof(DragObject)) as DragObject;
+			if (dragObject == null || pageWidget == null || !IsEditAllowedOnCurPage())
+			{
+				return;
+			}
+			GalleryObjectBase gallery = dragObject.DragElement as GalleryObjectBase;
+			Element target = GetDropTarget(dragObject, drgevent);
+			if (gallery == null || target == null)
+			{
+				return;
+			}
+			DataManager dataManager = page.DataManager;
+			ImageElement image = gallery.NormalImage == null ? null : dataManager.CreateImageElement(gallery.NormalImage);
+			ImageElement pressedImage = gallery.HoverImage == null ? null : dataManager.CreateImageElement(gallery.HoverImage);
+			if (target is ButtonItem)
+			{
+				SubmitCommand(new ButtonImagesCommand((ButtonItem)target, image, pressedImage));
+			}
+			else if (target is PanelItem)
+			{
+				SubmitCommand(new PanelImageCommand((PanelItem)target, image));
+			}
+			else
+			{
+				Item item;
+				if (dragObject.DragOperation == DragOperation.GalleryPanelInsert)
+				{
+					PanelItem panel = SystemProjectManager.Instance.GetDefaultPanel();
+					panel.Image = image;
+					item = panel;
+				}
+				else
+				{
+					ButtonItem button = SystemProjectManager.Instance.GetDefaultButton();
+					button.Image = image;
+					button.PressedImage = pressedImage;
+					item = button;
+				}
+				Size size = gallery.ImageSize;
+				if (size.Width > 0 && size.Height > 0)
+				{
+					item.Dimension = size;
+				}
+				// The drag image is held at its centre, so the item is centred on the drop point.
+				Point pagePoint = ToPage(PointToClient(new Point(drgevent.X, drgevent.Y)));
+				item.Position = new Point(Snap(pagePoint.X - item.Dimension.Width / 2), Snap(pagePoint.Y - item.Dimension.Height / 2));
+				Collection<Item> items = new Collection<Item>();
+				items.Add(item);
+				if (!InsertItems(items, page.DataManager.ProntoType))
+				{
+					item.Dispose();
+				}
+			}
+			Focus();
+		}
+
+		/// <summary>
+		/// The page for an insert, the button or panel under the cursor for a picture replace,
+		/// or null where the drop is refused.
+		/// </summary>
+		private Element GetDropTarget(DragObject dragObject, DragEventArgs drgevent)
+		{
+			dragObject.SetKeyState();
+			Widget hit = pageWidget.GetWidgetAtPoint(ToPage(PointToClient(new Point(drgevent.X, drgevent.Y))));
+			Element hitElement = hit == null ? null : hit.DataElement;
+			switch (dragObject.DragOperation)
+			{
+				case DragOperation.GalleryButtonInsert:
+				case DragOperation.GalleryChannelIconInsert:
+				case DragOperation.GalleryPanelInsert:
+					return page;
+				case DragOperation.GalleryButtonImageReplace:
+				case DragOperation.GalleryChannelIconImageReplace:
+					return hitElement as ButtonItem;
+				case DragOperation.GalleryPanelImageReplace:
+					return hitElement as PanelItem;
+			}
+			return null;
+		}
 
 		#endregion
 
