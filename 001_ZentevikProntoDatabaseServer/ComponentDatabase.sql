@@ -59,7 +59,7 @@ UPDATE PSys_MetaDataMembers SET ObjBucket1 = 'BrandId', ObjBucket2 = 'TypeId', B
     WHERE ObjId = 8 AND ObjColumn = 'BrandId';
 
 -- Factory database (IsRCSCode '0' marks a protected code, as the editor reads it)
-INSERT INTO F_Brands VALUES (1, 'Sony'), (2, 'Philips'), (3, 'Denon');
+INSERT INTO F_Brands VALUES (1, 'Sony'), (2, 'Marantz'), (3, 'Denon');
 INSERT INTO F_DeviceTypes VALUES (1, 'TV'), (2, 'DVD Player'), (3, 'Amplifier');
 INSERT INTO F_SetOfCodes VALUES
     (1, 1, 1, 'KV-28', '1', 'IR', '0.01', '0.5', '', '', '', '', '', 'Factory', '2008-01-15', '1', '1.0', ''),

@@ -30,7 +30,7 @@ namespace Database.Tests
             Assert.Equal(1, server.GetAllComponents(DatabaseConstants.DatabaseType.FactoryDatabase, DatabaseConstants.ApplicationControlType.ALL, out buffer));
             DataTable components = DataService.Table(buffer);
             Assert.Equal(2, components.Rows.Count);                         // the RS amplifier is left out
-            Assert.Equal("Philips", components.Rows.Find("2")["BrandName"]);
+            Assert.Equal("Marantz", components.Rows.Find("2")["BrandName"]);
             Assert.Equal("DVD Player", components.Rows.Find("2")["TypeName"]);
 
             DataTable aliases;

@@ -52,9 +52,9 @@ namespace Database.Tests
         [Fact]
         public void CreatesDuplicatesAndEditsAComponentWithItsFunctionsAndCodes()
         {
-            DataTable created = NewComponent("Philips", "Projector", "PJ-1");
+            DataTable created = NewComponent("Marantz", "Projector", "PJ-1");
             string id = created.Rows[0]["SetOfCodesId"].ToString();
-            Assert.Equal("Philips|Projector|PJ-1|0", Sql(
+            Assert.Equal("Marantz|Projector|PJ-1|0", Sql(
                 "SELECT BrandName, TypeName, ModelName, IsDelete FROM M_SetOfCodes S, M_Brands B, M_DeviceTypes T " +
                 "WHERE S.BrandId = B.BrandId AND S.TypeId = T.TypeId AND SetOfCodesId = " + id));
 
@@ -150,7 +150,7 @@ namespace Database.Tests
         {
             string id;
             Assert.Equal(1, server.AddComponentToMyDatabaseFromFactoryDatabase("2", out id));
-            Assert.Equal("Philips|DVD Player|DVP-3000", Sql(
+            Assert.Equal("Marantz|DVD Player|DVP-3000", Sql(
                 "SELECT BrandName, TypeName, ModelName FROM M_SetOfCodes S, M_Brands B, M_DeviceTypes T " +
                 "WHERE S.BrandId = B.BrandId AND S.TypeId = T.TypeId AND SetOfCodesId = " + id));
             Assert.Equal("Play|0000 0073 0000 0012 0020 0020 0040 0020 0020 0020 0020 0020 0020 0020 0020 0020 0020 0020 0020 0040 0020 0020 0040 0040 0040 0020 0020 0020 0020 0020 0020 0020 0020 0020 0020 0CC8",

@@ -32,7 +32,7 @@ namespace SQLiteClient.Tests
             "(9, 4, 'CodeLinkId', '1'), (10, 4, 'SetOfCodesId', '1'), (11, 4, 'CodeId', '1'), (12, 4, 'FunctionName', '1'), " +
             "(13, 5, 'CodeId', '1'), (14, 5, 'IrCode', '1'); " +
             "INSERT INTO PSys_MetaDataMembers VALUES (6, 3, 'BrandId', '1', 'BrandId', 'TypeId', '1', '2'); " +
-            "INSERT INTO M_Brands VALUES (1, 'Sony'), (2, 'Philips'), (3, 'Denon'); " +
+            "INSERT INTO M_Brands VALUES (1, 'Sony'), (2, 'Marantz'), (3, 'Denon'); " +
             "INSERT INTO M_DeviceTypes VALUES (1, 'TV'), (2, 'DVD Player'); " +
             "INSERT INTO M_SetOfCodes VALUES (1, 1, 1, 'KV-28'), (2, 2, 2, 'DVP-3000'), (3, 2, 1, 'Old Set'), (4, 1, 2, 'Spare Set'); " +
             "INSERT INTO M_CodeLink VALUES (1, 1, 1, 'Power'), (2, 3, 2, 'Power'), (3, 3, 3, 'Mute'), (4, 4, 4, 'Power'), (5, 4, 5, 'Mute'); " +
@@ -100,7 +100,7 @@ namespace SQLiteClient.Tests
                 new[] { components.Columns[0].ColumnName, components.Columns[1].ColumnName, components.Columns[2].ColumnName,
                         components.Columns[3].ColumnName, components.Columns[4].ColumnName, components.Columns[5].ColumnName });
             DataRow oldSet = components.Rows.Find("3");
-            Assert.Equal("Philips", oldSet["BrandName"]);
+            Assert.Equal("Marantz", oldSet["BrandName"]);
             Assert.Equal("TV", oldSet["TypeName"]);
             // Large tables are given only their schema and are filled by key later.
             Assert.Equal(0, data.Tables["M_CodeLink"].Rows.Count);
