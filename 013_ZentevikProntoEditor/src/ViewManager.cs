@@ -374,7 +374,12 @@ namespace Zentevik.Pronto.Editor
             else
             {
                 // Default layout: building blocks at the bottom, overview on the left, properties
-                // on the right, each side sized from the pane's AutoHidePortion.
+                // on the right, each side sized from the pane's AutoHidePortion. The portions are
+                // read before docking, because a change of dock state sets the pane's
+                // AutoHidePortion to the dock panel's portion for that side.
+                mf.DockPanel.DockBottomPortion = buildingBlocksPane.AutoHidePortion;
+                mf.DockPanel.DockRightPortion = propertiesPane.AutoHidePortion;
+                mf.DockPanel.DockLeftPortion = projectOverviewPane.AutoHidePortion;
                 buildingBlocksPane.DockPanel = mf.DockPanel;
                 buildingBlocksPane.DockState = DockState.DockBottom;
                 buildingBlocksPane.Show();
@@ -387,9 +392,6 @@ namespace Zentevik.Pronto.Editor
                 propertiesPane.DockState = DockState.DockRight;
                 propertiesPane.Show();
 
-                mf.DockPanel.DockBottomPortion = buildingBlocksPane.AutoHidePortion;
-                mf.DockPanel.DockRightPortion = propertiesPane.AutoHidePortion;
-                mf.DockPanel.DockLeftPortion = projectOverviewPane.AutoHidePortion;
                 mf.DockPanel.UpdateDockWindowZOrder(System.Windows.Forms.DockStyle.Bottom, true);
             }
         }
