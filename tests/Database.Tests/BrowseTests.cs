@@ -40,7 +40,7 @@ namespace Database.Tests
             Assert.Equal(2, sameFunction.Rows.Count);
             Assert.Equal("Volume Up", sameFunction.Rows[0]["AKACodeName"]);
 
-            Assert.Equal(1, server.SearchForComponents(DatabaseConstants.DatabaseType.FactoryDatabase, out buffer, "dvd phil", ""));
+            Assert.Equal(1, server.SearchForComponents(DatabaseConstants.DatabaseType.FactoryDatabase, out buffer, "dvd mara", ""));
             DataTable found = DataService.Table(buffer);
             Assert.Single(found.Rows);
             Assert.Equal("DVP-3000", found.Rows[0]["ModelName"]);
