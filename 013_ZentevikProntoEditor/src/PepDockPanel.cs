@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Windows.Forms;
 
 using WeifenLuo.WinFormsUI.Docking;
@@ -17,6 +18,8 @@ namespace Zentevik.Pronto.Editor
     {
         private static readonly bool onMono = Type.GetType("Mono.Runtime") != null;
         private IDockContent focusedContent;
+        // Mono raises Idle on every thread with a message loop (the splash screen's too).
+        private readonly Thread thread = Thread.CurrentThread;
 
         public PepDockPanel()
         {
@@ -64,6 +67,8 @@ namespace Zentevik.Pronto.Editor
 
         private void Application_Idle(object sender, EventArgs e)
         {
+            if (Thread.CurrentThread != thread)
+                return;
             if (IsDisposed)
             {
                 Application.Idle -= new EventHandler(Application_Idle);

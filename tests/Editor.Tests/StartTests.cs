@@ -103,7 +103,6 @@ namespace Editor.Tests
                 UseShellExecute = false,
                 WorkingDirectory = folder,
             };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
             info.EnvironmentVariables["USER"] = user;
             return Process.Start(info);
         }
