@@ -14,6 +14,19 @@ namespace Zentevik.Pronto.Controls
         /// The Win32 paste message.
         /// </summary>
         const int WM_PASTE = 770;
+
+        /// <summary>
+        /// The Win32 key-down message. Mono's text box pastes on Ctrl+V and Shift+Insert itself,
+        /// without sending WM_PASTE, so these keys take the same check as a paste.
+        /// </summary>
+        const int WM_KEYDOWN = 0x100;
+
+        internal static bool IsPasteKey(Message m)
+        {
+            Keys key = (Keys) m.WParam.ToInt32() | Control.ModifierKeys;
+            return m.Msg == WM_KEYDOWN && (key == (Keys.Control | Keys.V) || key == (Keys.Shift | Keys.Insert));
+        }
+
         public ChannelTextControl()
         {
             this.InitializeComponent();
@@ -21,7 +34,7 @@ namespace Zentevik.Pronto.Controls
 
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == WM_PASTE)
+            if (m.Msg == WM_PASTE || IsPasteKey(m))
             {
                 IDataObject iData = Clipboard.GetDataObject();
 

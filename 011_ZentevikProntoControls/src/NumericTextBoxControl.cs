@@ -62,7 +62,7 @@ namespace Zentevik.Pronto.Controls
             // long. Otherwise it is silently dropped. For example, "1.234" becomes "1234" and is
             // accepted, while "12a" is rejected. The original text, dots included, is what gets
             // pasted.
-            if (m.Msg == WM_PASTE)
+            if (m.Msg == WM_PASTE || ChannelTextControl.IsPasteKey(m))
             {
                 IDataObject iData = Clipboard.GetDataObject();
                 if (iData == null)

@@ -91,6 +91,30 @@ namespace Editor.Tests
             Assert.NotEqual("Power", button.Label.Text);
         }
 
+        [Fact]
+        public void ButtonLinksToTheActivitysHardKeyFromTheSystemProjectAndUndoes()
+        {
+            Page page = project.GetHomeActivity().GetPage(0);
+            ButtonItem button = project.CreateDefaultButton();
+            page.AddItem(button);
+            // The link box is offered in the advanced view.
+            UserPreferences.Instance.ApplicationViewMode = UserPreferences.ApplicationViewModeEnum.Advanced;
+            try
+            {
+                controller.RefreshPane(button);
+                pane.LinkToHardButtonCheckbox.Checked = true;
+            }
+            finally
+            {
+                UserPreferences.Instance.ApplicationViewMode = UserPreferences.ApplicationViewModeEnum.Standard;
+            }
+
+            Assert.True(button.IsLinkedToHardKey);
+            Assert.Equal(KeyId.Home_RC54Exit, button.GetLinkedHardKey().KeyId);
+            project.CommandManager.Undo();
+            Assert.False(button.IsLinkedToHardKey);
+        }
+
         /// <summary>Runs what leaving the box runs on a shown page.</summary>
         private static void Raise(Control page, string handler, Control box)
         {
