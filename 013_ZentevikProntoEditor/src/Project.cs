@@ -895,7 +895,10 @@ namespace Zentevik.Pronto.Editor
 
         public virtual bool Export(string filePath, bool showProgressDialog)
         {
-            return SaveToNewestVersion(filePath, showProgressDialog);
+            int latestMajorVersion, latestMinorVersion;
+            XmlParserFactory.GetLatestSupportedVersion(out latestMajorVersion, out latestMinorVersion);
+
+            return Save(filePath, latestMajorVersion, latestMinorVersion, showProgressDialog, true);
         }
 
         /// <summary>

@@ -81,6 +81,7 @@ namespace Zentevik.Pronto.Editor
             // path and is saved under a new name.
             project.FilePath = null;
             project.Name = nameTextBox.Text.Trim();
+            project.GetSystemActivity().ControlPanelSettings.ProjectName = project.Name;
             project.IsSaveAs = true;
             DialogResult = DialogResult.OK;
         }
