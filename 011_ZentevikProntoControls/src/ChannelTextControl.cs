@@ -34,7 +34,9 @@ namespace Zentevik.Pronto.Controls
 
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == WM_PASTE || IsPasteKey(m))
+            // Read before the clipboard, whose reading can let the Ctrl key's release through.
+            bool pasteKey = IsPasteKey(m);
+            if (m.Msg == WM_PASTE || pasteKey)
             {
                 IDataObject iData = Clipboard.GetDataObject();
 
@@ -51,7 +53,12 @@ namespace Zentevik.Pronto.Controls
                 // verify paste content
                 if (IsValidText(clipboardText))
                 {
-                    base.WndProc(ref m);
+                    // Under Mono nothing is pasted once the clipboard was read here, so the key
+                    // pastes the text itself.
+                    if (pasteKey)
+                        this.Paste(clipboardText);
+                    else
+                        base.WndProc(ref m);
                     return;
                 }
             }

@@ -62,7 +62,9 @@ namespace Zentevik.Pronto.Controls
             // long. Otherwise it is silently dropped. For example, "1.234" becomes "1234" and is
             // accepted, while "12a" is rejected. The original text, dots included, is what gets
             // pasted.
-            if (m.Msg == WM_PASTE || ChannelTextControl.IsPasteKey(m))
+            // Read before the clipboard, whose reading can let the Ctrl key's release through.
+            bool pasteKey = ChannelTextControl.IsPasteKey(m);
+            if (m.Msg == WM_PASTE || pasteKey)
             {
                 IDataObject iData = Clipboard.GetDataObject();
                 if (iData == null)
@@ -76,12 +78,14 @@ namespace Zentevik.Pronto.Controls
                 {
                     return;
                 }
-                str = str.Replace(".", "");
-
                 long result;
-                if (long.TryParse(str, out result))
+                if (long.TryParse(str.Replace(".", ""), out result))
                 {
-                    base.WndProc(ref m);
+                    // As in ChannelTextControl: under Mono the key pastes the text itself.
+                    if (pasteKey)
+                        this.Paste(str);
+                    else
+                        base.WndProc(ref m);
                     return;
                 }
             }
