@@ -1869,6 +1869,12 @@ namespace Zentevik.Pronto.Editor
             setshowing = TypeOfTabSets.None;
             pane.Text = "Properties";
 
+            // Under Mono, taking away the shown page while a control on it was the pane's last
+            // active one makes the tab control read the removed page, so the first page is shown
+            // first.
+            if (pane.TabControl.TabCount > 0)
+                pane.TabControl.SelectedIndex = 0;
+
             // This removes the page controls but leaves them in tabs for re-adding.
             pane.TabControl.Controls.Clear();
 
