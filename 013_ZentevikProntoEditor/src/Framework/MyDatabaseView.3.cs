@@ -580,7 +580,9 @@ namespace Zentevik.Pronto.Editor.Framework
             }
 
             // Check if the entry is valid or not.
-            if (myDbDataGrid.IsCurrentRowDirty)
+            // Mono's grid keeps IsCurrentRowDirty false once the edit has ended, so the bound row's own state counts too.
+            DataRowView currentRowView = myDbDataGrid.CurrentRow == null ? null : myDbDataGrid.CurrentRow.DataBoundItem as DataRowView;
+            if (myDbDataGrid.IsCurrentRowDirty || (currentRowView != null && (currentRowView.IsEdit || currentRowView.Row.RowState != DataRowState.Unchanged)))
             {
                 String brandNameValue = myDbDataGrid.Rows[myDbDataGrid.CurrentRow.Index].Cells[MyDbColumnHeaders.BrandName.ToString()].EditedFormattedValue.ToString();
                 String typeNameValue = myDbDataGrid.Rows[myDbDataGrid.CurrentRow.Index].Cells[MyDbColumnHeaders.TypeName.ToString()].EditedFormattedValue.ToString();
