@@ -140,8 +140,13 @@ namespace Zentevik.Pronto.Editor
 					break;
 				case JumpTypeOrder.PageJump:
 					newjt = JumpActionType.Page;
-                    // Page jumps need both an activity and a page selected. If either combo is
-                    // empty, SelectedIndex is -1 and the lookup throws.
+                    // Page jumps need both an activity and a page selected; without them (an
+                    // activity with no pages) the edit is dropped, as with no jump type.
+                    if (activityCombo.SelectedIndex < 0 || pageCombo.SelectedIndex < 0)
+                    {
+                        this.Cancel();
+                        return;
+                    }
                     newactivity = activities[activityCombo.SelectedIndex];
                     newPage = pages[pageCombo.SelectedIndex];
                     break;

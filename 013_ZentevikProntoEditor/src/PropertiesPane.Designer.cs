@@ -530,6 +530,7 @@ namespace Zentevik.Pronto.Editor
             this.buttonAppearance_numericY.Size = new System.Drawing.Size(60, 20);
             this.buttonAppearance_panelDimension.Controls.Add(this.buttonAppearance_numericY);
             this.buttonAppearance_numericW.Name = "NumericW";
+            this.buttonAppearance_numericW.Maximum = 65535;
             this.buttonAppearance_numericWCaption.Text = "W";
             this.buttonAppearance_numericWCaption.Location = new System.Drawing.Point(8, 75);
             this.buttonAppearance_numericWCaption.Size = new System.Drawing.Size(100, 17);
@@ -538,6 +539,7 @@ namespace Zentevik.Pronto.Editor
             this.buttonAppearance_numericW.Size = new System.Drawing.Size(60, 20);
             this.buttonAppearance_panelDimension.Controls.Add(this.buttonAppearance_numericW);
             this.buttonAppearance_numericH.Name = "NumericH";
+            this.buttonAppearance_numericH.Maximum = 65535;
             this.buttonAppearance_numericHCaption.Text = "H";
             this.buttonAppearance_numericHCaption.Location = new System.Drawing.Point(8, 101);
             this.buttonAppearance_numericHCaption.Size = new System.Drawing.Size(100, 17);
@@ -579,6 +581,7 @@ namespace Zentevik.Pronto.Editor
             this.PanelAppearanceTab.Controls.Add(this.panelAppearance_panelToolStrip);
             this.panelAppearance_panelDimensionGroup.Name = "PanelDimensionGroup";
             this.panelAppearance_panelNumericW.Name = "PanelNumericW";
+            this.panelAppearance_panelNumericW.Maximum = 65535;
             this.panelAppearance_panelNumericWCaption.Text = "Panel numeric w";
             this.panelAppearance_panelNumericWCaption.Location = new System.Drawing.Point(8, 23);
             this.panelAppearance_panelNumericWCaption.Size = new System.Drawing.Size(100, 17);
@@ -587,6 +590,7 @@ namespace Zentevik.Pronto.Editor
             this.panelAppearance_panelNumericW.Size = new System.Drawing.Size(60, 20);
             this.panelAppearance_panelDimensionGroup.Controls.Add(this.panelAppearance_panelNumericW);
             this.panelAppearance_panelNumericH.Name = "PanelNumericH";
+            this.panelAppearance_panelNumericH.Maximum = 65535;
             this.panelAppearance_panelNumericHCaption.Text = "Panel numeric h";
             this.panelAppearance_panelNumericHCaption.Location = new System.Drawing.Point(8, 49);
             this.panelAppearance_panelNumericHCaption.Size = new System.Drawing.Size(100, 17);
@@ -650,6 +654,7 @@ namespace Zentevik.Pronto.Editor
             this.groupAppearance_groupNumericY.Size = new System.Drawing.Size(60, 20);
             this.groupAppearance_groupAppearancePanel.Controls.Add(this.groupAppearance_groupNumericY);
             this.groupAppearance_groupNumericW.Name = "GroupNumericW";
+            this.groupAppearance_groupNumericW.Maximum = 65535;
             this.groupAppearance_groupNumericWCaption.Text = "Group numeric w";
             this.groupAppearance_groupNumericWCaption.Location = new System.Drawing.Point(8, 61);
             this.groupAppearance_groupNumericWCaption.Size = new System.Drawing.Size(100, 17);
@@ -658,6 +663,7 @@ namespace Zentevik.Pronto.Editor
             this.groupAppearance_groupNumericW.Size = new System.Drawing.Size(60, 20);
             this.groupAppearance_groupAppearancePanel.Controls.Add(this.groupAppearance_groupNumericW);
             this.groupAppearance_groupNumericH.Name = "GroupNumericH";
+            this.groupAppearance_groupNumericH.Maximum = 65535;
             this.groupAppearance_groupNumericHCaption.Text = "Group numeric h";
             this.groupAppearance_groupNumericHCaption.Location = new System.Drawing.Point(8, 87);
             this.groupAppearance_groupNumericHCaption.Size = new System.Drawing.Size(100, 17);
@@ -737,6 +743,7 @@ namespace Zentevik.Pronto.Editor
             this.systemItemAppearance_systemItemNumericY.Size = new System.Drawing.Size(60, 20);
             this.systemItemAppearance_systemItemDimensionPanel.Controls.Add(this.systemItemAppearance_systemItemNumericY);
             this.systemItemAppearance_systemItemNumericW.Name = "SystemItemNumericW";
+            this.systemItemAppearance_systemItemNumericW.Maximum = 65535;
             this.systemItemAppearance_systemItemNumericWCaption.Text = "System item numeric w";
             this.systemItemAppearance_systemItemNumericWCaption.Location = new System.Drawing.Point(8, 61);
             this.systemItemAppearance_systemItemNumericWCaption.Size = new System.Drawing.Size(100, 17);
@@ -745,6 +752,7 @@ namespace Zentevik.Pronto.Editor
             this.systemItemAppearance_systemItemNumericW.Size = new System.Drawing.Size(60, 20);
             this.systemItemAppearance_systemItemDimensionPanel.Controls.Add(this.systemItemAppearance_systemItemNumericW);
             this.systemItemAppearance_systemItemNumericH.Name = "SystemItemNumericH";
+            this.systemItemAppearance_systemItemNumericH.Maximum = 65535;
             this.systemItemAppearance_systemItemNumericHCaption.Text = "System item numeric h";
             this.systemItemAppearance_systemItemNumericHCaption.Location = new System.Drawing.Point(8, 87);
             this.systemItemAppearance_systemItemNumericHCaption.Size = new System.Drawing.Size(100, 17);

@@ -5,7 +5,7 @@
  * Results follow Windows: TRUE/FALSE, and -1 from ImageList_Add on failure. */
 #include <stdlib.h>
 
-struct imagelist { int cx, cy, flags, count, capacity; void **images; };
+struct imagelist { int cx, cy, flags, count, capacity, destroyed; void **images; };
 
 static struct { struct imagelist *list; int image, dx, dy, x, y, shown; void *window; } drag;
 
@@ -23,19 +23,21 @@ void *ImageList_Create(int cx, int cy, int flags, int initial, int grow)
 
 int ImageList_Destroy(struct imagelist *list)
 {
-    if (list == NULL)
+    /* As on Windows, a list destroyed before is refused; its small record is kept for that. */
+    if (list == NULL || list->destroyed)
         return 0;
     if (drag.list == list)
         drag.list = NULL;
     free(list->images);
-    free(list);
+    list->images = NULL;
+    list->destroyed = 1;
     return 1;
 }
 
 int ImageList_Add(struct imagelist *list, void *bitmap, void *mask)
 {
     (void)mask;
-    if (list == NULL || bitmap == NULL)
+    if (list == NULL || list->destroyed || bitmap == NULL)
         return -1;
     if (list->count == list->capacity)
     {
@@ -48,7 +50,7 @@ int ImageList_Add(struct imagelist *list, void *bitmap, void *mask)
 
 int ImageList_BeginDrag(struct imagelist *list, int image, int dx, int dy)
 {
-    if (list == NULL || image < 0 || image >= list->count)
+    if (list == NULL || list->destroyed || image < 0 || image >= list->count)
         return 0;
     drag.list = list;
     drag.image = image;
