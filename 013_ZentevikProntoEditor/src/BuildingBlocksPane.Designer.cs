@@ -172,7 +172,7 @@ namespace Zentevik.Pronto.Editor
             this.eqCodesTableLayoutPanel.RowCount = 4;
             this.eqCodesTableLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
             this.eqCodesTableLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.eqCodesTableLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
+            this.eqCodesTableLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 19F));
             this.eqCodesTableLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 34F));
             this.eqCodesTableLayoutPanel.Size = new System.Drawing.Size(982, 169);
             this.eqCodesTableLayoutPanel.TabIndex = 12;

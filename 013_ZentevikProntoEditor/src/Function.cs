@@ -257,6 +257,42 @@ namespace Zentevik.Pronto.Editor
         {
         }
 
+        public override DragOperation DragOperation
+        {
+            get { return dragOperation; }
+        }
+
+        public override System.Windows.Forms.Cursor DragCursor
+        {
+            get { return dragCursor; }
+        }
+
+        public override string DragDescription
+        {
+            get { return dragDescription; }
+        }
+
+        DragOperation dragOperation = DragOperation.None;
+        System.Windows.Forms.Cursor dragCursor = System.Windows.Forms.Cursors.Default;
+        string dragDescription = "";
+
+        // As for a device delay: Alt with the left button replaces, the left button alone inserts.
+        public override void SetKeyState()
+        {
+            if (System.Windows.Forms.Control.MouseButtons == System.Windows.Forms.MouseButtons.Left && System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Alt)
+            {
+                dragOperation = DragOperation.FunctionReplace;
+                dragCursor = MainForm.ReplaceFunctionCursor;
+                dragDescription = Program.RM.GetString("ComponentFunctionDragOut");
+            }
+            else if (System.Windows.Forms.Control.MouseButtons == System.Windows.Forms.MouseButtons.Left)
+            {
+                dragOperation = DragOperation.FunctionInsert;
+                dragCursor = MainForm.FunctionCursor;
+                dragDescription = Program.RM.GetString("ComponentFunctionDragOut");
+            }
+        }
+
         #endregion
     }
 }
