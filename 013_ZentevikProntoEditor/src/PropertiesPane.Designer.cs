@@ -1514,6 +1514,7 @@ namespace Zentevik.Pronto.Editor
             this.iMergeSettings_iMergeOutputzoneComboBoxCaption.Size = new System.Drawing.Size(100, 17);
             this.iMergeSettingsTab.Controls.Add(this.iMergeSettings_iMergeOutputzoneComboBoxCaption);
             this.iMergeSettings_iMergeOutputzoneComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.iMergeSettings_iMergeOutputzoneComboBox.Items.AddRange(new object[] { "1", "2", "3", "4", "5", "6", "7", "8", "9", "10", "11", "12", "13", "14", "15", "16" });
             this.iMergeSettings_iMergeOutputzoneComboBox.Location = new System.Drawing.Point(108, 164);
             this.iMergeSettings_iMergeOutputzoneComboBox.Size = new System.Drawing.Size(126, 21);
             this.iMergeSettings_iMergeOutputzoneComboBox.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
