@@ -32,7 +32,7 @@ namespace Zentevik.Pronto.Editor
             }
         }
 
-        private MultiPanelAttributeCommand(Collection<PanelItem> panels, Page page, PanelAttributeChangeEventArgs.ChangeFlags change)
+        protected MultiPanelAttributeCommand(Collection<PanelItem> panels, Page page, PanelAttributeChangeEventArgs.ChangeFlags change)
         {
             foreach (PanelItem panel in panels)
             {
@@ -43,7 +43,7 @@ namespace Zentevik.Pronto.Editor
             this.description = Program.RM.GetString("CommandMultiSelectPanelAttributeDescription");
         }
 
-        private void Add(Command command)
+        protected void Add(Command command)
         {
             command.Notify = false;
             this.commands.Add(command);
