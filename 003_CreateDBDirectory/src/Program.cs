@@ -13,10 +13,9 @@ namespace CreateDBDirectory
         {
             try
             {
-                const string KCommonDatabaseDirectory = @"\Zentevik\Common Database";
                 string directory =  Environment.GetFolderPath(
                            Environment.SpecialFolder.CommonApplicationData);
-                directory += KCommonDatabaseDirectory;
+                directory = Path.Combine(directory, "Zentevik", "Common Database");
                 if (!Directory.Exists(directory))
                 {
                     Directory.CreateDirectory(directory);

@@ -19,7 +19,7 @@ namespace CopyDatabase
                     string pronto1Path = key.GetValue("Database Path") as string;
                     string dbVersion = key.GetValue("DBVersion") as string;
 
-                    if(!File.Exists(pronto1Path + @"\ComponentDatabase.DB"))  // move if Pronto 1 data file exists
+                    if(!File.Exists(Path.Combine(pronto1Path, "ComponentDatabase.DB")))  // move if Pronto 1 data file exists
                         return;
 
                     string pronto2Path = pronto1Path.Replace("Pronto", "Pronto2");  // Pronto2 database path
@@ -27,14 +27,20 @@ namespace CopyDatabase
                     if (!Directory.Exists(pronto2Path))  // validate if folder exists and create if not
                         Directory.CreateDirectory(pronto2Path);
 
-                    // Get directory sercutity access rules 
-                    DirectorySecurity accessRules = Directory.GetAccessControl(pronto2Path);
-                    // Add a rule with FullControl rights for Everyone at an Allow entry
-                    accessRules.AddAccessRule(new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, AccessControlType.Allow));
-                    // Set directory sercutity access rules to newly created directory
-                    Directory.SetAccessControl(pronto2Path, accessRules);
+                    try
+                    {
+                        // Get directory sercutity access rules 
+                        DirectorySecurity accessRules = Directory.GetAccessControl(pronto2Path);
+                        // Add a rule with FullControl rights for Everyone at an Allow entry
+                        accessRules.AddAccessRule(new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, AccessControlType.Allow));
+                        // Set directory sercutity access rules to newly created directory
+                        Directory.SetAccessControl(pronto2Path, accessRules);
+                    }
+                    catch (Exception) // not supported everywhere (Mono): the copy goes on without it
+                    {
+                    }
 
-                    File.Copy(pronto1Path + @"\ComponentDatabase.DB", pronto2Path + @"\ComponentDatabase.db", false); // copy database to new directory
+                    File.Copy(Path.Combine(pronto1Path, "ComponentDatabase.DB"), Path.Combine(pronto2Path, "ComponentDatabase.db"), false); // copy database to new directory
 
                     Registry.LocalMachine.DeleteSubKey(@"SOFTWARE\Pronto\CommonDB");  // delete registry key as moving is complete
 

@@ -28,7 +28,7 @@ namespace PepInstallDetector
                     // act as pattern syntax. The match must span the whole subkey name: the
                     // product, an optional single space, then digits only, e.g. "Foo 12" or
                     // "Foo12" but not "Foo 12.1".
-                    Regex regexExpression = new Regex("^" + productName + " ?([0-9]+)$");
+                    Regex regexExpression = new Regex("^" + productName + " ?([0-9]+)$", RegexOptions.IgnoreCase);
 
                     RegistryKey rk = Registry.LocalMachine.OpenSubKey(uninstallRoot);
                     if (rk == null)

@@ -13,6 +13,22 @@ namespace Setup.Tests
     {
         const string EditorExe = "ProntoEdit Professional 3.exe";
 
+        // Mono keeps the machine registry in the MONO_REGISTRY_PATH of its first use in a process: one folder for all tests.
+        static readonly string MachineRegistry = Programs.TempFolder();
+
+        static RegistryKey MachineKey(string name)
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", MachineRegistry);
+            try
+            {
+                return Registry.LocalMachine.CreateSubKey(name);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", null);
+            }
+        }
+
         static string InstallFolder()
         {
             string folder = Programs.TempFolder();
@@ -110,7 +126,7 @@ namespace Setup.Tests
         public void PepInstallDetectorPrintsTheFirstInstalledVersionInRange()
         {
             // Mono keeps the machine registry in MONO_REGISTRY_PATH, and subkey names in lower case.
-            string registry = Programs.TempFolder();
+            string registry = MachineRegistry;
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
             try
             {
@@ -134,6 +150,40 @@ namespace Setup.Tests
             env["MONO_REGISTRY_PATH"] = Programs.TempFolder();
             Assert.Equal(254, Programs.Run("PepInstallDetector.exe", "demo 4", out output, env));
             Assert.Equal("Error getting registry path.", output.Trim());
+        }
+
+        [Fact]
+        public void PepInstallDetectorMatchesTheProductNameInAnyCase()
+        {
+            MachineKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall\Pronto Editor 9").Close();
+            var env = new Dictionary<string, string> { { "MONO_REGISTRY_PATH", MachineRegistry } };
+            string output;
+
+            Assert.Equal(0, Programs.Run("PepInstallDetector.exe", "\"Pronto Editor\" 6 10", out output, env));
+            Assert.Equal("pronto editor 9", output);
+        }
+
+        [Fact]
+        public void CopyDatabaseCopiesTheDatabaseIntoThePronto2FolderAndPointsBothKeysThere()
+        {
+            string root = Programs.TempFolder();
+            string oldFolder = Path.Combine(root, "Pronto", "Common Database");
+            string newFolder = Path.Combine(root, "Pronto2", "Common Database");
+            Directory.CreateDirectory(oldFolder);
+            File.WriteAllText(Path.Combine(oldFolder, "ComponentDatabase.DB"), "rows");
+            using (RegistryKey key = MachineKey(@"Software\Pronto\CommonDB"))
+            {
+                key.SetValue("Database Path", oldFolder);
+                key.SetValue("DBVersion", "2.1");
+            }
+            string output;
+
+            Assert.Equal(0, Programs.Run("CopyDatabase.exe", "", out output, new Dictionary<string, string> { { "MONO_REGISTRY_PATH", MachineRegistry } }));
+
+            Assert.Equal("rows", File.ReadAllText(Path.Combine(newFolder, "ComponentDatabase.db")));
+            foreach (string name in new[] { @"Software\Pronto\CommonDB", @"Software\Pronto2\CommonDB" })
+                using (RegistryKey key = MachineKey(name))
+                    Assert.Equal(newFolder + "|2.1", key.GetValue("Database Path") + "|" + key.GetValue("DBVersion"));
         }
     }
 }
