@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -149,6 +151,24 @@ namespace Simulator.Tests
 				"key press 1", "key press 31", "key press 4", "key release 1", "key release 31", "key release 4",
 				"key press 1", "key press 31", "key press 5", "key release 1", "key release 31", "key release 5" },
 				Array.FindAll(got, l => l.StartsWith("key")));
+		}
+
+		[Fact]
+		public void ScreenShotSavesThePanelFrameAsPng()
+		{
+			StartSession("/P:TSU9600");
+			WaitForTraces(t => frames > 0);
+			System.Runtime.InteropServices.Marshal.WriteInt16(session.Scan0, 2 * 10 + 20 * 1280, unchecked((short) 0xF800));
+
+			string file = Path.Combine(guestDir, "shot.png");
+			session.SaveScreenShot(file, 640, 480);
+			using (Bitmap shot = new Bitmap(file))
+			{
+				Assert.Equal(ImageFormat.Png, shot.RawFormat);
+				Assert.Equal(new Size(640, 480), shot.Size);
+				Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), shot.GetPixel(10, 20).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), shot.GetPixel(639, 479).ToArgb());
+			}
 		}
 
 		[Fact]

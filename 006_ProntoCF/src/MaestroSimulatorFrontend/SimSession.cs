@@ -391,12 +391,19 @@ namespace MaestroSimulatorFrontend {
 		/// </summary>
 		internal void SaveScreenShot(string filename, int nativeLCDWidth, int nativeLCDHeight)
 		{
-			// Wraps the guest frame buffer without copying, with a fixed stride of 1280 bytes: at
-			// 2 bytes per RGB565 pixel a row holds at most 640 pixels, so nativeLCDWidth must not
-			// exceed 640.
-			Image img = new Bitmap(nativeLCDWidth, nativeLCDHeight, 1280, 
-			System.Drawing.Imaging.PixelFormat.Format16bppRgb565, 
-			this.Scan0);
+			// Expands the guest frame buffer into a 32-bit bitmap, which every encoder takes. The frame
+			// has a fixed stride of 1280 bytes: at 2 bytes per RGB565 pixel a row holds at most 640
+			// pixels, so nativeLCDWidth must not exceed 640.
+			Bitmap img = new Bitmap(nativeLCDWidth, nativeLCDHeight, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
+			BitmapData data = img.LockBits(new Rectangle(0, 0, nativeLCDWidth, nativeLCDHeight), ImageLockMode.WriteOnly, img.PixelFormat);
+			for (int y = 0; y < nativeLCDHeight; y++)
+				for (int x = 0; x < nativeLCDWidth; x++)
+				{
+					int p = (ushort) System.Runtime.InteropServices.Marshal.ReadInt16(this.Scan0, y * 1280 + x * 2);
+					System.Runtime.InteropServices.Marshal.WriteInt32(data.Scan0, y * data.Stride + x * 4,
+						(p >> 11) * 255 / 31 << 16 | (p >> 5 & 63) * 255 / 63 << 8 | (p & 31) * 255 / 31);
+				}
+			img.UnlockBits(data);
 
 			string ext = Path.GetExtension(filename).ToLowerInvariant();
 			img.Save(filename, ext == ".bmp" ? ImageFormat.Bmp : ext == ".jpg" || ext == ".jpeg" ? ImageFormat.Jpeg
