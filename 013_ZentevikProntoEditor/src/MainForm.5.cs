@@ -369,12 +369,15 @@ namespace Zentevik.Pronto.Editor
 			// kill simulator process.
 			string strSimulatorProcessName 	= Program.RM.GetString("SimulatorProcessName");
 			// Every process with the simulator's name is killed, whether or not this instance
-			// started it. This runs even when the close was cancelled above.
+			// started it, and the one this instance started last (under Mono a managed program is not
+			// found by its name). This runs even when the close was cancelled above.
 			Process[] runningProcesses 		= Process.GetProcessesByName(strSimulatorProcessName);
 			foreach (Process simulatorProcess in runningProcesses)
 			{
 				simulatorProcess.Kill();
 			}            
+			if (Project.Simulator != null && !Project.Simulator.HasExited)
+				Project.Simulator.Kill();
 		}
 
 		private void MainForm_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)

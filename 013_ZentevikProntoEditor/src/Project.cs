@@ -120,6 +120,11 @@ namespace Zentevik.Pronto.Editor
         /// Minimum version triplet, kept as major, minor, build.
         /// </summary>
         private static readonly int[] MCA_MINIMUM_VERSION = new int[3] { 7, 1, 11 };
+        /// <summary>
+        /// The simulator this editor started last. Under Mono a managed program is not found by its
+        /// name, so it is ended by this handle when another starts and when the editor closes.
+        /// </summary>
+        internal static Process Simulator;
 
         protected string filePath;
         protected string fileName;
@@ -1993,6 +1998,8 @@ namespace Zentevik.Pronto.Editor
                     string simulatorProcessName = Program.RM.GetString("SimulatorProcessName");
                     Process[] simulatorProcesses = Process.GetProcessesByName(simulatorProcessName);
                     // Only one simulator may run, so any existing ones are killed first.
+                    if (Simulator != null && !Simulator.HasExited)
+                        Simulator.Kill();
                     foreach(Process p in simulatorProcesses) //Kill all intances of simulator
                         p.Kill();
                     Process simulator = new Process();
@@ -2025,6 +2032,7 @@ namespace Zentevik.Pronto.Editor
                                                             " /M:psconsole";
                     simulator.StartInfo.CreateNoWindow = true;
                     simulator.Start();
+                    Simulator = simulator;
                 }
                 catch
                 {
