@@ -1,7 +1,8 @@
 // Stand-in for the DockPanel Suite theme packages, which the package registry does not serve.
 // DockPanel Suite 3 shows no pane until DockPanel.Theme is set; this plain theme draws pane
-// captions and tabs as flat boxes in the colours of the skin that the program gives its dock
-// panel. Docking by drag shows no guide arrows and auto-hidden panes show no side tabs.
+// captions (with a close button) and tabs as flat boxes in the colours of the skin that the
+// program gives its dock panel. Docking by drag shows no guide arrows and auto-hidden panes
+// show no side tabs.
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -48,7 +49,16 @@ namespace WeifenLuo.WinFormsUI.Docking
 
         class Caption : DockPaneCaptionBase
         {
-            public Caption(DockPane pane) : base(pane) { }
+            // The close button the library's own captions have: it closes the active content.
+            readonly CloseButton close = new CloseButton();
+
+            public Caption(DockPane pane) : base(pane)
+            {
+                close.Dock = DockStyle.Right;
+                close.Width = CloseButton.Size;
+                close.Click += delegate { DockPane.CloseActiveContent(); };
+                Controls.Add(close);
+            }
 
             protected override int MeasureHeight()
             {
@@ -60,14 +70,41 @@ namespace WeifenLuo.WinFormsUI.Docking
                 DockPaneStripToolWindowGradient skin = SkinOf(DockPane).DockPaneStripSkin.ToolWindowGradient;
                 TabGradient gradient = DockPane.IsActivated ? skin.ActiveCaptionGradient : skin.InactiveCaptionGradient;
                 Fill(e.Graphics, ClientRectangle, gradient);
-                TextRenderer.DrawText(e.Graphics, DockPane.CaptionText, Font, ClientRectangle, gradient.TextColor,
+                Rectangle text = ClientRectangle;
+                text.Width -= close.Visible ? close.Width : 0;
+                TextRenderer.DrawText(e.Graphics, DockPane.CaptionText, Font, text, gradient.TextColor,
                     TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+                close.ForeColor = gradient.TextColor;
             }
 
             protected override void OnRefreshChanges()
             {
+                IDockContent content = DockPane.ActiveContent;
+                close.Visible = content != null && content.DockHandler.CloseButtonVisible;
+                close.Enabled = content != null && content.DockHandler.CloseButton;
                 Invalidate();
             }
+        }
+
+        // A cross drawn in black, which the button paints in its fore colour.
+        class CloseButton : InertButtonBase
+        {
+            public const int Size = 15;
+            readonly Bitmap image = new Bitmap(Size, Size);
+
+            public CloseButton()
+            {
+                using (Graphics g = Graphics.FromImage(image))
+                using (Pen pen = new Pen(Color.Black, 2))
+                {
+                    g.DrawLine(pen, 4, 4, Size - 5, Size - 5);
+                    g.DrawLine(pen, Size - 5, 4, 4, Size - 5);
+                }
+            }
+
+            public override Bitmap Image { get { return image; } }
+            public override Bitmap HoverImage { get { return null; } }
+            public override Bitmap PressImage { get { return null; } }
         }
 
         class Strip : DockPaneStripBase
