@@ -707,8 +707,12 @@ namespace Zentevik.Pronto.Editor {
                 // The subject is the product name, inserted into the mailto link without URL
                 // encoding.
                 string url = string.Format("mailto:{0}?Subject={1}", emailAddress, subject);
-                // Starting a mailto URL hands it to the system's default mail handler.
-                System.Diagnostics.Process.Start(url);
+                // Starting a mailto URL hands it to the system's default mail handler. Mono 6.8 finds
+                // xdg-open for a URL but does not start it, so there xdg-open is started by name.
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    System.Diagnostics.Process.Start("xdg-open", url);
+                else
+                    System.Diagnostics.Process.Start(url);
 
             }
             catch {
