@@ -355,12 +355,13 @@ namespace Zentevik.Pronto.DatabaseServer
 
                         // The editor's component rows (V_M_SetOfCodes) and its property rows
                         // (M_SetOfCodes, from GetComponentProperties) both hold the component
-                        // columns first, in table order.
+                        // columns first, in table order. A component row from the grid fills only the
+                        // grid's columns, so its blank cells keep the stored values.
                         if (dtProperties.TableName == SQLiteDbConstants.DatabaseView.V_M_SetOfCodes.ToString() || dtProperties.TableName == SQLiteDbConstants.DatabaseView.M_SetOfCodes.ToString())
                         {
                             for (int j = 1; j < oDbServer.oMemoryDb.dtMyDbComponentProperties.Columns.Count; j++)
                             {
-                                if (drObj[j].ToString() != dtProperties.Rows[i][j].ToString())
+                                if (drObj[j].ToString() != dtProperties.Rows[i][j].ToString() && (dtProperties.Rows[i][j].ToString().Length > 0 || dtProperties.TableName == SQLiteDbConstants.DatabaseView.M_SetOfCodes.ToString()))
                                 {
                                     if (dtProperties.Columns[j].ExtendedProperties.Contains("Dirty"))
                                     {

@@ -155,6 +155,25 @@ namespace Database.Tests
         }
 
         [Fact]
+        public void ARenameInTheGridKeepsTheComponentsOtherProperties()
+        {
+            // the shipped component 1, renamed as MyDatabaseView.UpdateComponent sends it: names in
+            // the id columns and no other property
+            DataTable component = Get<DataTable>("GetTableSchema", DatabaseAccess.DatabaseTable.V_M_SetofCodes, null);
+            DataRow renamed = component.NewRow();
+            renamed["SetOfCodesId"] = "1";
+            renamed["BrandId"] = "Sony";
+            renamed["TypeId"] = "TV";
+            renamed["ModelName"] = "Den TV";
+            renamed["ControlType"] = "IR";
+            renamed["IsDelete"] = "0";
+            component.Rows.Add(renamed);
+            Assert.True(Call(access, "UpdateComponent", component, false));
+            Assert.Equal("Den TV|1|0.01|0.5|User|2009-05-04|0|1.0", Sql("SELECT ModelName, IsModel, GenericDelay, SpecificDelay, Author, CodeDate, Approved, Version " +
+                "FROM M_SetOfCodes WHERE SetOfCodesId = 1"));
+        }
+
+        [Fact]
         public void CopiesAFactoryComponentIntoMyDatabase()
         {
             string id = Get<string>("AddComponentFromFactoryDatabaseToMyDatabase", "3", null);
