@@ -586,8 +586,9 @@ namespace Zentevik.Pronto.Editor.Framework
         private void myDbDataGrid_MouseLeave(object sender, EventArgs e)
         {
             // Moving the mouse out of the grid commits an open edit and saves it, so the change is
-            // not lost when the user clicks a button outside the grid.
-            if (myDbDataGrid.IsCurrentCellInEditMode)
+            // not lost when the user clicks a button outside the grid. Mono also raises MouseLeave
+            // when a cell's edit box opens under the pointer, so the pointer must be off the grid.
+            if (myDbDataGrid.IsCurrentCellInEditMode && !myDbDataGrid.ClientRectangle.Contains(myDbDataGrid.PointToClient(Control.MousePosition)))
             {
                 myDbDataGrid.EndEdit();
                 HandleAddOrUpdateComponent();

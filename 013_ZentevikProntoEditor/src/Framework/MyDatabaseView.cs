@@ -761,6 +761,7 @@ namespace Zentevik.Pronto.Editor.Framework
 			myDbDataGrid.FirstDisplayedScrollingRowIndex = myDbDataGrid.Rows.Count - 1;
 			myDbDataGrid.Rows[myDbDataGrid.Rows.Count - 1].Selected = true;
 			myDbDataGrid.Rows[myDbDataGrid.Rows.Count - 1].Cells[MyDbColumnHeaders.BrandName.ToString()].Selected = true;
+			myDbDataGrid.CurrentCell = myDbDataGrid.Rows[myDbDataGrid.Rows.Count - 1].Cells[MyDbColumnHeaders.BrandName.ToString()];
 			myDbDataGrid.BeginEdit(true);
 		}
 
