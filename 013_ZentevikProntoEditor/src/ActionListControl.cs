@@ -134,6 +134,9 @@ namespace Zentevik.Pronto.Editor
 			listView.SelectedIndexChanged += new EventHandler(listView_SelectedIndexChanged);
 			listView.Resize += new EventHandler(listView_Resize);
 			listView.ItemDrag += new ItemDragEventHandler(listView_ItemDrag);
+			listView.AllowDrop = true;
+			listView.DragOver += new DragEventHandler(listView_DragOver);
+			listView.DragDrop += new DragEventHandler(listView_DragDrop);
 			Controls.Add(listView);
 		}
 
@@ -444,6 +447,115 @@ namespace Zentevik.Pronto.Editor
 			}
 			DraggedActions dragged = new DraggedActions(actions, actionList);
 			DoDragDrop(new DragObject(dragged), DragDropEffects.Copy | DragDropEffects.Move);
+		}
+
+		/// <summary>
+		/// A function, delay, page or activity, or actions, dropped on the list: as on a button.
+		/// </summary>
+		private void listView_DragOver(object sender, DragEventArgs e)
+		{
+			DragObject dragObject = e.Data.GetData(typeof(DragObject)) as DragObject;
+			e.Effect = dragObject != null && actionList != null && Enabled && ReplacesActions(dragObject.DragOperation).HasValue ? e.AllowedEffect : DragDropEffects.None;
+		}
+
+		private void listView_DragDrop(object sender, DragEventArgs e)
+		{
+			DragObject dragObject = e.Data.GetData(typeof(DragObject)) as DragObject;
+			if (dragObject != null && actionList != null && Enabled)
+			{
+				EndEdit(true);
+				Collection<Action> actions = actionList.GetActions();
+				DropActions(dragObject, actionList, actions.Count > 0 ? actions[actions.Count - 1] : null, this);
+			}
+		}
+
+		/// <summary>
+		/// How a drag lands on an action list: null where it brings no actions, true where its
+		/// actions take the place of the list's actions, false where its action goes in.
+		/// </summary>
+		public static bool? ReplacesActions(DragOperation operation)
+		{
+			switch (operation)
+			{
+				case DragOperation.FunctionInsert:
+				case DragOperation.DelayInsert:
+				case DragOperation.PageMove:
+				case DragOperation.PageCopy:
+				case DragOperation.PageJump:
+				case DragOperation.ActivityMove:
+				case DragOperation.ActivityCopy:
+				case DragOperation.ActivityJump:
+					return false;
+				case DragOperation.FunctionReplace:
+				case DragOperation.DelayReplace:
+				case DragOperation.PageReplace:
+				case DragOperation.ActivityReplace:
+				case DragOperation.ActionsMove:
+				case DragOperation.ActionsCopy:
+				case DragOperation.ButtonActionReplace:
+					return true;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Puts what a drag brings into an action list through a command: a function, delay or
+		/// jump action after the reference action, or in place of the list's actions with the
+		/// replace key; copies of dragged actions or of a button's actions in place of them. Actions
+		/// are not dropped on the list they come from.
+		/// </summary>
+		public static bool DropActions(DragObject dragObject, ActionList actionList, Action referenceAction, object sender)
+		{
+			bool? replace = ReplacesActions(dragObject.DragOperation);
+			object element = dragObject.DragElement;
+			ButtonItem button = element as ButtonItem;
+			DraggedActions dragged = element as DraggedActions;
+			Collection<Action> source = button != null ? button.ActionList.GetActions() : dragged;
+			if (!replace.HasValue || (button != null && button.ActionList == actionList) || (dragged != null && dragged.Source == actionList))
+			{
+				return false;
+			}
+			DataManager dataManager = actionList.DataManager;
+			Collection<Action> actions = new Collection<Action>();
+			if (source != null)
+			{
+				foreach (Action action in source)
+				{
+					actions.Add(action.CreateCopy(dataManager) as Action);
+				}
+			}
+			else if (element is Function)
+			{
+				FunctionAction functionAction = dataManager.CreateFunctionAction();
+				functionAction.Device = ((Function)element).Parent as Device;
+				functionAction.Function = (Function)element;
+				actions.Add(functionAction);
+			}
+			else if (element is DeviceDelay)
+			{
+				DelayAction delayAction = dataManager.CreateDelayAction();
+				delayAction.Delay = ((DeviceDelay)element).Delay;
+				actions.Add(delayAction);
+			}
+			else
+			{
+				JumpAction jumpAction = dataManager.CreateJumpAction();
+				jumpAction.JumpType = element is Page ? JumpActionType.Page : JumpActionType.Activity;
+				jumpAction.Page = element as Page;
+				jumpAction.Activity = element as Activity;
+				actions.Add(jumpAction);
+			}
+			Command command = replace.Value ? (Command)new ActionReplaceCommand(actionList, actions) : new ActionInsertCommand(actions[0], referenceAction, actionList);
+			if (!SolutionManager.Instance.ActiveProject.CommandManager.SubmitCommand(sender, command))
+			{
+				if (!replace.Value)
+				{
+					actions[0].Dispose();
+				}
+				command.Dispose();
+				return false;
+			}
+			return true;
 		}
 
 		private void actionList_ActionListChanged(object sender, ActionListChangeEventArgs e)

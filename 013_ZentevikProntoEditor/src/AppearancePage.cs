@@ -1037,8 +1037,8 @@ namespace Zentevik.Pronto.Editor {
                 submit = true;
                 return;
             }
-            this.numericX.Text = item.Position.X.ToString();
-            this.numericY.Text = item.Position.Y.ToString();
+            ShowNumber(this.numericX, item.Position.X);
+            ShowNumber(this.numericY, item.Position.Y);
             submit = true;
         }
 
@@ -1078,12 +1078,12 @@ namespace Zentevik.Pronto.Editor {
 
             submit = false;
             if (xposSame) {
-                numericX.Text = xpos.ToString();
+                ShowNumber(numericX, xpos);
             } else {
                 numericX.Text = "";
             }
             if (yposSame) {
-                numericY.Text = ypos.ToString();
+                ShowNumber(numericY, ypos);
             } else {
                 numericY.Text = "";
             }
@@ -1111,10 +1111,10 @@ namespace Zentevik.Pronto.Editor {
             // The limits are set before the text is written, so the item's position is accepted.
             SetNumericControlLimits(item);
 
-            this.numericW.Text = item.Dimension.Width.ToString();
-            this.numericH.Text = item.Dimension.Height.ToString();
-            this.numericX.Text = item.Position.X.ToString();
-            this.numericY.Text = item.Position.Y.ToString();
+            ShowNumber(this.numericW, item.Dimension.Width);
+            ShowNumber(this.numericH, item.Dimension.Height);
+            ShowNumber(this.numericX, item.Position.X);
+            ShowNumber(this.numericY, item.Position.Y);
             submit = true;
         }
 
@@ -1152,16 +1152,25 @@ namespace Zentevik.Pronto.Editor {
 
             submit = false;
             if (wSame) {
-                this.numericW.Text = width.ToString();
+                ShowNumber(this.numericW, width);
             } else {
                 this.numericW.Text = "";
             }
             if (hSame) {
-                this.numericH.Text = height.ToString();
+                ShowNumber(this.numericH, height);
             } else {
                 this.numericH.Text = "";
             }
             this.submit = true;
+        }
+
+        /// <summary>
+        /// Shows the model's number in a box. Under Mono the box's Value does not always follow
+        /// its Text, so the Value is set as well (within the box's limits).
+        /// </summary>
+        private static void ShowNumber(NumericUpDown box, int number) {
+            box.Value = Math.Max(box.Minimum, Math.Min(box.Maximum, number));
+            box.Text = number.ToString();
         }
 
         /// <summary>

@@ -775,9 +775,10 @@ namespace Zentevik.Pronto.Editor
 		}
 
 		/// <summary>
-		/// Puts new items on top of the page; the page widget then shows and selects them.
+		/// Puts new items on top of the page, as a paste or an insert; the page widget then shows
+		/// and selects them.
 		/// </summary>
-		private bool InsertItems(Collection<Item> items, ProntoType originalProntoType)
+		private bool InsertItems(Collection<Item> items, ProntoType originalProntoType, bool paste = false)
 		{
 			if (!IsEditAllowedOnCurPage() || items.Count == 0)
 			{
@@ -785,7 +786,8 @@ namespace Zentevik.Pronto.Editor
 			}
 			Collection<Item> pageItems = page.GetItems();
 			Item referenceItem = pageItems.Count > 0 ? pageItems[pageItems.Count - 1] : null;
-			MultiSelectItemPasteCommand command = new MultiSelectItemPasteCommand(items, referenceItem, page, originalProntoType);
+			MultiSelectItemPasteCommand command = paste ? new MultiSelectItemPasteCommand(items, referenceItem, page, originalProntoType)
+				: new ItemInsertCommand(items, referenceItem, page, originalProntoType);
 			return SubmitCommand(command);
 		}
 
@@ -957,7 +959,7 @@ namespace Zentevik.Pronto.Editor
 					items.Add(copy);
 				}
 			}
-			InsertItems(items, MainForm.Clipboard.ProntoType);
+			InsertItems(items, MainForm.Clipboard.ProntoType, true);
 		}
 
 		#endregion
@@ -1177,6 +1179,9 @@ namespace Zentevik.Pronto.Editor
 		/// <summary>
 		/// A gallery button, channel icon or panel dropped on the page is inserted there with its
 		/// pictures; with Shift it gives its pictures to the button or panel under the cursor.
+		/// Functions, delays, pages, activities and actions go to the button under the cursor, and
+		/// a button's actions or a button's or panel's appearance to another one, as on the keys of
+		/// an activity.
 		/// </summary>
 		protected override void OnDragOver(DragEventArgs drgevent)
 		{
@@ -1199,6 +1204,10 @@ namespace Zentevik.Pronto.Editor
 			}
 			GalleryObjectBase gallery = dragObject.DragElement as GalleryObjectBase;
 			Element target = GetDropTarget(dragObject, drgevent);
+			if (gallery == null && target != null)
+			{
+				DropOnItem(dragObject, (Item)target);
+			}
 			if (gallery == null || target == null)
 			{
 				return;
@@ -1268,8 +1277,34 @@ namespace Zentevik.Pronto.Editor
 					return hitElement as ButtonItem;
 				case DragOperation.GalleryPanelImageReplace:
 					return hitElement as PanelItem;
+				case DragOperation.ButtonAppearanceReplace:
+					return hitElement == dragObject.DragElement ? null : hitElement as ButtonItem;
+				case DragOperation.PanelAppearanceReplace:
+					return hitElement == dragObject.DragElement ? null : hitElement as PanelItem;
 			}
-			return null;
+			return ActionListControl.ReplacesActions(dragObject.DragOperation).HasValue ? hitElement as ButtonItem : null;
+		}
+
+		/// <summary>
+		/// Copies the dragged appearance to the button or panel, or puts the drag's actions into
+		/// the button's actions (after the last one), through the commands; then selects it.
+		/// </summary>
+		private void DropOnItem(DragObject dragObject, Item target)
+		{
+			if (dragObject.DragOperation == DragOperation.ButtonAppearanceReplace)
+			{
+				SubmitCommand(new ButtonAppearanceCopyCommand((ButtonItem)target, (ButtonItem)dragObject.DragElement));
+			}
+			else if (dragObject.DragOperation == DragOperation.PanelAppearanceReplace)
+			{
+				SubmitCommand(new PanelAppearanceCopyCommand((PanelItem)target, (PanelItem)dragObject.DragElement));
+			}
+			else
+			{
+				Collection<Action> actions = ((ButtonItem)target).ActionList.GetActions();
+				ActionListControl.DropActions(dragObject, ((ButtonItem)target).ActionList, actions.Count > 0 ? actions[actions.Count - 1] : null, CommandSender);
+			}
+			SelectWidget(pageWidget.GetWidget(target));
 		}
 
 		#endregion
@@ -1309,6 +1344,11 @@ namespace Zentevik.Pronto.Editor
 				SelectWidget(null);
 				return;
 			}
+			// Alt or Shift on a button or panel starts a drag of its actions or its appearance.
+			if (ModifierKeys == Keys.Alt || ModifierKeys == Keys.Shift)
+			{
+				dragWidget = hit;
+			}
 			if ((ModifierKeys & (Keys.Control | Keys.Shift)) != 0)
 			{
 				ToggleWidget(hit);
@@ -1318,7 +1358,7 @@ namespace Zentevik.Pronto.Editor
 			{
 				SelectWidget(hit);
 			}
-			if (IsEditAllowedOnCurPage())
+			if (IsEditAllowedOnCurPage() && ModifierKeys != Keys.Alt)
 			{
 				dragWidget = hit;
 				mouseMode = MouseMode.Moving;
@@ -1328,6 +1368,19 @@ namespace Zentevik.Pronto.Editor
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			base.OnMouseMove(e);
+			if (e.Button == MouseButtons.Left && mouseMode == MouseMode.None && dragWidget != null &&
+			    (Math.Abs(e.X - mouseDownPoint.X) >= 2 || Math.Abs(e.Y - mouseDownPoint.Y) >= 2))
+			{
+				DragObject dragObject = new DragObject(dragWidget.DataElement);
+				dragWidget = null;
+				dragObject.SetKeyState();
+				if (dragObject.DragOperation == DragOperation.ButtonActionReplace || dragObject.DragOperation == DragOperation.ButtonAppearanceReplace ||
+				    dragObject.DragOperation == DragOperation.PanelAppearanceReplace)
+				{
+					DoDragDrop(dragObject, DragDropEffects.All);
+				}
+				return;
+			}
 			if (e.Button != MouseButtons.Left || mouseMode == MouseMode.None || dragWidget == null)
 			{
 				return;
@@ -1562,6 +1615,18 @@ namespace Zentevik.Pronto.Editor
 			public override bool Redo()
 			{
 				return Execute(this);
+			}
+		}
+
+		/// <summary>
+		/// Inserts new items: the paste under the insert's own description.
+		/// </summary>
+		private class ItemInsertCommand : MultiSelectItemPasteCommand
+		{
+			public ItemInsertCommand(Collection<Item> items, Item referenceItem, Page page, ProntoType originalProntoType)
+				: base(items, referenceItem, page, originalProntoType)
+			{
+				description = Program.RM.GetString("CommandItemInsertCommandDescription");
 			}
 		}
 

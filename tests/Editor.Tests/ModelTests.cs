@@ -144,6 +144,33 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void FunctionDroppedOnAButtonBecomesItsActionUntilUndone()
+        {
+            Device device = dataManager.CreateDevice();
+            dataManager.AddDevice(device);
+            SerialFunction function = dataManager.CreateSerialFunction();
+            function.Name = "Power";
+            device.AddFunction(function);
+            frame.InsertItem(InsertableItems.Button);
+            ButtonItem button = (ButtonItem)page.GetItems()[0];
+            int count = button.ActionList.ActionCount;
+            // The operation a left-button drag out of Component Functions leaves on the function.
+            typeof(Function).GetField("dragOperation", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(function, DragOperation.FunctionInsert);
+            System.Drawing.Point point = frame.PointToScreen(button.Position + new System.Drawing.Size(2, 2));
+            System.Windows.Forms.DragEventArgs drop = new System.Windows.Forms.DragEventArgs(new System.Windows.Forms.DataObject(new DragObject(function)),
+                0, point.X, point.Y, System.Windows.Forms.DragDropEffects.All, System.Windows.Forms.DragDropEffects.All);
+            typeof(PageFrame).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(frame, new object[] { drop });
+
+            Assert.Equal(count + 1, button.ActionList.ActionCount);
+            FunctionAction action = Assert.IsType<FunctionAction>(button.ActionList.GetActions()[count]);
+            Assert.Same(function, action.Function);
+            Assert.Same(device, action.Device);
+            project.CommandManager.Undo();
+            Assert.Equal(count, button.ActionList.ActionCount);
+        }
+
+        [Fact]
         public void FunctionActionKeepsTheFunctionNameWhenTheFunctionGoes()
         {
             Device device = dataManager.CreateDevice();
