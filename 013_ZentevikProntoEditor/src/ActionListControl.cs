@@ -332,10 +332,11 @@ namespace Zentevik.Pronto.Editor
 			item.KeyDown += new EventHandler<KeyEventArgs>(editedItem_KeyDown);
 			if (editControls != null)
 			{
+				// Added in order and not brought to the front: under Mono a list view child brought to the
+				// front, or shown later after one that was, goes under the rows.
 				foreach (Control control in editControls)
 				{
 					listView.Controls.Add(control);
-					control.BringToFront();
 				}
 				if (editControls.Length > 0)
 				{
