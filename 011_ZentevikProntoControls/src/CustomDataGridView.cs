@@ -13,6 +13,7 @@ namespace Zentevik.Pronto.Controls
         private const int WM_KEYUP = 0x101;
         private const int WM_SYSKEYDOWN = 0x104;
         private IContainer components;
+        private bool keyInEdit;
         /// <summary>
         /// Releases the unmanaged resources used by the <see cref="T:System.Windows.Forms.TextBox"/> and optionally releases the managed resources.
         /// </summary>
@@ -77,6 +78,23 @@ namespace Zentevik.Pronto.Controls
                 return false;
             }
             return base.ProcessDialogKey(keyData);
+        }
+
+        protected override bool ProcessKeyEventArgs(ref Message m)
+        {
+            // Mono's grid hands each key to the cell's edit box and then takes it as its own.
+            keyInEdit = IsCurrentCellInEditMode;
+            return base.ProcessKeyEventArgs(ref m);
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            // Enter typed in a cell's edit box is the edit box's alone, so the grid neither
+            // handles it again nor moves to the next row.
+            if (e.KeyCode != Keys.Return || !keyInEdit)
+            {
+                base.OnKeyDown(e);
+            }
         }
        
         /// <summary>
