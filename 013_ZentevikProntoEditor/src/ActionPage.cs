@@ -391,6 +391,17 @@ namespace Zentevik.Pronto.Editor
 		}
 
 		/// <summary>
+		/// Lays the toolbar out again once it shows: under Mono a layout made while the pane was
+		/// hidden leaves items that come back from the overflow drawn on top of others.
+		/// </summary>
+		protected override void OnVisibleChanged (EventArgs e)
+		{
+			base.OnVisibleChanged (e);
+			if (actionsToolStrip != null && actionsToolStrip.Visible)
+				actionsToolStrip.PerformLayout ();
+		}
+
+		/// <summary>
 		/// Looks up the designer-created child controls by name, once. The non-null
 		/// actionListControl marks that this has been done, so handlers are never attached twice. A
 		/// renamed control makes the cast return null and the later use fail.
