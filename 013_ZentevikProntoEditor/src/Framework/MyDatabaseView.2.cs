@@ -53,6 +53,9 @@ namespace Zentevik.Pronto.Editor.Framework
         /// </summary>
         private void dgvMyDbGrid_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
+            // The row is held in an edit, so the sorted view does not move it to another grid row
+            // while Mono's grid commits the cell (and commits it again to the row found there).
+            ((System.Data.DataRowView)myDbDataGrid.CurrentRow.DataBoundItem).BeginEdit();
             // Control type cells keep the fixed drop-down list. Only Return and Escape are hooked
             // for them, so the user cannot type new values.
             if (myDbDataGrid.CurrentCell.OwningColumn.HeaderCell.Value.ToString() == StringEnum.GetStringValue(MyDbColumnHeaders.ControlType))

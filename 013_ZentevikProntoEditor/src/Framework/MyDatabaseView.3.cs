@@ -225,6 +225,9 @@ namespace Zentevik.Pronto.Editor.Framework
             if (myDbDataGrid.SelectedRows.Count > 0)
             {
                 myDbDataRow = myDbDataGrid.SelectedRows[0].DataBoundItem as DataRowView;
+                // The row's edit ends only once the row is taken, so it reaches the Modified state
+                // checked below even where the sorted view then moves it to another grid row.
+                myDbDataRow.EndEdit();
                 myDbRow = myDbDataRow.Row;
             }
             // Only rows with pending edits are written back. Unchanged rows are ignored.
@@ -649,9 +652,6 @@ namespace Zentevik.Pronto.Editor.Framework
                     if (!(String.IsNullOrEmpty(brandNameValue) || String.IsNullOrEmpty(typeNameValue)
                         || String.IsNullOrEmpty(modelNameValue) || String.IsNullOrEmpty(controlTypeValue)))
                     {
-                        // The binding edit is ended first so the row reaches the Modified state
-                        // that UpdateComponent checks.
-                        myDbDataGrid.BindingContext[myDbDataGrid.DataSource].EndCurrentEdit();
                         UpdateComponent();
                     }
                 }
