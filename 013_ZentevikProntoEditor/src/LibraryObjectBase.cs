@@ -674,9 +674,12 @@ namespace Zentevik.Pronto.Editor
                 try
                 {
                     string appPath;
-                    // An empty or missing setting opens the file through the shell association.
+                    // An empty or missing setting opens the file through the shell association. Mono 6.8
+                    // tries to run the file itself, so there xdg-open is started by name.
                     AppConfiguration.GetValue("LibraryEditor", out appPath);
-                    if (string.IsNullOrEmpty(appPath))
+                    if (string.IsNullOrEmpty(appPath) && Environment.OSVersion.Platform == PlatformID.Unix)
+                        System.Diagnostics.Process.Start("xdg-open", FileInfo.FullName);
+                    else if (string.IsNullOrEmpty(appPath))
                         System.Diagnostics.Process.Start(FileInfo.FullName);
                     else
                         System.Diagnostics.Process.Start(appPath, FileInfo.FullName);

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Xunit;
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Editor;
@@ -207,6 +208,30 @@ namespace Editor.Tests
             Assert.False(manager.ImportFrom(notLibraries, true, out message));
             Assert.Contains("invalid", message);
             Assert.Equal(2, manager.GetLibraries(LibraryType.Script).Count);
+        }
+
+        [Fact]
+        public void ALibraryOpensInTheDesktopsOpenerWhenNoLibraryEditorIsSet()
+        {
+            // A recording xdg-open first on PATH; a message box (no opener) would hold the edit's thread.
+            string opened = Path.Combine(folder, "opened.txt");
+            File.WriteAllText(Path.Combine(folder, "xdg-open"), "#!/bin/sh\necho \"$1\" > \"" + opened + ".tmp\" && mv \"" + opened + ".tmp\" \"" + opened + "\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(folder, "xdg-open") + "\"").WaitForExit();
+            string library = Path.Combine(folder, "Timer.js");
+            File.WriteAllText(library, "/*!\n * @title Timer helper\n * @version 1.0\n * @author Me\n */\n");
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", folder + Path.PathSeparator + path);
+            try
+            {
+                new Thread(new LibraryScript(library).EditInExternalApplication) { IsBackground = true }.Start();
+                for (int wait = 0; wait < 100 && !File.Exists(opened); wait++)
+                    Thread.Sleep(100);
+                Assert.Equal(library, File.Exists(opened) ? File.ReadAllText(opened).Trim() : "nothing opened");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
         }
     }
 }
