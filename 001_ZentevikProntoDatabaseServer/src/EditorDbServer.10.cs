@@ -151,7 +151,7 @@ namespace Zentevik.Pronto.DatabaseServer
                             int liDST = 0;
                             for (; liDBIndex < dtFunctions.Columns.Count; liDBIndex++)
                             {
-                                if (dtFunctions.Columns[liDBIndex].ExtendedProperties["Dirty"].ToString() != "-1")
+                                if (Convert.ToString(dtFunctions.Columns[liDBIndex].ExtendedProperties["Dirty"]) != "-1")
                                 {
                                     if (dr[liDST].ToString() != dtFunctions.Rows[i][liDBIndex].ToString())
                                     {
@@ -194,7 +194,7 @@ namespace Zentevik.Pronto.DatabaseServer
                     {
                         oDbServer.oMemoryDb.dtMyDbCodes.AcceptChanges();
                     }
-                    if (addCodesCondition.Length > 0)
+                    if (swRC >= 0 && addCodesCondition.Length > 0)
                         swRC = (short)SQLMyDBAdapter.InsertRows(ref dtNewAdditions);
                     if (swRC >= 0 && addCodesCondition.Length > 0)
                     {
