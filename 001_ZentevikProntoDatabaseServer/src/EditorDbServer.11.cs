@@ -88,7 +88,8 @@ namespace Zentevik.Pronto.DatabaseServer
 			}
 			finally
 			{
-				oDbServer.evCriticalOpInPrg.Set();
+				if(oDbServer.evCriticalOpInPrg != null)
+					oDbServer.evCriticalOpInPrg.Set();
 			}
 			return iRet;
 		}
@@ -247,6 +248,15 @@ namespace Zentevik.Pronto.DatabaseServer
 				}
 				else
 				{
+					strForSQL = "DETACH DATABASE BK_DB; ";
+					objCmd = new SQLiteClient.SQLiteCommand(ref strForSQL);
+					objCmd.ExecuteNonQuery();
+					oDbServer.oMemoryDb.dtOtherDbBrands = null;
+					oDbServer.oMemoryDb.dtOtherDbDevTypes = null;
+					oDbServer.oMemoryDb.dtOtherDbComponents = null;
+					oDbServer.oMemoryDb.dtOtherDbComponentProperties = null;
+					oDbServer.oMemoryDb.dtOtherDbFunctions = null;
+					oDbServer.oMemoryDb.dtOtherDbCodes = null;
 					strOpenedOtherDbFilePath = string.Empty;
 					return -105;
 				}
