@@ -182,7 +182,7 @@ namespace Zentevik.Pronto.DatabaseServer
                         // If found update the functions
                         if (!bFunctionPresent)
                         {
-                            for (int MyFunctions = 0; MyFunctions < drMyFunctions.Length; MyFunctions++)
+                            for (int MyFunctions = 0; MyFunctions < drMyFunctions.Length && !bFunctionPresent; MyFunctions++)
                             {
                                 if (drProjectDtCodes[Codes]["UniversalNameID"] != DBNull.Value || drProjectDtCodes[Codes]["UniversalNameID"].ToString() != string.Empty)
                                 {
@@ -247,7 +247,7 @@ namespace Zentevik.Pronto.DatabaseServer
                                 else if (drMyFunctions[MyFunctions]["UniversalNameID"] != DBNull.Value || drMyFunctions[MyFunctions]["UniversalNameID"].ToString() != string.Empty)
                                 {
                                     dtAkaCodeNamesTable.Clear();
-                                    oDbServer.GetFunctionAliasCodeName(ref dtAkaCodeNamesTable, EscapeSpecialCharacters(drProjectDtCodes[Codes]["FunctionName"].ToString()));
+                                    oDbServer.GetFunctionAliasCodeName(ref dtAkaCodeNamesTable, EscapeSpecialCharacters(drMyFunctions[MyFunctions]["FunctionName"].ToString()));
                                     for (int AkaTable = 0; AkaTable < dtAkaCodeNamesTable.Rows.Count; AkaTable++)
                                     {
                                         if (dtAkaCodeNamesTable.Rows[AkaTable]["AKACodeName"].ToString().Equals(EscapeSpecialCharacters(drProjectDtCodes[Codes]["FunctionName"].ToString()), StringComparison.CurrentCultureIgnoreCase))
