@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Diagnostics;
+using System.Globalization;
 using System.Resources;
 using System.Text;
 using Zentevik.Pronto.SQLiteClient;
@@ -327,7 +328,7 @@ namespace Zentevik.Pronto.DatabaseServer
                 if (dtbDbVersionCheck.Rows.Count == 1)
                 {
                     // hand the version of the db back through the out parameter
-                    version = float.Parse(dtbDbVersionCheck.Rows[0]["ObjValue"].ToString());
+                    version = float.Parse(dtbDbVersionCheck.Rows[0]["ObjValue"].ToString(), CultureInfo.InvariantCulture);
                     success = true;
                 }
                 else
