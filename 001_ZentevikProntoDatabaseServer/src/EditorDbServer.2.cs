@@ -236,7 +236,8 @@ namespace Zentevik.Pronto.DatabaseServer
                     {
                         strModelName = oDbServer.EscapeSpecialCharacters(drMyDbSetOfCodes[iJ].ToString());
                         // Check if the model already exists in the project database
-                        DataRow[] drRows = dtProject[2].Select("BrandId = '"
+                        // A brand or type that is new to the project cannot have a matching model yet.
+                        DataRow[] drRows = (drThisBrand.Length <= 0 || drThisType.Length <= 0) ? null : dtProject[2].Select("BrandId = '"
                             + strThisBrandID
                             + "' AND TypeId = '"
                             + strThisTypeID
