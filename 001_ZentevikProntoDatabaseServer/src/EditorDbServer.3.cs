@@ -47,7 +47,7 @@ namespace Zentevik.Pronto.DatabaseServer
                 drOthrdbCompdet = oDbServer.oMemoryDb.dtOtherDbComponentProperties.Rows.Find(strSetOfCodesID);
                 if (drOthrdbCompdet == null)
                 {
-                    oDbServer.oMemoryDb.oSqliteAdapter.Fill("SetOfCodesId = " + strSetOfCodesID, ref oDbServer.oMemoryDb.dtOtherDbComponentProperties);
+                    oDbServer.oMemoryDb.oSqliteAdapter.Fill("SetOfCodesId = '" + strSetOfCodesID.Replace("'", "''") + "'", ref oDbServer.oMemoryDb.dtOtherDbComponentProperties);
                     oDbServer.oMemoryDb.dtOtherDbComponentProperties.AcceptChanges();
                 }
                 drOthrdbCompdet = oDbServer.oMemoryDb.dtOtherDbComponentProperties.Rows.Find(strSetOfCodesID);
@@ -137,16 +137,16 @@ namespace Zentevik.Pronto.DatabaseServer
                         {
                             if (drOthrdbcomp["ModelName"].ToString().Length > 200)
                             {
-                                strComponentName = EscapeSpecialCharacters(drOthrdbcomp["ModelName"].ToString().Substring(0, 200)) + DateTime.Now.ToString(" dd-MMM-yyyy hh:mm:ss:FFF tt");
+                                strComponentName = drOthrdbcomp["ModelName"].ToString().Substring(0, 200) + DateTime.Now.ToString(" dd-MMM-yyyy hh:mm:ss:FFF tt");
                             }
                             else
                             {
-                                strComponentName = EscapeSpecialCharacters(drOthrdbcomp["ModelName"].ToString()) + DateTime.Now.ToString(" dd-MMM-yyyy hh:mm:ss:FFF tt");
+                                strComponentName = drOthrdbcomp["ModelName"].ToString() + DateTime.Now.ToString(" dd-MMM-yyyy hh:mm:ss:FFF tt");
                             }
                         }
                         else
                         {
-                            strComponentName = EscapeSpecialCharacters(drOthrdbcomp["ModelName"].ToString());
+                            strComponentName = drOthrdbcomp["ModelName"].ToString();
                         }
                         sbForOthDb.Append("'" + EscapeSpecialCharacters(strComponentName));
                         sbForOthDb.Append("', ");
@@ -164,7 +164,7 @@ namespace Zentevik.Pronto.DatabaseServer
                 drOthrdbfunc = oDbServer.oMemoryDb.dtOtherDbFunctions.Select("SetOfCodesId = '" + strSetOfCodesID + "'");
                 if (drOthrdbfunc.Length <= 0)
                 {
-                    oDbServer.oMemoryDb.oSqliteAdapter.Fill("SetOfCodesId = " + strSetOfCodesID, ref oDbServer.oMemoryDb.dtOtherDbFunctions);
+                    oDbServer.oMemoryDb.oSqliteAdapter.Fill("SetOfCodesId = '" + strSetOfCodesID.Replace("'", "''") + "'", ref oDbServer.oMemoryDb.dtOtherDbFunctions);
                     oDbServer.oMemoryDb.dtOtherDbFunctions.AcceptChanges();
                 }
                 oDbServer.oMemoryDb.dtOtherDbFunctions.AcceptChanges();
@@ -395,6 +395,7 @@ namespace Zentevik.Pronto.DatabaseServer
             }
 
             short shRetVal = (short)DatabaseReturnValue.Success;
+            bool bSynchFailed = false;
 
             if (strOpenedMCFFilePath != String.Empty)
             {
@@ -455,6 +456,9 @@ namespace Zentevik.Pronto.DatabaseServer
                 }
                 else
                 {
+                    cmdText = "DETACH DATABASE MCF_DB; ";
+                    oDbCmdObj = new SQLiteCommand(ref cmdText);
+                    oDbCmdObj.ExecuteNonQuery();
                     strOpenedMCFFilePath = String.Empty;
                     return (short)DatabaseReturnValue.E_SYNCH_INVALID_FILE;
                 }
@@ -518,6 +522,7 @@ namespace Zentevik.Pronto.DatabaseServer
                     oDbCmdObj = new SQLiteCommand(ref cmdText);
 
                     shRetVal = (short)oDbCmdObj.ExecuteNonQuery();
+                    bSynchFailed = shRetVal < 0;
                     cmdText = String.Empty;
                 }
 
@@ -559,9 +564,10 @@ namespace Zentevik.Pronto.DatabaseServer
             catch (Exception ex)
             {
                 WriteToEventLog(ex.Message + System.Environment.NewLine + ex.StackTrace, EventLogEntryType.Error);
+                bSynchFailed = true;
             }
 
-            return 0;
+            return bSynchFailed ? (short)DatabaseReturnValue.E_SQL_CMD_ERR : (short)0;
         }
 
         #endregion
