@@ -63,6 +63,7 @@ namespace Zentevik.Pronto.DatabaseServer
             // This stays 1 if no statements are built, so a call where nothing differs still
             // reports success.
             short iRetVal = 1;
+            bool bMCFClaimed = false;
 
             StringBuilder strSQL = new StringBuilder(1024);
 
@@ -153,11 +154,15 @@ namespace Zentevik.Pronto.DatabaseServer
 
                 // Only one project may be attached as MCF_DB at a time. The path is claimed here
                 // and released in finally.
-                if (strOpenedMCFFilePath != string.Empty)
+                lock (oMCFClaimLock)
                 {
-                    return -3;
+                    if (strOpenedMCFFilePath != string.Empty)
+                    {
+                        return -3;
+                    }
+                    strOpenedMCFFilePath = strProjectFilePath;
+                    bMCFClaimed = true;
                 }
-                strOpenedMCFFilePath = strProjectFilePath;
 
                 string strQuery = "ATTACH DATABASE '" + QuoteSqlText(strProjectFilePath) + "' AS MCF_DB; ";
                 SQLiteCommand dbCmd = new SQLiteCommand(ref strQuery);
@@ -214,9 +219,15 @@ namespace Zentevik.Pronto.DatabaseServer
             }
             finally
             {
-                // This runs on every exit path, including the early returns, so the MCF alias slot
-                // is always released.
-                strOpenedMCFFilePath = string.Empty;
+                // This runs on every exit path, so an MCF alias slot claimed by this call is
+                // always released.
+                if (bMCFClaimed)
+                {
+                    lock (oMCFClaimLock)
+                    {
+                        strOpenedMCFFilePath = string.Empty;
+                    }
+                }
             }
             return iRetVal;
         }//End of ResolveMicroExistingFunctions
@@ -612,6 +623,11 @@ namespace Zentevik.Pronto.DatabaseServer
         }
 
         #endregion
+
+        /// <summary>
+        /// Guards the check and claim of the MCF_DB alias slot.
+        /// </summary>
+        private static readonly object oMCFClaimLock = new object();
 
         /// <summary>
         /// Doubles single quotes so a value can be placed inside an SQL text literal.
