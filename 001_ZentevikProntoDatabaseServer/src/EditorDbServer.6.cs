@@ -364,6 +364,9 @@ namespace Zentevik.Pronto.DatabaseServer
                 oDbServer.evCriticalOpInPrg.Reset();
             }
 
+            short shStatus = 1;
+            try
+            {
             // ?v.imp Make sure the important flags are named as they are in database
             oDbServer.oMemoryDb.dtMyDbCodes.Clear();
 
@@ -391,11 +394,14 @@ namespace Zentevik.Pronto.DatabaseServer
             dtFunctions.Columns[Constants.DsIsRcsCodeField].ExtendedProperties["Dirty"] = "-1";
             dtFunctions.Columns[Constants.DsSerialCodeTypeField].ExtendedProperties["Dirty"] = "-1";
 
-            short shStatus = oDbServer.CreateFunctionsInComponent(DatabaseConstants.DatabaseType.MyDatabase, ref dtFunctions);
+            shStatus = oDbServer.CreateFunctionsInComponent(DatabaseConstants.DatabaseType.MyDatabase, ref dtFunctions);
 
             oDbServer.oMemoryDb.dtMyDbCodes.Clear();
-
+            }
+            finally
+            {
             oDbServer.evCriticalOpInPrg.Set();
+            }
 
             return shStatus;
         }
