@@ -38,6 +38,7 @@ namespace Zentevik.Pronto.DatabaseServer
             }
             short sRetVal = (short)1;
             DataTable dtSearchComponent = null;
+            bool bGateReleased = false;
 
             // The event serves as a single-holder gate: WaitOne blocks until no other critical
             // operation holds it, and Reset claims it. Every exit must call Set again, or all
@@ -65,13 +66,15 @@ namespace Zentevik.Pronto.DatabaseServer
                     if (!(strControlType == string.Empty))
                     {
                         // Release the gate before returning, because GetAllComponents runs outside
-                        // this lock. The finally block calls Set again on the way out.
+                        // this lock. The finally block then skips its own Set.
                         oDbServer.evCriticalOpInPrg.Set();
+                        bGateReleased = true;
                         return oDbServer.GetAllComponents(eDbType, DatabaseConstants.ApplicationControlType.IR, out bySearchDbTable);
                     }
                     else
                     {
                         oDbServer.evCriticalOpInPrg.Set();
+                        bGateReleased = true;
                         return oDbServer.GetAllComponents(eDbType, DatabaseConstants.ApplicationControlType.IR_AND_RS, out bySearchDbTable);
                     }
                 }
@@ -444,8 +447,12 @@ namespace Zentevik.Pronto.DatabaseServer
                     dtSearchComponent = null;
                 }
 
-                // The gate is released on every path through the try, including errors.
-                oDbServer.evCriticalOpInPrg.Set();
+                // The gate is released on every path through the try, including errors, unless
+                // it was already released before GetAllComponents.
+                if (!bGateReleased)
+                {
+                    oDbServer.evCriticalOpInPrg.Set();
+                }
             }
 
             return sRetVal;
@@ -487,32 +494,30 @@ namespace Zentevik.Pronto.DatabaseServer
 
                 if (eDbType == DatabaseConstants.DatabaseType.My_Database)
                 {
-                    // The filter is set on the shared table's DefaultView, so it also changes what
-                    // other users of that view see until it is reset.
-                    oDbServer.oMemoryDb.dtMyDbComponentProperties.DefaultView.RowFilter = strSetOfCodesID;
+                    // The filter is set on a local view of the shared table, so other users of
+                    // the table are not affected.
+                    DataView dvProperties = new DataView(oDbServer.oMemoryDb.dtMyDbComponentProperties, strSetOfCodesID, "", DataViewRowState.CurrentRows);
                     // No cached rows for this id: load them from SQLite with the same expression
                     // as the WHERE condition and append them to the shared table.
-                    if (oDbServer.oMemoryDb.dtMyDbComponentProperties.DefaultView.Count == 0)
+                    if (dvProperties.Count == 0)
                     {
                         oDbServer.oMemoryDb.oSqliteAdapter.Fill(strSetOfCodesID, ref oDbServer.oMemoryDb.dtMyDbComponentProperties);
                         oDbServer.oMemoryDb.dtMyDbComponentProperties.AcceptChanges();
                     }
 
-                    // The filter is applied again after Fill so the view includes the newly loaded
-                    // rows before they are copied out.
-                    oDbServer.oMemoryDb.dtMyDbComponentProperties.DefaultView.RowFilter = strSetOfCodesID;
-                    dtComponentDetails = oDbServer.oMemoryDb.dtMyDbComponentProperties.DefaultView.ToTable();
+                    // A new view is built after Fill so it includes the newly loaded rows before
+                    // they are copied out.
+                    dtComponentDetails = new DataView(oDbServer.oMemoryDb.dtMyDbComponentProperties, strSetOfCodesID, "", DataViewRowState.CurrentRows).ToTable();
                 }
                 else if (eDbType == DatabaseConstants.DatabaseType.Factory_Database)
                 {
-                    oDbServer.oMemoryDb.dtFactoryDbComponentsProperties.DefaultView.RowFilter = strSetOfCodesID;
-                    if (oDbServer.oMemoryDb.dtFactoryDbComponentsProperties.DefaultView.Count == 0)
+                    DataView dvProperties = new DataView(oDbServer.oMemoryDb.dtFactoryDbComponentsProperties, strSetOfCodesID, "", DataViewRowState.CurrentRows);
+                    if (dvProperties.Count == 0)
                     {
                         oDbServer.oMemoryDb.oSqliteAdapter.Fill(strSetOfCodesID, ref oDbServer.oMemoryDb.dtFactoryDbComponentsProperties);
                         oDbServer.oMemoryDb.dtFactoryDbComponentsProperties.AcceptChanges();
                     }
-                    oDbServer.oMemoryDb.dtFactoryDbComponentsProperties.DefaultView.RowFilter = strSetOfCodesID;
-                    dtComponentDetails = oDbServer.oMemoryDb.dtFactoryDbComponentsProperties.DefaultView.ToTable();
+                    dtComponentDetails = new DataView(oDbServer.oMemoryDb.dtFactoryDbComponentsProperties, strSetOfCodesID, "", DataViewRowState.CurrentRows).ToTable();
                 }
                 else
                 {
@@ -723,10 +728,11 @@ namespace Zentevik.Pronto.DatabaseServer
                 {
                     oDbServer.oMemoryDb.dtFactoryDbCodes.DefaultView.RowFilter = strCodeIDs;
 
-                    // The factory branch reloads only when no requested code is cached. If some
-                    // ids are cached and others are not, only the cached ones are returned.
-                    if (oDbServer.oMemoryDb.dtFactoryDbCodes.DefaultView.Count == 0)
+                    // The factory branch reloads when fewer rows are cached than codes requested,
+                    // clearing the cache first as the My Database branch does.
+                    if (oDbServer.oMemoryDb.dtFactoryDbCodes.DefaultView.Count < strCodeIDs.Split(',').Length)
                     {
+                        oDbServer.oMemoryDb.dtFactoryDbCodes.Clear();
                         oDbServer.oMemoryDb.oSqliteAdapter.Fill(strCodeIDs + " ORDER BY CodeId ", ref oDbServer.oMemoryDb.dtFactoryDbCodes);
                         oDbServer.oMemoryDb.dtFactoryDbCodes.AcceptChanges();
                     }
