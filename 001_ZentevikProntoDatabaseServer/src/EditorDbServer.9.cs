@@ -303,10 +303,17 @@ namespace Zentevik.Pronto.DatabaseServer
                     strOtherDb = EditorDbServer.oDbServer.strOtherDbPath;
                 }
 
+                // The gate event is carried over to the new instance, so callers already waiting
+                // on it are released by the next Set.
+                var oGateEvent = EditorDbServer.oDbServer.evCriticalOpInPrg;
                 EditorDbServer.oDbServer.oMemoryDb = null;
                 EditorDbServer.oDbServer = null;
 
                 EditorDbServer.GetDatabaseObject();
+                if (EditorDbServer.oDbServer != null && oGateEvent != null)
+                {
+                    EditorDbServer.oDbServer.evCriticalOpInPrg = oGateEvent;
+                }
                 if (EditorDbServer.oDbServer != null && strOtherDb != string.Empty)
                 {
                     // BK_DB is detached first so that OpenOtherDbConnection can attach the saved
