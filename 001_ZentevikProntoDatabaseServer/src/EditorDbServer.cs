@@ -98,8 +98,11 @@ namespace Zentevik.Pronto.DatabaseServer
             // early return or an exception.
             if (oDbServer.evCriticalOpInPrg != null)
             {
-                oDbServer.evCriticalOpInPrg.WaitOne();
-                oDbServer.evCriticalOpInPrg.Reset();
+                lock (oDbServer.evCriticalOpInPrg)
+                {
+                    oDbServer.evCriticalOpInPrg.WaitOne();
+                    oDbServer.evCriticalOpInPrg.Reset();
+                }
             }
             try
             {
@@ -389,17 +392,18 @@ namespace Zentevik.Pronto.DatabaseServer
                 sbSql.Append(" AND ");
                 sbSql.Append("ModelName");
                 sbSql.Append(" = '");
-                sbSql.Append(oDbServer.EscapeSpecialCharacters(strModelName));
+                sbSql.Append(strModelName);
                 sbSql.Append("' AND ");
                 sbSql.Append("ControlType");
                 sbSql.Append(" = '");
                 sbSql.Append(strControlType);
                 sbSql.Append("'");
 
+                int iPropRowCount = oDbServer.oMemoryDb.dtMyDbComponentProperties.Rows.Count;
                 oDbServer.oMemoryDb.oSqliteAdapter.Fill(sbSql.ToString(), ref oDbServer.oMemoryDb.dtMyDbComponentProperties);
                 oDbServer.oMemoryDb.dtMyDbComponentProperties.AcceptChanges();
 
-                if (oDbServer.oMemoryDb.dtMyDbComponentProperties.Rows.Count > 0)
+                if (oDbServer.oMemoryDb.dtMyDbComponentProperties.Rows.Count > iPropRowCount)
                 {
                     // The last filled row is taken as the new component. If nothing matched,
                     // strNewSetOfCodesID stays empty.
@@ -418,7 +422,7 @@ namespace Zentevik.Pronto.DatabaseServer
                         drNewComponent["BrandName"] = drRequiredComp["BrandName"].ToString();
                         drNewComponent["TypeId"] = oDbServer.oMemoryDb.dtMyDbComponentProperties.Rows[oDbServer.oMemoryDb.dtMyDbComponentProperties.Rows.Count - 1]["TypeId"].ToString();
                         drNewComponent["TypeName"] = drRequiredComp["TypeName"].ToString();
-                        drNewComponent["ModelName"] = strModelName;
+                        drNewComponent["ModelName"] = oDbServer.oMemoryDb.dtMyDbComponentProperties.Rows[oDbServer.oMemoryDb.dtMyDbComponentProperties.Rows.Count - 1]["ModelName"].ToString();
                         drNewComponent["ControlType"] = strControlType;
                         drNewComponent["IsDelete"] = "0";
 
@@ -465,7 +469,8 @@ namespace Zentevik.Pronto.DatabaseServer
                 drRequiredComp = null;
                 drFunction = null;
                 drArrSelect = null;
-                oDbServer.evCriticalOpInPrg.Set();
+                if (oDbServer.evCriticalOpInPrg != null)
+                    oDbServer.evCriticalOpInPrg.Set();
             }
             return hResult;
         }
