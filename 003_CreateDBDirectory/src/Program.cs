@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Security.AccessControl;
+using System.Security.Principal;
 
 namespace CreateDBDirectory
 {
@@ -21,7 +22,7 @@ namespace CreateDBDirectory
                     Directory.CreateDirectory(directory);
                 }
                 DirectorySecurity directorySecurity = Directory.GetAccessControl(directory);
-                FileSystemAccessRule accessRule = new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, AccessControlType.Allow);
+                FileSystemAccessRule accessRule = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow);
                 directorySecurity.AddAccessRule(accessRule);
                 Directory.SetAccessControl(directory, directorySecurity);
             }
