@@ -127,12 +127,12 @@ namespace MaestroControls
         {
         	// The two diagonals split the square into four triangles: x > y picks the upper-right
         	// half and scOff < 0 the upper-left half. With Width 143, (100, 20) gives scOff -23
-        	// and CursorDown.
+        	// and CursorUp.
         	int scOff = x + y - Width;
 
         	return x > y ?
-        		(scOff < 0 ? HardKey.CursorDown : HardKey.CursorLeft) :
-        		(scOff < 0 ? HardKey.CursorUp : HardKey.CursorRight);
+        		(scOff < 0 ? HardKey.CursorUp : HardKey.CursorRight) :
+        		(scOff < 0 ? HardKey.CursorLeft : HardKey.CursorDown);
         }
 
         private Point Angle2Point (double angle, int radius)
@@ -209,7 +209,7 @@ namespace MaestroControls
         {
         	// Make sure proper dimensioning occurs
         	double dim = (double) Width / orginalWidthAndHeight;
-        	if (e.Button == MouseButtons.Left)
+        	if (e.Button == MouseButtons.Left && ProductInfo != null)
         	{
 	        	double xOff = Width / 2 - e.X;
 	        	double yOff = Height / 2 - e.Y;
