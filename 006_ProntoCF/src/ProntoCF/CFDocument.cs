@@ -103,7 +103,7 @@ namespace ProntoCF
                     {
                         return null;
                     }
-                    byte[] dataBuffer = ((CFDataItem)Item(dataAddress)).data;
+                    byte[] dataBuffer = GetData(dataAddress);
                     if (dataBuffer == null)
                     {
                         return null;
