@@ -276,7 +276,7 @@ namespace MaestroControls {
 			// doubles.
 			double widthRatio = (double)Width / (double)orginalWidthAndHeight;
 			
-			if(e.Button == MouseButtons.Left) {
+			if(e.Button == MouseButtons.Left && ProductInfo != null) {
 				// No mouse buttons are ever registered when outside the white rotation disk portion
 				double pressDistance = Math.Sqrt((Width/2 - e.X) *(Width/2 - e.X) + (Height/2 - e.Y) *(Height/2 - e.Y));
 
