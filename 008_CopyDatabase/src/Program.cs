@@ -22,6 +22,9 @@ namespace CopyDatabase
                     if(!File.Exists(Path.Combine(pronto1Path, "ComponentDatabase.DB")))  // move if Pronto 1 data file exists
                         return;
 
+                    if (pronto1Path.Contains("Pronto2"))  // database already moved to Pronto2 path
+                        return;
+
                     string pronto2Path = pronto1Path.Replace("Pronto", "Pronto2");  // Pronto2 database path
 
                     if (!Directory.Exists(pronto2Path))  // validate if folder exists and create if not
@@ -32,7 +35,7 @@ namespace CopyDatabase
                         // Get directory sercutity access rules 
                         DirectorySecurity accessRules = Directory.GetAccessControl(pronto2Path);
                         // Add a rule with FullControl rights for Everyone at an Allow entry
-                        accessRules.AddAccessRule(new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, AccessControlType.Allow));
+                        accessRules.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
                         // Set directory sercutity access rules to newly created directory
                         Directory.SetAccessControl(pronto2Path, accessRules);
                     }
