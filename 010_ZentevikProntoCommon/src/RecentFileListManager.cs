@@ -308,13 +308,23 @@ namespace Zentevik.Pronto.Common
          
             recentFiles.Insert(0, filePath);
 
-            // Only non-empty slots are written, so a key for a slot that has become empty keeps
-            // its previously stored value in the settings.
+            // Non-empty slots are written and the key for a slot that has become empty is removed
+            // from the settings.
             for (int index = 0; index < recentFiles.Count; index++)
             {
                 if (!String.IsNullOrEmpty(recentFiles[index]))
                 {
                     AppConfiguration.SetValue(String.Format("Recent File List {0}", index), recentFiles[index]);
+                }
+                else
+                {
+                    // Only a stored key is removed: under Mono, removing an absent key drops every key.
+                    string stored;
+                    AppConfiguration.GetValue(String.Format("Recent File List {0}", index), out stored);
+                    if (stored != null)
+                    {
+                        AppConfiguration.RemoveKey(String.Format("Recent File List {0}", index));
+                    }
                 }
             }
             if (inlineDisplay)
@@ -341,16 +351,29 @@ namespace Zentevik.Pronto.Common
                 return;
             }
 
-            // The settings key is numbered by the slot the path held, so only that one key is
-            // removed; keys for later slots keep their old numbering until the next
-            // AddToRecentFiles rewrites them.
-            string sectionName = String.Format("Recent File List {0}", fileIndex);
-            AppConfiguration.RemoveKey(sectionName);
-
+            // The keys are rewritten below to match the shifted list.
             recentFiles.RemoveAt(fileIndex);
             // A null goes in at the last slot to keep the slot count after the removal, so later
             // index reads up to maxEntries - 1 stay in range.
             recentFiles.Insert(maxEntries - 1, null);
+
+            for (int index = 0; index < maxEntries; index++)
+            {
+                if (!String.IsNullOrEmpty(recentFiles[index]))
+                {
+                    AppConfiguration.SetValue(String.Format("Recent File List {0}", index), recentFiles[index]);
+                }
+                else
+                {
+                    // Only a stored key is removed: under Mono, removing an absent key drops every key.
+                    string stored;
+                    AppConfiguration.GetValue(String.Format("Recent File List {0}", index), out stored);
+                    if (stored != null)
+                    {
+                        AppConfiguration.RemoveKey(String.Format("Recent File List {0}", index));
+                    }
+                }
+            }
 
 
             if (inlineDisplay)
