@@ -148,6 +148,7 @@ namespace Zentevik.Pronto.Common
                 Log.Exception(ex);
                 if ((ex is UnauthorizedAccessException) ||
                     (ex is PathTooLongException) ||
+                    (ex is IOException) ||
                     (ex is FileNotFoundException))
                 {
                     zipComments = null;
@@ -239,6 +240,7 @@ namespace Zentevik.Pronto.Common
                     if ((ex is UnauthorizedAccessException) ||
                         (ex is DirectoryNotFoundException) ||
                         (ex is PathTooLongException) ||
+                        (ex is IOException) ||
                         (ex is FileNotFoundException))
                     {
 
@@ -247,7 +249,7 @@ namespace Zentevik.Pronto.Common
                             strmOut.Close();
                         }
 
-                        // Access and path errors skip this entry without counting it; other
+                        // Access, path and I/O errors skip this entry without counting it; other
                         // exceptions fall through and the entry is still counted.
                         continue;
                     }
@@ -412,6 +414,15 @@ namespace Zentevik.Pronto.Common
 
                         // Any other IOException while reading or writing an entry is reported as
                         // low disk space and ends the whole operation.
+                        try
+                        {
+                            strmZipOutputStream.Close();
+                        }
+                        catch (IOException closeEx)
+                        {
+                            Log.Exception(closeEx);
+                        }
+                        outputZipStream.Close();
                         return ZipError.LowDiskSpace;
                     }
 
