@@ -131,7 +131,7 @@ namespace Zentevik.Pronto.Controls
                         if (IsCurrentCellInEditMode)
                         {
                             var dataObject = Clipboard.GetDataObject();
-                            if (dataObject.GetDataPresent(DataFormats.Text))
+                            if (EditingControl != null && dataObject.GetDataPresent(DataFormats.Text))
                             {
                                 var text = (string)dataObject.GetData(DataFormats.Text);
                                 // Replaces the whole editor text instead of inserting at the
