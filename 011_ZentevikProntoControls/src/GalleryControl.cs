@@ -1076,7 +1076,14 @@ namespace Zentevik.Pronto.Controls
             this.galleryPanel.Width = this.Width - 6 - SystemInformation.VerticalScrollBarWidth;
             // All slots are rebuilt for the new size. ShowGalleryItems at the end binds them
             // again.
+            Control[] oldItems = new Control[this.galleryPanel.Controls.Count];
+            this.galleryPanel.Controls.CopyTo(oldItems, 0);
             this.galleryPanel.Controls.Clear(); //at first clear the entire thing
+            foreach (Control oldItem in oldItems)
+            {
+                ttp.SetToolTip(oldItem, null);
+                oldItem.Dispose();
+            }
 
             GalleryItemControl galItm = null;
             int galleryPanelColCount = this.NumItemsPerRow;
