@@ -100,7 +100,7 @@ namespace Zentevik.Pronto.Controls
 				TitlePath.Dispose();
 				BorderPath.Dispose();
 				// The check is a reference comparison against the default font.
-				if (fontTitle != System.Drawing.SystemFonts.DefaultFont)
+				if (fontTitle != null && fontTitle != System.Drawing.SystemFonts.DefaultFont)
 				{
 					fontTitle.Dispose();
 				}
