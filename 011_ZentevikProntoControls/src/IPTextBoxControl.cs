@@ -162,9 +162,9 @@ namespace Zentevik.Pronto.Controls
                     }
                 }
                     
-                // Relies on MaxLength 3: a full box cannot take the digit, so focus moves on and
-                // the digit replaces the next box's text.
-                if (box.Text.Length == 3)
+                // Relies on MaxLength 3: a full box with nothing selected cannot take the digit, so
+                // focus moves on and the digit replaces the next box's text.
+                if (box.Text.Length == 3 && box.SelectionLength == 0)
                 {
                     TextBox nextBox = SetNextFocus(box);
                     // For Box4, SetNextFocus returns Box4 itself; a full Box4 keeps its value.
