@@ -31,7 +31,7 @@ namespace Zentevik.Pronto.Controls
         {
             ToolsDropDown instance = this.Context.Instance as ToolsDropDown;
             //item count has to checked
-            buttoncount = instance.DropDown.Items.Count;
+            buttoncount = Math.Max(buttoncount, instance.DropDown.Items.Count);
 
             // New items are refused once the drop-down holds more than rows * cols items; rows and
             // cols are set only in EditValue, so they are zero until it has run.
@@ -49,6 +49,7 @@ namespace Zentevik.Pronto.Controls
 
         protected override void DestroyInstance(object instance)
         {
+            buttoncount--;
             base.DestroyInstance(instance);
         }
 
