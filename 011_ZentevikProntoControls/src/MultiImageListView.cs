@@ -117,14 +117,17 @@ namespace Zentevik.Pronto.Controls
                 if (!string.IsNullOrEmpty(Text))
                 {
                     int top = e.Bounds.Y + e.Bounds.Height / 2 - Font.Height / 2;
+                    int left = e.Bounds.X + 2;
+                    if (image != null)
+                        left += image.Width;
                     // White text only on the highlight colour, matching the background choice
                     // above.
                     if (e.Item.ListView.ContainsFocus && e.Item.Selected)
                     {
-                        e.Graphics.DrawString(Text, Font, Brushes.White, e.Bounds.X + 2, top);
+                        e.Graphics.DrawString(Text, Font, Brushes.White, left, top);
                     }
                     else
-                        e.Graphics.DrawString(Text, Font, SystemBrushes.ControlText, e.Bounds.X + 2, top);
+                        e.Graphics.DrawString(Text, Font, SystemBrushes.ControlText, left, top);
                 }
             }
 #pragma warning restore 1591
