@@ -75,7 +75,7 @@ namespace Zentevik.Pronto.Controls
             // 
             this.labelStatus.AutoEllipsis = true;
             this.labelStatus.BackColor = System.Drawing.Color.Black;
-            this.labelStatus.ForeColor = System.Drawing.SystemColors.WindowText;
+            this.labelStatus.ForeColor = System.Drawing.Color.White;
             this.labelStatus.Location = new System.Drawing.Point(12, 9);
             this.labelStatus.Name = "labelStatus";
             this.labelStatus.Size = new System.Drawing.Size(311, 13);
