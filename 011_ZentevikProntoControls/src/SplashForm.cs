@@ -18,6 +18,7 @@ namespace Zentevik.Pronto.Controls
         private bool triggerTimeoutCompleted;
         private uint totalTimeOut;
         private uint totalNotifications;
+        private readonly object notificationLock = new object();
 
         /// <summary>
         /// Private constructor.
@@ -274,12 +275,18 @@ namespace Zentevik.Pronto.Controls
         {
             // The guard stops surplus notifications from wrapping the unsigned count below zero.
             // Any extra call after zero calls the close check again.
-            if (this.totalNotifications > 0)
+            bool allNotified;
+            lock (this.notificationLock)
             {
-                this.totalNotifications--;
+                if (this.totalNotifications > 0)
+                {
+                    this.totalNotifications--;
+                }
+
+                allNotified = this.totalNotifications == 0;
             }
 
-            if (this.totalNotifications == 0)
+            if (allNotified)
             {
                 this.triggerNotificationsCompleted = true;
 
