@@ -464,6 +464,7 @@ namespace Zentevik.Pronto.Controls
             set
             {
                 positionSeparator = value;
+                Invalidate();
             }
         }//..SeparatorPosition
 
@@ -539,7 +540,7 @@ namespace Zentevik.Pronto.Controls
             float rectHeaderBottomPos = rectClient.Bottom - 1;
             // cornerRadius is passed as the width and height of each arc's bounding box, so the
             // visible curve radius is half this value. The default of 40 gives 20-pixel curves.
-            float rectHeaderCornerRadius = cornerRadius;
+            float rectHeaderCornerRadius = Math.Max(cornerRadius, 1);
             clientPath.StartFigure();
             // The straight edges run to cornerRadius from each end, which is twice the real curve
             // radius, so short gaps remain between edges and arcs. AddLine and AddArc join
@@ -566,7 +567,7 @@ namespace Zentevik.Pronto.Controls
                 float rectMainRightPos = rectBorder.Right - 1;
                 float rectMainTopPos = rectBorder.Top;
                 float rectMainBottomPos = rectBorder.Bottom - 1;
-                float rectMainCornerRadius = cornerRadius;
+                float rectMainCornerRadius = Math.Max(cornerRadius, 1);
                 borderPath.StartFigure();
                 borderPath.AddLine(new PointF(rectMainLeftPos, rectMainBottomPos - rectMainCornerRadius), new PointF(rectMainLeftPos, rectMainTopPos + rectMainCornerRadius));
                 borderPath.AddArc(new RectangleF(rectMainLeftPos, rectMainTopPos, rectMainCornerRadius, rectMainCornerRadius), 180, 90);
@@ -744,8 +745,8 @@ namespace Zentevik.Pronto.Controls
                     dt = designHost.CreateTransaction(txtPane.Name + "Horizontal Layout");
 
                     //change property
-                    txtPane.SeparatorLocation = new Point(10, txtPane.Height / 2);
-                    txtPane.SeparatorLength = txtPane.Width - 20;
+                    Point newLocation = new Point(10, txtPane.Height / 2);
+                    int newLength = txtPane.Width - 20;
                     // The values are written back through property descriptors so that the
                     // designer records the change and serialises it. Direct assignment alone would
                     // not be persisted. The name lookup uses the exact "Separatorlayout" spelling,
@@ -753,9 +754,9 @@ namespace Zentevik.Pronto.Controls
                     PropertyDescriptor propDesc = System.ComponentModel.TypeDescriptor.GetProperties(txtPane)["Separatorlayout"];
                     propDesc.SetValue(txtPane, TextPane.SeparatorLayout.Horizontal);
                     propDesc = System.ComponentModel.TypeDescriptor.GetProperties(txtPane)["SeparatorLength"];
-                    propDesc.SetValue(txtPane, txtPane.SeparatorLength);
+                    propDesc.SetValue(txtPane, newLength);
                     propDesc = System.ComponentModel.TypeDescriptor.GetProperties(txtPane)["SeparatorLocation"];
-                    propDesc.SetValue(txtPane, txtPane.SeparatorLocation);
+                    propDesc.SetValue(txtPane, newLocation);
                 }
                 finally
                 {
@@ -781,14 +782,14 @@ namespace Zentevik.Pronto.Controls
                 {
                     dt = designHost.CreateTransaction(txtPane.Name + "Vertical Layout");
                     //change property
-                    txtPane.SeparatorLocation = new Point(txtPane.Width / 2, 5); ;
-                    txtPane.SeparatorLength = txtPane.Height - 5;
+                    Point newLocation = new Point(txtPane.Width / 2, 5);
+                    int newLength = txtPane.Height - 5;
                     PropertyDescriptor propDesc = System.ComponentModel.TypeDescriptor.GetProperties(txtPane)["Separatorlayout"];
                     propDesc.SetValue(txtPane, TextPane.SeparatorLayout.Vertical);
                     propDesc = System.ComponentModel.TypeDescriptor.GetProperties(txtPane)["SeparatorLength"];
-                    propDesc.SetValue(txtPane, txtPane.SeparatorLength);
+                    propDesc.SetValue(txtPane, newLength);
                     propDesc = System.ComponentModel.TypeDescriptor.GetProperties(txtPane)["SeparatorLocation"];
-                    propDesc.SetValue(txtPane, txtPane.SeparatorLocation);
+                    propDesc.SetValue(txtPane, newLocation);
                 }
                 finally
                 {
