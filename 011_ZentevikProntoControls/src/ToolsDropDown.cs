@@ -409,8 +409,8 @@ namespace Zentevik.Pronto.Controls
         {
             if (SelectedButton != null)
             {
-                // Unchecks early, but the same-item branch never checks it again, so picking the
-                // current button again leaves it unchecked.
+                // Unchecks early. The same-item branch checks it again, so picking the current
+                // button again leaves it checked.
                 SelectedButton.Checked = false;
             }
 
@@ -421,6 +421,10 @@ namespace Zentevik.Pronto.Controls
 
             if (SelectionIndex == index)
             {
+                if (SelectedButton != null)
+                {
+                    SelectedButton.Checked = true;
+                }
                 if (SelectedIndexChanged != null && SelectedButton != null)
                 {
                     ToolsDropDownEventArgs selectedClick = new ToolsDropDownEventArgs(SelectedButton, SelectionIndex, true);
