@@ -557,7 +557,8 @@ namespace Zentevik.Pronto.Editor
 					// counted.
 					if (indices[i] >= 0)
 					{
-						deletedActions[i] = collection[i];
+						indices[count] = indices[i];
+						deletedActions[count] = collection[i];
 						count++;
 					}
 				}
@@ -637,7 +638,8 @@ namespace Zentevik.Pronto.Editor
 				{
 					if (indices[i] >= 0)
 					{
-						deletedActions[i] = collection[i];
+						indices[count] = indices[i];
+						deletedActions[count] = collection[i];
 						count++;
 					}
 				}
