@@ -10,6 +10,7 @@ namespace Zentevik.Pronto.Editor
   using Zentevik.Pronto.Editor.CFInterfaces;
   using Zentevik.Pronto.Editor.Properties;
   using System.Drawing.Imaging;
+  using System.Runtime.InteropServices;
 
   #region Activity
   /// <summary>
@@ -558,7 +559,7 @@ namespace Zentevik.Pronto.Editor
       if ( outindex >= 0 )
       {
         restored = true;
-        return RestoreInclude( include );
+        return RestoreInclude( includes[ outindex ] );
       }
 
       SubscribeToLibraryFileChangedEvent(include);
@@ -1119,8 +1120,8 @@ namespace Zentevik.Pronto.Editor
     /// </summary>
     public void DropExternalLinks()
     {
-      // The loop re-reads the count after each step and ends only when the last link is gone; a
-      // last link that is not external keeps it running.
+      // The loop walks from the end and re-reads the count after each step, so links removed by
+      // DropReference do not shift the ones not yet handled.
       int i = links.Count - 1;
       while ( i >= 0 )
       {
@@ -1129,7 +1130,7 @@ namespace Zentevik.Pronto.Editor
           links[ i ].DropReference( this );
         }
 
-        i = links.Count - 1;
+        i = Math.Min( i - 1, links.Count - 1 );
       }
     }
 
@@ -1373,12 +1374,19 @@ namespace Zentevik.Pronto.Editor
           image = Resources.warningActivityNormal;
         }
 
-        // The bitmap is disposed after GetHicon; the icon handle stays owned by the returned Icon.
-        Icon _icon = Icon.FromHandle( ( ( Bitmap )image ).GetHicon() );
+        // The bitmap and the temporary icon handle are released; the returned Icon owns its own copy.
+        IntPtr hicon = ( ( Bitmap )image ).GetHicon();
+        Icon tmpIcon = Icon.FromHandle( hicon );
+        Icon _icon = ( Icon )tmpIcon.Clone();
+        tmpIcon.Dispose();
+        DestroyIcon( hicon );
         image.Dispose();
         return _icon;
       }
     }
+
+    [DllImport( "user32.dll" )]
+    private static extern bool DestroyIcon( IntPtr hIcon );
 
     /// <summary>
     /// Verify if an active (or inactive) overlay page exists in the activity or not.
@@ -1754,7 +1762,7 @@ namespace Zentevik.Pronto.Editor
       int outindex = this.pages.IndexOf( page );
       if ( outindex < 0 || this.pages.Count == 1 )
       {
-        return outindex;
+        return -1;
       }
 
       // The visible index is taken before Delete, since IndexOf returns -1 for a deleted page.
@@ -2940,17 +2948,16 @@ namespace Zentevik.Pronto.Editor
         int no2delete = 0;
         for ( int i = 0; i < collection.Count; i++ )
         {
-          // Entries that were not found stay null in items, while tmppositionwithoutdeleted keeps
-          // -1 for them; the count passed is only of found entries.
+          // Entries that were not found are left out, so the first no2delete entries pair up.
           if ( tmppositionwithoutdeleted[ i ] >= 0 )
           {
-            items[ i ] = collection[ i ];
+            tmppositionwithoutdeleted[ no2delete ] = tmppositionwithoutdeleted[ i ];
+            items[ no2delete ] = collection[ collection.Count - 1 - i ];
             no2delete++;
           }
         }
 
-        // Positions were stored in reverse order of the collection, while items are stored in
-        // forward order.
+        // Positions and items are both stored in reverse order of the collection.
         IncludeListChangeEventArgs args = new IncludeListChangeEventArgs( IncludeListChangeEventArgs.ChangeFlags.Deleted, no2delete, tmppositionwithoutdeleted, items );
         OnIncludeListChanged( this, args );
       }
