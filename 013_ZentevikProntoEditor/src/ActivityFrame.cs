@@ -452,6 +452,14 @@ namespace Zentevik.Pronto.Editor
 
       // The off-screen bitmap matches the base image size. It is created anew each time the layout
       // changes.
+      if (canvasBitmapGraphics != null)
+      {
+        canvasBitmapGraphics.Dispose();
+      }
+      if (canvasBitmap != null)
+      {
+        canvasBitmap.Dispose();
+      }
       canvasBitmap = new Bitmap(size.Width, size.Height);
       canvasBitmapGraphics = Graphics.FromImage(canvasBitmap);
       Scaling.SetGraphicsRenderingQuality(canvasBitmapGraphics);
@@ -462,10 +470,12 @@ namespace Zentevik.Pronto.Editor
       if (hkLayoutWidget != null)
       {
         hkLayoutWidget.Dispose();
+        hkLayoutWidget = null;
       }
       if (hkActivityWidget != null)
       {
         hkActivityWidget.Dispose();
+        hkActivityWidget = null;
       }
     }
   
@@ -656,7 +666,10 @@ namespace Zentevik.Pronto.Editor
         hkActivityWidget.Draw(canvasBitmapGraphics, scale);
       }
 
-      e.Graphics.DrawImage(canvasBitmap, 0, 0, Size.Width, Size.Height);
+      if (canvasBitmap != null)
+      {
+        e.Graphics.DrawImage(canvasBitmap, 0, 0, Size.Width, Size.Height);
+      }
 
       if (hkActivityWidget != null)
       {
@@ -796,6 +809,12 @@ namespace Zentevik.Pronto.Editor
 
     private void ContextMenu_Popup(object sender, EventArgs e)
     {
+      if (currentActivity == null)
+      {
+        ContextMenu.MenuItems.Clear();
+        return;
+      }
+
       switch (currentActivity.Type)
       {
         case ActivityType.Normal:
@@ -1574,7 +1593,7 @@ namespace Zentevik.Pronto.Editor
     protected override void OnKeyDown(KeyEventArgs e)
     {
       base.OnKeyDown(e);
-      HKWidget wgt = hkActivityWidget.SelectedWidget;
+      HKWidget wgt = hkActivityWidget != null ? hkActivityWidget.SelectedWidget : null;
       if (wgt == null)
       {
         return;
