@@ -668,10 +668,13 @@ namespace Zentevik.Pronto.Editor
                 includesList.DoDragDrop(dragObject, DragDropEffects.All);
 
                 draggedIncludes.Clear();
-                dragImage.CompleteDrag();
-                dragImage.DestroyImageList();
-                dragImage.Dispose();
-                dragImage = null;
+                if (dragImage != null)
+                {
+                    dragImage.CompleteDrag();
+                    dragImage.DestroyImageList();
+                    dragImage.Dispose();
+                    dragImage = null;
+                }
             }
         }
 
@@ -729,6 +732,7 @@ namespace Zentevik.Pronto.Editor
                         // This converts an activity index into a list position so it can be
                         // compared and used with includesList.Items.
                         newIndex += numOfSystemIncludes;
+                        currentIndex += numOfSystemIncludes;
                     }
                     
                     int[] oldIndexes = new int[items.Count];
