@@ -53,7 +53,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                             }
                             else
                             {
-                                labelsInitialized.Add(labelID, initialize);
+                                labelsInitialized[labelID] = initialize;
                             }
                         }
                     }
@@ -239,7 +239,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                                 // CFtype is overwritten with the given type, but its class stays
                                 // whatever was created first.
                                 item.CFtype = actionType;
-                                actionsInitialized.Add(actionID, initialize);
+                                actionsInitialized[actionID] = initialize;
                             }
                         }
                     }
@@ -348,7 +348,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                             }
                             else
                             {
-                                pagesInitialized.Add(pageID, initialize);
+                                pagesInitialized[pageID] = initialize;
                             }
                         }                        
                     }
@@ -435,7 +435,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                                 // As with actions, claiming an existing item overwrites its CFtype
                                 // with the type given now.
                                 item.CFtype = itemType;
-                                itemsInitialized.Add(itemID, initialize);
+                                itemsInitialized[itemID] = initialize;
                             }
                         }
                     }
@@ -504,7 +504,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                             }
                             else
                             {
-                                bitmapsInitialized.Add(bitmapID, initialize);
+                                bitmapsInitialized[bitmapID] = initialize;
                             }
                         }                        
                     }
@@ -603,7 +603,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                             }
                             else
                             {
-                                scriptsInitialized.Add(scriptID, initialize);
+                                scriptsInitialized[scriptID] = initialize;
                             }
                         }                        
                     }
@@ -702,7 +702,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                             }
                             else
                             {
-                                fontsInitialized.Add(fontID, initialize);
+                                fontsInitialized[fontID] = initialize;
                             }
                         }
                     }
@@ -845,6 +845,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                             }
                             else
                             {
+                                filenamesAndSounds.Remove(filePath);
                                 sound = null;
                             }
                         }
@@ -926,7 +927,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                             }
                             else
                             {
-                                devicesInitialized.Add(deviceID, initialize);
+                                devicesInitialized[deviceID] = initialize;
                             }
                         }
                     }
