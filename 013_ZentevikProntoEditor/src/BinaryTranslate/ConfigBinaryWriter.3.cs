@@ -257,6 +257,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
                                                         ((ConfigBinaryWriter.ConfigData.ActionList)cfActionList).ParentActivityName, 
                                                         ((ConfigBinaryWriter.ConfigData.ActionList)cfActionList).ParentKeyDescriptor);
                                                 }
+                                                continue;
                                             }
 
                                             // A channel macro is flattened in this order: start
