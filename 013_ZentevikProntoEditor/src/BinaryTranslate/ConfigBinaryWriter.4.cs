@@ -989,9 +989,8 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 									using (var memoryStream = new System.IO.MemoryStream())
 									{
 										image.Save(memoryStream, imageFormat);
-										// GetBuffer returns the whole internal buffer, which can
-										// be longer than the saved image.
-										this.inputdata = memoryStream.GetBuffer();
+										// ToArray copies only the bytes of the saved image.
+										this.inputdata = memoryStream.ToArray();
 									}
 								}
 								ResizeWidth = resizeWidth;
