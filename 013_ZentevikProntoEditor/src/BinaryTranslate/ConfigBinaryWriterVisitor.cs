@@ -750,9 +750,8 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
             logFile.WriteLine(":{0}:DEVICE", configDevice.XmlID);
           }
 
-          // Both arrays are written at the same position. If a device has both IR codes and serial
-          // functions, the serial array overwrites the IR array, while cfFunctions still refers to
-          // IR codes.
+          // Both arrays would use the same position. Only the array that cfFunctions refers to is
+          // written, so the IR array takes precedence over the serial array.
           if (IRcodeCount > 0)
           {
             // Write extra array structure
@@ -769,7 +768,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
               logFile.WriteLine(":DEVICEIRCODEARRAY");
             }
           }
-          if (SerialFunctionCount > 0)
+          else if (SerialFunctionCount > 0)
           {
             // Write extra array structure
             WriteStructure(cfSerialFunctionArray, arrayOffset);
