@@ -226,11 +226,14 @@ namespace Zentevik.Pronto.Editor
 
         private void BuildingBlocksPaneClosing ( object sender, System.Windows.Forms.FormClosingEventArgs e )
         {
-            // Closing only hides the pane. FormClosing is cancelled whatever e.CloseReason is, so
+            // A user close only hides the pane. FormClosing is cancelled for UserClosing, so
             // the form, its pages and their contents stay alive and the same instance can be shown
             // again.
-            this.Hide();
-            e.Cancel = true;
+            if ( e.CloseReason == CloseReason.UserClosing )
+            {
+                this.Hide();
+                e.Cancel = true;
+            }
         }
         #endregion
 
