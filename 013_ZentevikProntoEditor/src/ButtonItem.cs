@@ -122,13 +122,16 @@ namespace Zentevik.Pronto.Editor
             }
             set
             {
-                if (backgroundColor == value)
+                if (BackgroundColor == value)
                         return;
 
                 if (value == Color.Transparent)
                         transparent = true;
                 else
+                {
+                        transparent = false;
                         backgroundColor = value;
+                }
 
                 ButtonAttributeChangeEventArgs args = new ButtonAttributeChangeEventArgs(ButtonAttributeChangeEventArgs.ChangeFlags.BackColor);
                 OnButtonAttributeChanged(this, args);
@@ -146,13 +149,16 @@ namespace Zentevik.Pronto.Editor
             }
             set
             {
-                if (backgroundColorPressed == value)
+                if (BackgroundColorPressed == value)
                         return;
 
                 if (value == Color.Transparent)
                         transparentPressed = true;
                 else
+                {
+                        transparentPressed = false;
                         backgroundColorPressed = value;
+                }
 
                 ButtonAttributeChangeEventArgs args = new ButtonAttributeChangeEventArgs(ButtonAttributeChangeEventArgs.ChangeFlags.PressedBackColor);
                 OnButtonAttributeChanged(this, args);
