@@ -26,8 +26,7 @@ namespace CFGenerator
         public static extern void delete_memory(IntPtr memeory);
 
         /// <summary>
-        /// A single static buffer handle is shared by every call, so concurrent calls to
-        /// ConvertImage would overwrite each other's output pointer.
+        /// Not used by ConvertImage, which keeps its own buffer handle for each call.
         /// </summary>
         private static IntPtr outbuf = IntPtr.Zero;
 		public static byte[] ConvertImage(IntPtr inputfileData, int inputfileSize, string inputfileExt,bool stripAlpha)
@@ -35,6 +34,7 @@ namespace CFGenerator
             try
             {
                 int outputfileSize = 0;
+                IntPtr outbuf = IntPtr.Zero;
                 byte[] obuf;
                 // The third-to-last argument (iBleeding) is always passed as 1.
                 if (write_Optimal_Png(inputfileData, inputfileSize, inputfileExt, ref outbuf, out outputfileSize, 1,stripAlpha) < 0)
