@@ -175,6 +175,11 @@ namespace Zentevik.Pronto.Editor {
             deviceCombo.Items.Clear();
             devices.Clear();
 
+            if (action == null) {    // Are we configuring virgin member?
+                channelNumberText.Text = string.Empty;
+                return;
+            }
+
             channelNumberText.Text = action.Channel;
 
             //fill combo box with values from database
