@@ -214,6 +214,12 @@ namespace Zentevik.Pronto.Editor
                 irreversibleCommandSubmitted = true;
             }
 
+            // the saved state lies on the redo branch, which is about to be discarded
+            if (commandUndoStack.Count < stackSizeOnSave)
+            {
+                irreversibleCommandSubmitted = true;
+            }
+
             commandUndoStack.AddLast(command);
             // A new edit invalidates the redo branch, and the redo commands are disposed.
             ClearRedoStack();
