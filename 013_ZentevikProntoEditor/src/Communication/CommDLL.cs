@@ -152,10 +152,8 @@ namespace Zentevik.Pronto.Editor.Communication
             try
             {
                 string[] deviceTypes = null;
-                GetConnectedDeviceTypes(out deviceTypes);
-                // When the library is missing, deviceTypes is null and this access throws. The
-                // catch below turns that into IsConnectedException.
-                if (deviceTypes.Length > 0)
+                // When the library is missing, deviceTypes is null and the type stays unchanged.
+                if (GetConnectedDeviceTypes(out deviceTypes) == 0 && deviceTypes.Length > 0)
                 {
                     currentDeviceType = deviceTypes[0];
                 }
@@ -178,7 +176,11 @@ namespace Zentevik.Pronto.Editor.Communication
                 if (strDeviceType == "")
                 {
                     string[] deviceTypes = null;
-                    GetConnectedDeviceTypes(out deviceTypes);
+                    if (GetConnectedDeviceTypes(out deviceTypes) != 0)
+                    {
+                        numberOfConnectedDevices = 0;
+                        return 1;//Device not installed
+                    }
                     if (deviceTypes.Length > 0)
                     {
                         strDeviceType = deviceTypes[0];
@@ -382,8 +384,8 @@ namespace Zentevik.Pronto.Editor.Communication
             uint keyLength = 100 + 64 + 40 + 100;
             byte[] tmpKey = new byte[keyLength];
             Int32 rc = GetEncryptionKeyMFCexp2Cs(deviceType, connection, hash, tmpKey, ref keyLength);
-            key = new byte[tmpKey.Length];
-            tmpKey.CopyTo(key, 0);
+            key = new byte[keyLength];
+            Array.Copy(tmpKey, key, keyLength);
             return rc;
         }
         public static Int32 LearnIRCode(string deviceType, Int32 connection, out byte[] data, bool rawLearn)
