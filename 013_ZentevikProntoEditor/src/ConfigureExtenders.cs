@@ -361,7 +361,7 @@ namespace Zentevik.Pronto.Editor {
                 case cmdRemove:
                     // Remove extender in the datamanager
                     ExtenderDeleteCommand extenderDelete = new ExtenderDeleteCommand((ExtenderId)index, this.datamanager);
-                    if (this.commandmanager.SubmitCommand(this, extenderDelete)) {
+                    if (!this.commandmanager.SubmitCommand(this, extenderDelete)) {
                         this.submitCommand = false; // To avoid recursion
                         this.extenderList.Items[index].Checked = true;
                         this.submitCommand = true;
