@@ -248,6 +248,11 @@ namespace Zentevik.Pronto.Editor
         /// </summary>
         private bool submit = true;
 
+        /// <summary>
+        /// Context passed to the last RefreshControls call, reused when the device type changes.
+        /// </summary>
+        private bool masterProjectContext;
+
 
         #region Private methods
 
@@ -257,6 +262,7 @@ namespace Zentevik.Pronto.Editor
         /// </summary>
         private void RefreshControls(bool isMasterProjectContext)
         {
+            masterProjectContext = isMasterProjectContext;
             submit = false;
             timeZoneComboBox.Text = StringEnum.GetStringValue(currentCPCettings.TimeZone);
             // The enum value is used directly as an array index. An enum value past the resource
@@ -466,7 +472,7 @@ namespace Zentevik.Pronto.Editor
 
         void ActiveProject_ProntoTypeChanged(object sender, ProjectProntoTypeChangeEventArgs e)
         {
-            RefreshControls(false);
+            RefreshControls(masterProjectContext);
         }
 
 
