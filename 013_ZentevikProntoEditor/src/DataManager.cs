@@ -2549,7 +2549,7 @@ namespace Zentevik.Pronto.Editor
 			if(referenceActivity == null || 
 				referenceActivity == systemActivity || referenceActivity == homeActivity)
 			{
-				referenceIndex = 0;
+				referenceIndex = HomeActivity.Index+1;
 			}
 			else
 			{
