@@ -545,7 +545,7 @@ namespace Zentevik.Pronto.Editor
                 short returnValue = -1;
                 if (dbType == DatabaseType.MyDatabase)
                 {
-                    this.databaseServer.SearchForComponents(DatabaseConstants.DatabaseType.MyDatabase, out buffer, searchCriteria, "");
+                    returnValue = this.databaseServer.SearchForComponents(DatabaseConstants.DatabaseType.MyDatabase, out buffer, searchCriteria, "");
                     // Deserialise
                     using (MemoryStream mStreamData = new MemoryStream(buffer))
                     {
@@ -556,7 +556,7 @@ namespace Zentevik.Pronto.Editor
                 }
                 else if (dbType == DatabaseType.FactoryDatabase)
                 {
-                    this.databaseServer.SearchForComponents(DatabaseConstants.DatabaseType.FactoryDatabase, out buffer, searchCriteria, "");
+                    returnValue = this.databaseServer.SearchForComponents(DatabaseConstants.DatabaseType.FactoryDatabase, out buffer, searchCriteria, "");
                     // Deserialise
                     using (MemoryStream mStreamData = new MemoryStream(buffer))
                     {
