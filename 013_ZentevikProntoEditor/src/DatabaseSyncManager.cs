@@ -673,10 +673,6 @@ namespace Zentevik.Pronto.Editor
                 return false;
             }
 
-            int index=deviceCollection.Count;
-            // add 1. device
-            deviceCollection.Insert(index, newDevice);
-
             int componentId=-1;
             // setOfcodesId must be a positive integer to be used as a component id. A failed parse
             // leaves 0.
@@ -685,6 +681,10 @@ namespace Zentevik.Pronto.Editor
             {
                 return false;
             }
+
+            int index=deviceCollection.Count;
+            // add 1. device
+            deviceCollection.Insert(index, newDevice);
 
             componentIdList.Insert(index, componentId);
 
@@ -2334,6 +2334,10 @@ namespace Zentevik.Pronto.Editor
                 // update syncFunctions list
                 for (int i = 0; i < deviceIndexes.Count; i++)
                 {
+                    if (syncComponents[deviceIndexes[i]].mismatched || syncComponents[deviceIndexes[i]].syncFunctions == null)
+                    {
+                        continue;
+                    }
                     /// get the last function //// 
                     Collection<IDbFunction> functions = null;
                     IDbDevice dev = deviceCollection[deviceIndexes[i]];
