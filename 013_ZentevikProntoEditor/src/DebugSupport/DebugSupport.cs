@@ -274,10 +274,10 @@ namespace DebugSupport
 
                 // Connect to the remote endpoint.
                 socket = null;
-                sock.BeginConnect( remoteEP,new AsyncCallback(ConnectCallback), sock);
-                // The reset happens after BeginConnect. If the callback completed before the
-                // reset, its Set would be lost and WaitOne would block forever.
+                // The reset happens before BeginConnect, so the Set from a callback that
+                // completes at once is not lost.
                 connectDone.Reset();
+                sock.BeginConnect( remoteEP,new AsyncCallback(ConnectCallback), sock);
                 connectDone.WaitOne();
 
                 if(socket == null)
@@ -367,8 +367,8 @@ namespace DebugSupport
             catch (Exception e) 
             {
                 ShowError(e.ToString());
-                // This is thrown on a thread-pool callback, where nothing catches it.
-                throw new Exception(e.ToString());
+                // The error is only logged, since nothing would catch an exception on this
+                // thread-pool callback.
             }
         }
 
@@ -605,9 +605,9 @@ namespace DebugSupport
                 ShowInfo("Read");
                 ServerStateObject state = new ServerStateObject();
                 state.workSocket = socket;
-                socket.BeginReceive(state.buffer,0,ServerStateObject.BufferSize,0,new AsyncCallback(ReadCallback), state);
-                // Reset after BeginReceive, the same ordering as in StartClient.
+                // Reset before BeginReceive, the same ordering as in StartClient.
                 readDone.Reset();
+                socket.BeginReceive(state.buffer,0,ServerStateObject.BufferSize,0,new AsyncCallback(ReadCallback), state);
                 readDone.WaitOne();
                 ShowInfo("Read() returns");
             }
@@ -674,17 +674,21 @@ namespace DebugSupport
 
                         }
                     }
-                    // When Receive returns 0 because the peer closed the connection, the loop
-                    // keeps calling Receive with no exit. Only a close message or an exception
-                    // ends it.
+                    // When Receive returns 0 because the peer closed the connection, reading
+                    // ends and Read is released.
                     bytesRead = s.Receive(state.buffer);
+                    if (bytesRead == 0)
+                    {
+                        readDone.Set();
+                        return;
+                    }
 
                 }
             }
             catch (Exception e) 
             {
                 ShowError(e.ToString());
-                throw new ServerSocketException(e.Message);
+                readDone.Set();
             }
         }
 
