@@ -88,7 +88,7 @@ namespace Zentevik.Pronto.Editor {
 
             // A 1500 ms delay shows as 1.50; stored values outside the range are clamped before
             // being assigned, since NumericUpDown throws on out-of-range values.
-            decimal value = Convert.ToDecimal(action.Delay / 1000M);
+            decimal value = action != null ? Convert.ToDecimal(action.Delay / 1000M) : delayControl.Value;
             if (value < delayControl.Minimum) {
                 value = delayControl.Minimum;
             }
