@@ -658,7 +658,7 @@ namespace Zentevik.Pronto.Editor
                         // loop reaches them.
                         for (int i = curIndex2 + 1; i < delays.Count; i++)
                         {
-                            if (curDelay.DelayType == delays[i].DelayType)
+                            if ((delays[i] != null) && (curDelay.DelayType == delays[i].DelayType))
                             {
                                 delays[i].Dispose();
                                 delays[i] = null;
@@ -680,6 +680,7 @@ namespace Zentevik.Pronto.Editor
                 else
                 {
                     delays.RemoveAt(curIndex2);
+                    curIndex2--;
                 }
             }
             // The base resolve runs last, after extender, functions and delays are in place.
@@ -873,8 +874,8 @@ namespace Zentevik.Pronto.Editor
         }
 
         /// <summary>
-        /// Same loop shape as DropAllLinks. A link that is not external is never dropped, so it has
-        /// to leave the list some other way for the loop to end.
+        /// Walks down from the end, re-clamping to the current count after each call. A link that
+        /// is not external is skipped and stays in the list.
         /// </summary>
         public void DropExternalLinks()
         {
@@ -885,7 +886,7 @@ namespace Zentevik.Pronto.Editor
                 {
                     links[lastindex].DropReference(this);
                 }
-                lastindex = links.Count - 1;
+                lastindex = Math.Min(lastindex - 1, links.Count - 1);
             }
         }
 
