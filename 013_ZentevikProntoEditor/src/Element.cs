@@ -12,7 +12,7 @@ namespace Zentevik.Pronto.Editor
 
 		protected virtual void OnElementStateChanged (Element sender, ElementEventArgs e)
 		{
-			if (ElementStateChanged != null)
+			if (notificationsEnabled && ElementStateChanged != null)
 				ElementStateChanged (this, e);
 		}
 
