@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using Zentevik.Pronto.Editor.CFInterfaces;
 using System.Drawing;
 using System.Windows.Forms;
+using System.Runtime.InteropServices;
 using Zentevik.Pronto.Editor.Properties;
 
 namespace Zentevik.Pronto.Editor
@@ -324,11 +325,18 @@ namespace Zentevik.Pronto.Editor
 
                 // The bitmap is disposed once the icon is made, but the returned icon owns a GDI
                 // handle that the caller has to dispose.
-                Icon icon = Icon.FromHandle(b.GetHicon());
+                IntPtr hIcon = b.GetHicon();
+                Icon temp = Icon.FromHandle(hIcon);
+                Icon icon = (Icon)temp.Clone();
+                temp.Dispose();
+                DestroyIcon(hIcon);
                 b.Dispose();
                 return icon; // Warning: make sure to dispose icon once it's used in order to avoid gdi handle leak
             }
         }
+
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
         /// <summary>Try to change this activity to the same Wall panel activity</summary>
         /// <param name="overlayFirmKey">Firm key used for the overlay</param>
