@@ -294,9 +294,10 @@ namespace Zentevik.Pronto.Editor
 					{
 						escientActivityNetworkAddressCommand.Dispose();
 						escientActivityNetworkAddressCommand = null;
-						// On refusal the IP button is unchecked again, which leaves neither radio
-						// button checked.
-						iPAddressRadioButton.Checked = false;
+						// On refusal the host-name button is checked again and its text restored
+						// from the model.
+						hostNameRadioButton.Checked = true;
+						hostNameTextBox.Text = curEscientActivity.NetworkAddress.HostName;
 						return;
 					}
 				}
@@ -325,8 +326,9 @@ namespace Zentevik.Pronto.Editor
 					{
 						escientActivityNetworkAddressCommand.Dispose();
 						escientActivityNetworkAddressCommand = null;
-						// On refusal the host-name button is unchecked again.
-						hostNameRadioButton.Checked = false;
+						// On refusal the IP button is checked again and its text restored from the model.
+						iPAddressRadioButton.Checked = true;
+						escientSettingIPAddressTextBox.Text = curEscientActivity.NetworkAddress.IpAddress;
 						return;
 					}
 				}
