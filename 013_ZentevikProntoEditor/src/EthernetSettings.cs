@@ -93,9 +93,9 @@ namespace Zentevik.Pronto.Editor
 			set
 			{
 				ipconfig = value;
-				// The NotSet flags are only recomputed when switching to DHCP; switching to
-				// FixedIP leaves the existing flags unchanged.
-				if (ipconfig == IPConfiguration.DHCP)
+				// The NotSet flags are recomputed when switching to FixedIP; switching to
+				// DHCP clears them.
+				if (ipconfig == IPConfiguration.FixedIP)
 				{
 					if (String.IsNullOrEmpty(IPAddress))
 					{
@@ -133,6 +133,10 @@ namespace Zentevik.Pronto.Editor
 						ResetState(EthernetSettingsStateFlags.DNSNotSet);
 					}
 				}
+				else
+				{
+					ResetState(EthernetSettingsStateFlags.IPAddressNotSet | EthernetSettingsStateFlags.SubNetMaskNotSet | EthernetSettingsStateFlags.DefaultGatewayNotSet | EthernetSettingsStateFlags.DNSNotSet);
+				}
 			}
 		}
 
@@ -149,9 +153,9 @@ namespace Zentevik.Pronto.Editor
 			set
 			{
 				ipaddress = value;
-				// Checks the local field, not the inherited configuration, so an inherited DHCP
+				// Checks the local field, not the inherited configuration, so an inherited FixedIP
 				// setting does not trigger this validation.
-				if (ipconfig == IPConfiguration.DHCP)
+				if (ipconfig == IPConfiguration.FixedIP)
 				{
 					if (String.IsNullOrEmpty(ipaddress))
 					{
@@ -183,7 +187,7 @@ namespace Zentevik.Pronto.Editor
 			set
 			{
 				subnetMask = value;
-				if (ipconfig == IPConfiguration.DHCP)
+				if (ipconfig == IPConfiguration.FixedIP)
 				{
 					if (String.IsNullOrEmpty(subnetMask))
 					{
@@ -215,7 +219,7 @@ namespace Zentevik.Pronto.Editor
 			set
 			{
 				defaultGateway = value;
-				if (ipconfig == IPConfiguration.DHCP)
+				if (ipconfig == IPConfiguration.FixedIP)
 				{
 					if (String.IsNullOrEmpty(defaultGateway))
 					{
@@ -247,7 +251,7 @@ namespace Zentevik.Pronto.Editor
 			set
 			{
 				dns = value;
-				if (ipconfig == IPConfiguration.DHCP)
+				if (ipconfig == IPConfiguration.FixedIP)
 				{
 					if (String.IsNullOrEmpty(dns))
 					{
@@ -399,7 +403,7 @@ namespace Zentevik.Pronto.Editor
 								if ((reader.NodeType == XmlNodeType.Element) && (reader.Name == reader.NameTable.Get ("FixedIP")))
 								{
 									// Assigned before the child values are read, so the setters
-									// below see FixedIP and do not update the NotSet flags.
+									// below see FixedIP and update the NotSet flags.
 									IPConfiguration = IPConfiguration.FixedIP;
 									// FixedIP tag
 									if (!reader.IsEmptyElement)
