@@ -152,9 +152,12 @@ namespace Zentevik.Pronto.Editor
                         break;
                 }
 
-                // A skipped activity never reaches the line that resumes notifications. If the
-                // last activity is skipped, they stay suppressed until the device loop resets
-                // them.
+                // A skipped activity never reaches the line that resumes notifications inside the
+                // block below, so they are resumed here for it.
+                if (activity == null)
+                {
+                    tgtProject.DataManager.SuppressNotifications = false;
+                }
                 if (activity != null)
                 {
                     // add at the end of the activity list
