@@ -452,6 +452,7 @@ namespace Zentevik.Pronto.Editor.Framework
                 // Data grid view will be blank, after removing the data source.
                 this.factoryDbDataGrid.DataSource = null;
                 System.Windows.Forms.Cursor.Current = Cursors.Default;
+                loadingDatabase = false;
                 return false;
             }
 
@@ -591,7 +592,7 @@ namespace Zentevik.Pronto.Editor.Framework
         /// </summary>
         private void factoryDbDataGrid_CellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
         {
-            if (this.componentsTable == null || this.componentsTable.Rows.Count == 1)
+            if (this.componentsTable == null || this.componentsTable.Rows.Count == 0)
                 return;
 
             // BrandName
