@@ -363,7 +363,7 @@ namespace Zentevik.Pronto.Editor.Framework {
 
             componentFunctionsDataGrid.BindingContext[componentFunctionsDataGrid.DataSource].EndCurrentEdit();
 
-            foreach (DataRow row in this.componentFunctionsDataTable.Rows)
+            foreach (DataRow row in this.componentFunctionsDataTable.Select(null, null, DataViewRowState.CurrentRows | DataViewRowState.Deleted))
             {
                 switch (row.RowState)
                 {
@@ -408,9 +408,9 @@ namespace Zentevik.Pronto.Editor.Framework {
         private Boolean DeleteFunction(DataRow dataRow)
         {
             dataRow.RejectChanges();
-            if (!AddRowToFunctionsTable(ref this.deletedFunctionsTable, dataRow))
-                return false;
-            return true;
+            Boolean bAdded = AddRowToFunctionsTable(ref this.deletedFunctionsTable, dataRow);
+            dataRow.Delete();
+            return bAdded;
         }
 
         private Boolean UpdateFunction(DataRow dataRow)
@@ -719,12 +719,13 @@ namespace Zentevik.Pronto.Editor.Framework {
                         (componentFunctionsDataGrid.Rows[e.RowIndex].Cells[FunctionColumnHeaders.IsRCSCode.ToString()].Value.ToString());
                     if (bProtect)
                     {
-                        componentFunctionsDataGrid.Rows[e.RowIndex].Cells[FunctionColumnHeaders.ProtectedCode.ToString()].Value = Program.RM.GetString("Database_DefaultProtectedCode");
+                        e.Value = Program.RM.GetString("Database_DefaultProtectedCode");
+                        e.FormattingApplied = true;
                         return;
                     }
                     else
                     {
-                        componentFunctionsDataGrid.Rows[e.RowIndex].Cells[FunctionColumnHeaders.ProtectedCode.ToString()].Value =
+                        e.Value =
                         componentFunctionsDataGrid.Rows[e.RowIndex].Cells[FunctionColumnHeaders.IrCode.ToString()].Value;
                     }
                 }
