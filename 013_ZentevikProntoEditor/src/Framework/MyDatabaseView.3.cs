@@ -745,7 +745,7 @@ namespace Zentevik.Pronto.Editor.Framework
                 if (!String.IsNullOrEmpty(cboBrand.Text))
                 {
                     // Save the old index value.
-                    int id = cboBrand.FindString(cboBrand.Text);
+                    int id = cboBrand.FindStringExact(cboBrand.Text);
 
                     // See if it is already there.
                     if (id == -1)
@@ -753,8 +753,7 @@ namespace Zentevik.Pronto.Editor.Framework
                         // Add it in, and select it.
                         id = cboBrand.Items.Add(cboBrand.Text.Trim());
                     }
-                    // When the text is only a prefix match, the matching item is selected, and its
-                    // text, not what was typed, becomes the brand.
+                    // Only an exact match is selected, so the typed text becomes the brand.
                     cboBrand.SelectedIndex = id;
 
                     // Assign the newly created value to brand.
