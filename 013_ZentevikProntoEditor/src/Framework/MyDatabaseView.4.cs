@@ -49,10 +49,12 @@ namespace Zentevik.Pronto.Editor.Framework
         private void cboDevice_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Case is ignored, so a selection that differs only in letter case keeps the stored
-            // device type. Unlike the text-changed handler, this one never sets the save flag.
+            // device type. Like the text-changed handler, this one sets the save flag.
             if (string.Compare(deviceType, cboDevice.Text, true) != 0)
             {
                 deviceType = cboDevice.Text;
+                updateDatabase = true;
+                SetTemporaryComponentSyncStatus();
             }
         }
 
@@ -97,9 +99,8 @@ namespace Zentevik.Pronto.Editor.Framework
             else if (e.KeyData.Equals(Keys.Return) && !string.IsNullOrEmpty(cboDevice.Text))
             {
                 // Save changes
-                int selectedIndex = cboDevice.FindString(cboDevice.Text);
-                // FindString matches by prefix and ignores case, so a typed value that begins an
-                // existing entry selects that entry instead of adding a new one.
+                int selectedIndex = cboDevice.FindStringExact(cboDevice.Text);
+                // Only an exact match is selected, so the typed text becomes the device type.
                 if (selectedIndex == -1)
                 {
                     // If not already an entry in the list, add it
@@ -583,13 +584,14 @@ namespace Zentevik.Pronto.Editor.Framework
                 return false;
             }
 
-            // The id is recorded before the query. After a failed query, asking again for the same
-            // id returns true at once without reloading.
+            // The id is recorded before the query. After a failed query it is cleared, so asking
+            // again for the same id reloads.
             uniqueComponentId = setOfCodesID;
 
             // Get all of the properties of the given device
             if (!databaseAccess.GetComponentProperties(DatabaseAccess.DatabaseType.MyDatabase, uniqueComponentId, out propertiesDataTable))
             {
+                uniqueComponentId = null;
                 return false;
             }
 
@@ -743,11 +745,15 @@ namespace Zentevik.Pronto.Editor.Framework
             // is in the same form the Leave handler produces.
             stopBits = StringEnum.GetStringValue((Rs232Stopbits)cboStopBits.SelectedIndex);
 
-            // Only the IR case is handled here. The selection-changed handler returned early
+            // The IR and serial cases are handled here. The selection-changed handler returned early
             // during loading, so it did not set the group's state.
             if (controlType == DeviceControlType.IR)
             {
                 grpRS232.Enabled = false;
+            }
+            else if (controlType == DeviceControlType.Serial)
+            {
+                grpRS232.Enabled = true;
             }
 
             // Remaining textboxes
