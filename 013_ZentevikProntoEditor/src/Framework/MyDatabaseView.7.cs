@@ -32,7 +32,10 @@ namespace Zentevik.Pronto.Editor.Framework
 
             // A positive code link id marks a function that already exists, so an emptied name is
             // rolled back to the name saved before editing rather than accepted.
-            if (Convert.ToInt32(componentFunctionsDataGrid.Rows[e.RowIndex].Cells[FunctionColumnHeaders.CodeLinkId.ToString()].Value.ToString()) > 0)
+            int codeLinkId;
+            bool linkIdParsed = int.TryParse(componentFunctionsDataGrid.Rows[e.RowIndex].Cells[FunctionColumnHeaders.CodeLinkId.ToString()].Value.ToString(), out codeLinkId);
+
+            if (linkIdParsed && codeLinkId > 0)
             {
                 if (string.IsNullOrEmpty(componentFunctionsDataGrid.Rows[e.RowIndex].Cells[FunctionColumnHeaders.FunctionName.ToString()].Value.ToString().Trim()))
                 {
@@ -45,7 +48,7 @@ namespace Zentevik.Pronto.Editor.Framework
                         componentFunctionsDataGrid.Rows[e.RowIndex].Cells[FunctionColumnHeaders.FunctionName.ToString()].Value.ToString().Trim();
                 }
             }
-            else if (Convert.ToInt32(componentFunctionsDataGrid.Rows[e.RowIndex].Cells[FunctionColumnHeaders.CodeLinkId.ToString()].Value.ToString()) < 0)
+            else if (linkIdParsed && codeLinkId < 0)
             {
                 if (string.IsNullOrEmpty(componentFunctionsDataGrid.Rows[e.RowIndex].Cells[FunctionColumnHeaders.FunctionName.ToString()].Value.ToString().Trim()))
                 {
