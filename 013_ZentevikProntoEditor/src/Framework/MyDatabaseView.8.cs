@@ -404,6 +404,7 @@ namespace Zentevik.Pronto.Editor.Framework
                 // over the whole grid.
                 if (this.currentOperation == CurrentOperation.FastLearnIr)
                 {
+                    if (bResult)
                     try
                     {
                         this.player.Stream = Resources.Success_Mono;
@@ -608,6 +609,10 @@ namespace Zentevik.Pronto.Editor.Framework
             // back through UpdateConflictInProject so both sides match before the row is marked in
             // sync.
             IDbFunction function = this.databasePane.ActiveProject.DbSyncManager.GetFunctionFromProject(this.currentComponentId, tempId);
+            if (function == null)
+            {
+                return false;
+            }
             DataRowView rowView = this.componentFunctionsDataGrid.CurrentRow.DataBoundItem as DataRowView;
             DataRow row = rowView.Row;
             switch (this.componentControlType)
