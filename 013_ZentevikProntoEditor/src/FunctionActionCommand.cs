@@ -109,17 +109,24 @@ namespace Zentevik.Pronto.Editor
                 if (this.action.UsesPowerSense != this.usespowersense)
                 {
                     bool b = this.action.UsesPowerSense;
+                    bool keep = b && this.action.PowerSense != null;
+                    ExtenderPort ep = keep ? this.action.PowerSense.ExtenderPort : this.port;
+                    bool on = keep ? this.action.PowerSense.PortOn : this.porton;
+                    uint u = keep ? this.action.PowerSense.DelayAction.Delay : this.delay;
                     this.action.UsesPowerSense = this.usespowersense;
                     this.usespowersense = b;
                     fchanges |= FunctionActionAttributeChangeEventArgs.ChangeFlags.UsesPowerSense;
-                    // Port, on state and delay are written only when power sense is now on; their
-                    // old values are not kept, so they are the same on every later swap.
+                    // Port, on state and delay are written only when power sense is now on; the
+                    // values held before power sense is turned off are kept for the next swap.
                     if (this.action.UsesPowerSense)
                     {
                         this.action.PowerSense.ExtenderPort = this.port;
                         this.action.PowerSense.PortOn = this.porton;
                         this.action.PowerSense.DelayAction.Delay = this.delay;
                     }
+                    this.port = ep;
+                    this.porton = on;
+                    this.delay = u;
                 }
                 else if (this.action.PowerSense != null)
                 {
