@@ -1392,11 +1392,10 @@ namespace Zentevik.Pronto.Editor
 		{
 			if(galleryitems != null)
 			{
-				// Only galleryitems is cleared; selectedcategories keeps its old entries and
-				// PopulateGalleryFiles appends more, so after a refresh the index for item n may
-				// come from an earlier load.
+				// Both collections are cleared so PopulateGalleryFiles rebuilds them index-aligned.
 				galleryitems.Clear();
 			}
+			selectedcategories.Clear();
 
 			PopulateGalleryFiles();
 
@@ -2227,7 +2226,7 @@ namespace Zentevik.Pronto.Editor
 					try
 					{
 						// A delete failure other than UnauthorizedAccessException is caught by the
-						// outer handler, which logs it and leaves Result true.
+						// outer handler, which logs it and reports failure.
 						Directory.Delete(gallerytemp, true);
 					}
 					catch (UnauthorizedAccessException)
@@ -2355,6 +2354,12 @@ namespace Zentevik.Pronto.Editor
 			catch (Exception ex)
 			{
 				Log.Exception("Error when doing background work", ex);
+				GalleryImportExportStatus failed = e.Result as GalleryImportExportStatus;
+				if (failed != null)
+				{
+					failed.Result = false;
+					failed.ErrorMessage = "Failed to import the selected GEF file.";
+				}
 			}
 		}
 
@@ -2438,6 +2443,29 @@ namespace Zentevik.Pronto.Editor
 			// Delete contents if to be replaced
 			if (importArgs.replaceGallery)
 			{
+				// The archive is tested before anything is removed from the gallery.
+				bool archiveValid = false;
+				ZipFile testZip = null;
+				try
+				{
+					testZip = new ZipFile(importArgs.gefFilePath);
+					archiveValid = testZip.TestArchive(true);
+				}
+				catch (Exception)
+				{
+				}
+				finally
+				{
+					if (testZip != null)
+						testZip.Close();
+				}
+				if (!archiveValid)
+				{
+					result.Result = false;
+					result.ErrorMessage = "Failed to import the selected GEF file as it is either inaccessible or corrupt.";
+					return;
+				}
+
 				// Removal of all gallery content
 				try
 				{
