@@ -256,7 +256,7 @@ namespace Zentevik.Pronto.Editor
 			{
 				// The item counts as having an image only when its hover image loaded validly;
 				// HoverImage is null when no hover file name was given.
-				if (HoverImage.Valid)
+				if (HoverImage != null && HoverImage.Valid)
 					return base.NormalImage;
 				return null;
 			}
