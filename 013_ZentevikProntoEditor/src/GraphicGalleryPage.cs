@@ -444,6 +444,17 @@ namespace Zentevik.Pronto.Editor
 						bool sortAscending = sortButton.NormalButtonState;
 						GraphicsGalleryManager.RefreshCurrentCategory();
 						GraphicsGalleryManager.Sort(currentSort);
+						// Sort produces ascending order, so descending mode reverses the list again.
+						if (!sortAscending)
+						{
+							int count = GraphicsGalleryManager.SortedList.Count;
+							for (int i = 0; i < count / 2; i++)
+							{
+								int temp = GraphicsGalleryManager.SortedList[(count - 1) - i];
+								GraphicsGalleryManager.SortedList[(count - 1) - i] = GraphicsGalleryManager.SortedList[i];
+								GraphicsGalleryManager.SortedList[i] = temp;
+							}
+						}
 						SortComboBox.SelectedItem = currentSort;
 						galleryControl.ShowControls = true;
 						if (lastItemSelected) selectionIndex--;
