@@ -175,8 +175,8 @@ namespace Zentevik.Pronto.Editor
             // If any item was invalid, avoid disturbing the stacking order.
             if(!ok)
             {
-                // page.SuppressNotifications is still true on this path; only the success path
-                // turns it back off.
+                // Notifications are turned back on before leaving, as on the success path.
+                page.SuppressNotifications = false;
                 return false;
             }
             else
