@@ -889,12 +889,12 @@ namespace Zentevik.Pronto.Editor
 					if ((dr == DragResize.TopRight))
 					{
 						pos.X = (wItem.Position.X + wItem.Dimension.Width + Convert.ToInt32(wItem.Dimension.Width * relWidth));					
-						pos.Y = (wItem.Position.Y + Convert.ToInt32(wItem.Dimension.Height * relHeight));
+						pos.Y = (wItem.Position.Y - Convert.ToInt32(wItem.Dimension.Height * relHeight));
 					}
 					if ((dr == DragResize.TopLeft)) 
 					{
 						pos.X = (wItem.Position.X - Convert.ToInt32(wItem.Dimension.Width * relWidth));					
-						pos.Y = (wItem.Position.Y + Convert.ToInt32(wItem.Dimension.Height * relHeight));
+						pos.Y = (wItem.Position.Y - Convert.ToInt32(wItem.Dimension.Height * relHeight));
 					}
 					if ((dr == DragResize.BottomRight)) 
 					{
