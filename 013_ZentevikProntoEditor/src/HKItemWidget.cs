@@ -455,6 +455,7 @@ namespace Zentevik.Pronto.Editor
 				}
 
 				labelRenderer = new LabelRenderer(label, this);
+				labelRenderer.LabelRect = new Rectangle(this.Position, this.Dimension);
 				
 				view.Invalidate(InvalidateRect);
 			}
@@ -493,10 +494,10 @@ namespace Zentevik.Pronto.Editor
 		{
 			view.Invalidate(this.InvalidateRect);
 			this.Dimension = item.Dimension;
-			// Assumes both renderers exist; imageRenderer is null until an image or background
-			// colour has been set.
+			// imageRenderer is null until an image or background colour has been set.
 			labelRenderer.LabelRect = new Rectangle(this.Position, this.Dimension);
-			imageRenderer.ImageRect = new Rectangle(this.Position, this.Dimension);
+			if (imageRenderer != null)
+				imageRenderer.ImageRect = new Rectangle(this.Position, this.Dimension);
 			view.Invalidate(this.InvalidateRect);
 
 			// Ensure that the selection outline is recalculated
@@ -508,7 +509,8 @@ namespace Zentevik.Pronto.Editor
 			view.Invalidate(this.InvalidateRect);
 			this.Position = item.Position;
 			labelRenderer.LabelRect = new Rectangle(this.Position, this.Dimension);
-			imageRenderer.ImageRect = new Rectangle(this.Position, this.Dimension);
+			if (imageRenderer != null)
+				imageRenderer.ImageRect = new Rectangle(this.Position, this.Dimension);
 			view.Invalidate(this.InvalidateRect);
 
 			// Ensure that the selection outline is recalculated
