@@ -21,7 +21,8 @@ namespace Zentevik.Pronto.Editor
 		{
 			this.activity = element;
 			Location = new System.Drawing.Point(0,0);
-			Size = new System.Drawing.Size(view.HardButtonConfiguration.BaseImage.Width,view.HardButtonConfiguration.BaseImage.Height);
+			if(view.HardButtonConfiguration.BaseImage != null)
+				Size = new System.Drawing.Size(view.HardButtonConfiguration.BaseImage.Width,view.HardButtonConfiguration.BaseImage.Height);
 
 			Zentevik.Pronto.Common.ImageSource image = this.view.HardButtonConfiguration.BaseImage;
 			if(image != null)
