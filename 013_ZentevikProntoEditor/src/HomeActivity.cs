@@ -7,6 +7,8 @@ using System;
 
 using System.Drawing;
 
+using System.Runtime.InteropServices;
+
 using System.Collections.Generic;
 
 using System.Collections.ObjectModel;
@@ -307,7 +309,19 @@ namespace Zentevik.Pronto.Editor
 
                 }
 
-                Icon result = Icon.FromHandle(currentImage.GetHicon());
+                IntPtr hIcon = currentImage.GetHicon();
+
+                Icon result;
+
+                using (Icon tempIcon = Icon.FromHandle(hIcon))
+
+                {
+
+                    result = (Icon)tempIcon.Clone();
+
+                }
+
+                DestroyIcon(hIcon);
 
                 currentImage.Dispose();
 
@@ -316,6 +330,12 @@ namespace Zentevik.Pronto.Editor
             }
 
         }
+
+
+
+        [DllImport("user32.dll", SetLastError = true)]
+
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
         #endregion
 
