@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace Zentevik.Pronto.Editor
@@ -13,6 +14,8 @@ namespace Zentevik.Pronto.Editor
         private Page oldHomePage = null; // Old home page
         private Page newHomePage = null; // New home page
         private Activity activity = null; // activity to which the page belongs
+        private List<ILink<Page, PageAttributeChangeEventArgs>> movedLinks =
+            new List<ILink<Page, PageAttributeChangeEventArgs>>(); // links moved to the new home page
 
         /// <summary>
         /// Constructor.
@@ -65,6 +68,11 @@ namespace Zentevik.Pronto.Editor
         public override bool Execute(object initiator)
         {
             int oldIndex = -1;
+
+            if (activity.GetPages().IndexOf(newHomePage) == -1)
+            {
+                return false;
+            }
 
             // Remove the old home page from the activity.
             activity.SuppressNotifications = true;
@@ -130,6 +138,7 @@ namespace Zentevik.Pronto.Editor
             // link is useless. Clear the link list.
             if (links != null)
             {
+                movedLinks = new List<ILink<Page, PageAttributeChangeEventArgs>>(links);
                 links.Clear();
             }
 
@@ -199,20 +208,23 @@ namespace Zentevik.Pronto.Editor
             // Set the new home page type back to - Normal
             newHomePage.Type = PageType.Normal;
 
-            // Set all the links that belong to the new HP to point to
+            // Set the links that were moved to the new HP to point to
             // the old HP.
             Collection<ILink<Page, PageAttributeChangeEventArgs>> links = newHomePage.GetLinks();
-            foreach (ILink<Page, PageAttributeChangeEventArgs> link in links)
+            foreach (ILink<Page, PageAttributeChangeEventArgs> link in movedLinks)
             {
                 // The links handle relinking because the source already knows
                 // what it needs to update the target.
                 link.ReplaceTarget(newHomePage, oldHomePage);
             }
 
-            // The links now point to the old home page. Clear the link list.
+            // The moved links now point to the old home page. Remove them from the link list.
             if (links != null)
             {
-                links.Clear();
+                foreach (ILink<Page, PageAttributeChangeEventArgs> link in movedLinks)
+                {
+                    links.Remove(link);
+                }
             }
 
             // Send a notification indicating page replacement
