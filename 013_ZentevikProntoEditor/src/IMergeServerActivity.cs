@@ -7,6 +7,8 @@ using System;
 
 using System.Drawing;
 
+using System.Runtime.InteropServices;
+
 using System.Collections.Generic;
 
 using System.Collections.ObjectModel;
@@ -581,7 +583,13 @@ namespace Zentevik.Pronto.Editor
 
                 }
 
-                Icon result = Icon.FromHandle(currentImage.GetHicon());
+                IntPtr hIcon = currentImage.GetHicon();
+                Icon result;
+                using (Icon temp = Icon.FromHandle(hIcon))
+                {
+                    result = (Icon)temp.Clone();
+                }
+                DestroyIcon(hIcon);
 
                 currentImage.Dispose();
 
@@ -590,6 +598,10 @@ namespace Zentevik.Pronto.Editor
             }
 
         }
+
+        [DllImport("user32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
 
 
