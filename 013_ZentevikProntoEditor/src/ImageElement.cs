@@ -548,7 +548,7 @@ namespace Zentevik.Pronto.Editor
 
             {
 
-                used = true;
+                used = value;
 
             }
 
@@ -1119,9 +1119,9 @@ namespace Zentevik.Pronto.Editor
 
         {
 
-            // Same rule as DropAllLinks. Each pass checks the last link, so the loop relies on
-            // dropping changing Count.
-            for (int i = links.Count - 1; i >= 0; i = links.Count - 1)
+            // Walks from the last link down. The index is kept within Count, since each
+            // DropReference removes that link from this collection.
+            for (int i = links.Count - 1; i >= 0; i = Math.Min(i, links.Count) - 1)
 
             {
 
