@@ -297,8 +297,8 @@ namespace Zentevik.Pronto.Editor
                 return null;
             }
 
-            // This overload copies only the activity; the hard key and behaviour stay at their
-            // constructor defaults.
+            // This overload substitutes only the activity; the hard key and behaviour are copied
+            // as they are.
             KeyAliasAction keyAliasActionCopy = usedatamanager.CreateKeyAliasAction();
 
             // Activities absent from the table are kept as they are, so links outside the copied
@@ -311,6 +311,9 @@ namespace Zentevik.Pronto.Editor
             {
                 keyAliasActionCopy.Activity = Activity;
             }
+
+            keyAliasActionCopy.HardKey = HardKey;
+            keyAliasActionCopy.KeyAliasBehaviour = KeyAliasBehaviour;
 
 
             return keyAliasActionCopy;
