@@ -320,9 +320,10 @@ namespace Zentevik.Pronto.Editor
                 }
                 catch (Exception ex)
                 {
-                    // Other parse failures are only reported; the text is left as typed, so the
-                    // Int32.Parse in the submit method may still throw.
+                    // Other parse failures are reported and the box is put back to the stored
+                    // value, so the Int32.Parse in the submit method sees a valid number.
                     MessageBox.Show(ex.Message + ex.StackTrace, "ProntoEditProfessional", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    numericText.Text = (numericText == layoutNumericX1 ? currentCPSettings.ScrollAreaTop.X : currentCPSettings.ScrollAreaBottom.X).ToString();
                 }
 
             }
@@ -401,6 +402,7 @@ namespace Zentevik.Pronto.Editor
                 catch (Exception ex)
                 {
                     MessageBox.Show(ex.Message + ex.StackTrace, "ProntoEditProfessional", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    numericText.Text = (numericText == layoutNumericY1 ? currentCPSettings.ScrollAreaTop.Y : currentCPSettings.ScrollAreaBottom.Y).ToString();
                 }
 
 
