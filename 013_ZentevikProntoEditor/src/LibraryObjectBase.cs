@@ -667,9 +667,9 @@ namespace Zentevik.Pronto.Editor
         /// </summary>
         public override void EditInExternalApplication()
         {
-            // Substring(1) drops the leading dot; a file without an extension has an empty
-            // Extension, and Substring(1) throws, which the outer catch swallows.
-            if (FileInfo.Extension.Substring(1).Equals(EXTENSION,StringComparison.InvariantCultureIgnoreCase))
+            // Extension includes the leading dot; a file without an extension has an empty
+            // Extension and is not opened.
+            if (FileInfo.Extension.Equals("." + EXTENSION,StringComparison.InvariantCultureIgnoreCase))
             {
                 try
                 {
@@ -1228,7 +1228,7 @@ namespace Zentevik.Pronto.Editor
                     {
                         #region Initialisation
                         // First, read in all the values
-                        Magic = binaryReader.ReadBytes(Magic.Length);
+                        Magic = binaryReader.ReadBytes(_magic.Length);
                         PjsVersion = binaryReader.ReadUInt32();
                         MetadataType = binaryReader.ReadUInt32();
                         UInt32 metadataPos = binaryReader.ReadUInt32();
