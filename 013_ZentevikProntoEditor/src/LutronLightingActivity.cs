@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 
 using System.Drawing;
 using System.Drawing.Design;
@@ -444,6 +445,9 @@ namespace Zentevik.Pronto.Editor
             }
         }
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         public override Icon Icon
         {
             get
@@ -458,9 +462,15 @@ namespace Zentevik.Pronto.Editor
                 {
                     tempBitmap = Properties.Resources.warningActivityLutron;
                 }
-                // The icon keeps its own handle from GetHicon, so the bitmap can be disposed right
-                // away.
-                Icon returnIcon = Icon.FromHandle(tempBitmap.GetHicon());
+                // The returned icon is a copy that owns its handle, so the handle from GetHicon and
+                // the bitmap can be released right away.
+                IntPtr hIcon = tempBitmap.GetHicon();
+                Icon returnIcon;
+                using (Icon handleIcon = Icon.FromHandle(hIcon))
+                {
+                    returnIcon = (Icon)handleIcon.Clone();
+                }
+                DestroyIcon(hIcon);
                 tempBitmap.Dispose();
 
                 return returnIcon;
