@@ -70,6 +70,7 @@ namespace Zentevik.Pronto.Editor
             // The command manager is read from the active project on every refresh. Commands
             // therefore go to whichever project is active when the page is shown.
             commandManager = SolutionManager.Instance.ActiveProject.CommandManager;
+            if (current == null) return;
             Collection<LutronLightingActivityScene> aScenes = current.GetScenes();
             // When there are any scenes, indexes 0 through 11 are read directly. A non-empty scene
             // list is therefore expected to hold at least 12 entries. An empty list leaves the
