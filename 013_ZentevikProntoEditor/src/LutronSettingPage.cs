@@ -89,6 +89,7 @@ namespace Zentevik.Pronto.Editor
             }
             this.commandManager = null;
             this.activity = null;
+            this.extenderList.Items.Clear();
             this.portsCombo.Items.Clear();
             this.ports.Clear();
         }
@@ -278,6 +279,7 @@ namespace Zentevik.Pronto.Editor
                         command.Dispose();
                         command = null;
                         this.SetExtenderSelection();
+                        e.NewValue = e.CurrentValue;
                     }
                     // oldExtender is re-read after submitting, so it holds whichever extender the
                     // activity actually has now, whether or not the command was accepted.
