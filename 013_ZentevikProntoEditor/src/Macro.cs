@@ -373,7 +373,7 @@ namespace Zentevik.Pronto.Editor
             {
                 macro.Label = new Label(this.label);
             }
-            macro.ActionList = this.ActionList.CreateCopy(usedatamanager, substitutiontable) as ActionList;
+            macro.ActionList = this.ActionList == null ? null : this.ActionList.CreateCopy(usedatamanager, substitutiontable) as ActionList;
             macro.ProntoScriptName = this.prontoScriptName;
 
             return macro;
@@ -495,9 +495,9 @@ namespace Zentevik.Pronto.Editor
         public virtual void DropExternalLinks()
         {
             int start = links.Count - 1;
-            // This loop re-reads the last index and does not move past an internal link, so it
-            // ends only when each remaining last link is external and removes itself.
-            for (int i = start; i >= 0; i = links.Count - 1)
+            // This loop walks from the last index down, so an external link that removes itself
+            // does not shift the links still to be visited, and internal links are passed over.
+            for (int i = start; i >= 0; i--)
             {
                 if (links[i].IsTargetExternal())
                 {
@@ -575,6 +575,7 @@ namespace Zentevik.Pronto.Editor
             bool allActionsAreValid = true;
             // Validity is rebuilt from the actions every time, so the flag follows the current
             // list.
+            if (this.ActionList != null)
             foreach (Action a in this.ActionList.GetActions())
             {
                 if (a.Valid == false)
