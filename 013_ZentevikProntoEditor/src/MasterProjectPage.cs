@@ -175,10 +175,11 @@ namespace Zentevik.Pronto.Editor
                 _solution.DataManager.MasterProjectName = _oldMasterProjectName;
 
                 // If the text is unchanged since the session began, no command is created. The
-                // session flag is also left false in this case, so the next keystroke does not
-                // re-capture the old name.
+                // session flag is still reset in this case, so the next keystroke re-captures the
+                // old name.
                 if (_solution.DataManager.MasterProjectName == masterProjectName)
                 {
+                    _startChangingMasterProjectName = true;
                     return;
                 }
 
@@ -192,7 +193,7 @@ namespace Zentevik.Pronto.Editor
                     (sender as Controls.TextBoxControl).Text = _solution.DataManager.MasterProjectName;
                 }
                 
-            // The session flag is reset only after a command was attempted.
+            // The session flag is also reset after a command was attempted.
             _startChangingMasterProjectName = true;
         }
 
