@@ -60,10 +60,12 @@ namespace Zentevik.Pronto.Editor
 			set 
 			{
 				// move all the widgets belongs to this one
+				Point currentLocation = Location;
 				for (int index = 0; index < this.widgets.Count; index++)
 				{
-					// for the moment set what is there
-					this.widgets[index].Location = value;
+					// shift each widget by the offset of the group
+					Point childLocation = this.widgets[index].Location;
+					this.widgets[index].Location = new Point(childLocation.X + value.X - currentLocation.X, childLocation.Y + value.Y - currentLocation.Y);
 					// then calculate the border rectangle
 					this.widgets[index].ComputeBorderRectangle();
 					// compute the drag rectangles
