@@ -192,6 +192,24 @@ namespace Zentevik.Pronto.Editor
 				this.disposed = true;
 			}
 		}
+
+		/// <summary>
+		/// Restores page notifications, reports the changes made so far and returns false.
+		/// </summary>
+		/// <param name="initiator">Initiater object of the change</param>
+		/// <returns>Always false.</returns>
+		private bool EndWithFailure(object initiator)
+		{
+			this.page.SuppressNotifications = false;
+			if (this.Notify)
+			{
+				MultipleButtonAttributeChangeEventArgs buttonAttributeChangedArgs = 
+					new MultipleButtonAttributeChangeEventArgs(this.buttons,this.changeType);
+				buttonAttributeChangedArgs.Initiator = initiator;
+				this.page.Notify(buttonAttributeChangedArgs);
+			}
+			return false;
+		}
 		#endregion
 
 		#region Public Methods
@@ -207,8 +225,8 @@ namespace Zentevik.Pronto.Editor
 		/// <returns>True if successfully completed.</returns>
 		public override bool Execute(object initiator)
 		{
-			// On a child failure the method returns while the page still suppresses notifications,
-			// and earlier children stay applied.
+			// On a child failure the page notifications are restored and the changes made so far
+			// are reported; earlier children stay applied.
 			this.page.SuppressNotifications = true;
 
 			// Each flag test matches the list it guards, so a null list is never touched.
@@ -217,7 +235,7 @@ namespace Zentevik.Pronto.Editor
 				for(int i = 0;i<this.bkgndColorCommands.Count;i++)
 				{
 					if (!this.bkgndColorCommands[i].Execute(initiator))
-						return false;
+						return this.EndWithFailure(initiator);
 				}
 			}
 			if ((this.changeType&ButtonAttributeChangeEventArgs.ChangeFlags.PressedBackColor)>0)
@@ -225,7 +243,7 @@ namespace Zentevik.Pronto.Editor
 				for(int i = 0;i<this.pressedBkgndColorCommands.Count;i++)
 				{
 					if (!this.pressedBkgndColorCommands[i].Execute(initiator))
-						return false;
+						return this.EndWithFailure(initiator);
 				}
 			}
 			if ((this.changeType&ButtonAttributeChangeEventArgs.ChangeFlags.Image)>0)
@@ -233,7 +251,7 @@ namespace Zentevik.Pronto.Editor
 				for(int i = 0;i<this.imageCommands.Count;i++)
 				{
 					if (!this.imageCommands[i].Execute(initiator))
-						return false;
+						return this.EndWithFailure(initiator);
 				}
 			}
 			if ((this.changeType&ButtonAttributeChangeEventArgs.ChangeFlags.PressedImage)>0)
@@ -241,7 +259,7 @@ namespace Zentevik.Pronto.Editor
 				for(int i = 0;i<this.pressedImageCommands.Count;i++)
 				{
 					if (!this.pressedImageCommands[i].Execute(initiator))
-						return false;
+						return this.EndWithFailure(initiator);
 				}
 			}
 			this.page.SuppressNotifications = false;
@@ -270,7 +288,7 @@ namespace Zentevik.Pronto.Editor
 				for(int i = 0;i<this.bkgndColorCommands.Count;i++)
 				{
 					if (!this.bkgndColorCommands[i].Undo())
-						return false;
+						return this.EndWithFailure(this);
 				}
 			}
 			if ((this.changeType&ButtonAttributeChangeEventArgs.ChangeFlags.PressedBackColor)>0)
@@ -278,7 +296,7 @@ namespace Zentevik.Pronto.Editor
 				for(int i = 0;i<this.pressedBkgndColorCommands.Count;i++)
 				{
 					if (!this.pressedBkgndColorCommands[i].Undo())
-						return false;
+						return this.EndWithFailure(this);
 				}
 			}
 			if ((this.changeType&ButtonAttributeChangeEventArgs.ChangeFlags.Image)>0)
@@ -286,7 +304,7 @@ namespace Zentevik.Pronto.Editor
 				for(int i = 0;i<this.imageCommands.Count;i++)
 				{
 					if (!this.imageCommands[i].Undo())
-						return false;
+						return this.EndWithFailure(this);
 				}
 			}
 			if ((this.changeType&ButtonAttributeChangeEventArgs.ChangeFlags.PressedImage)>0)
@@ -294,7 +312,7 @@ namespace Zentevik.Pronto.Editor
 				for(int i = 0;i<this.pressedImageCommands.Count;i++)
 				{
 					if (!this.pressedImageCommands[i].Undo())
-						return false;
+						return this.EndWithFailure(this);
 				}
 			}
 			this.page.SuppressNotifications = false;
@@ -323,7 +341,7 @@ namespace Zentevik.Pronto.Editor
 				for(int i = 0;i<this.bkgndColorCommands.Count;i++)
 				{
 					if (!this.bkgndColorCommands[i].Redo())
-						return false;
+						return this.EndWithFailure(this);
 				}
 			}
 			if ((this.changeType&ButtonAttributeChangeEventArgs.ChangeFlags.PressedBackColor)>0)
@@ -331,7 +349,7 @@ namespace Zentevik.Pronto.Editor
 				for(int i = 0;i<this.pressedBkgndColorCommands.Count;i++)
 				{
 					if (!this.pressedBkgndColorCommands[i].Redo())
-						return false;
+						return this.EndWithFailure(this);
 				}
 			}
 			if ((this.changeType&ButtonAttributeChangeEventArgs.ChangeFlags.Image)>0)
@@ -339,7 +357,7 @@ namespace Zentevik.Pronto.Editor
 				for(int i = 0;i<this.imageCommands.Count;i++)
 				{
 					if (!this.imageCommands[i].Redo())
-						return false;
+						return this.EndWithFailure(this);
 				}
 			}
 			if ((this.changeType&ButtonAttributeChangeEventArgs.ChangeFlags.PressedImage)>0)
@@ -347,7 +365,7 @@ namespace Zentevik.Pronto.Editor
 				for(int i = 0;i<this.pressedImageCommands.Count;i++)
 				{
 					if (!this.pressedImageCommands[i].Redo())
-						return false;
+						return this.EndWithFailure(this);
 				}
 			}
 			this.page.SuppressNotifications = false;
