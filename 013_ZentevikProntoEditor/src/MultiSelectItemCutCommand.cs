@@ -125,7 +125,7 @@ namespace Zentevik.Pronto.Editor
 					this.itemIndices[i] = this.page.IndexOfIncludingDeleted(item);
 					tempItemIndices[i] = this.itemIndices[i] ;
 					// A missing item, a deleted one, or a null entry fails the whole cut before
-					// the page is touched. Suppression is not lifted on that path.
+					// the page is touched. Suppression is lifted on that path.
 					if ( this.itemIndices[i] < 0 || item.Deleted)
 						status = false;
 				}
@@ -134,7 +134,10 @@ namespace Zentevik.Pronto.Editor
 					status = false;
 				}
 				if (status == false) //could not remove the item.
+				{
+					this.page.SuppressNotifications = false;
 					return false;
+				}
 			}
 
 			//copy the items in the order in which they are  to be inserted,
