@@ -110,7 +110,10 @@ namespace Zentevik.Pronto.Editor
 					status = false;
 				}
 				if (status == false) //could not remove the item.
+				{
+					this.page.SuppressNotifications = false;
 					return false;
+				}
 			}
 
 			//copy the items in the order in which they are deleted,
