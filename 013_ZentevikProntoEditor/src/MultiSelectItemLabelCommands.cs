@@ -182,6 +182,8 @@ namespace Zentevik.Pronto.Editor
             // Page notifications are held back while the children run, so listeners see one
             // combined label event at the end instead of one per item.
             page.SuppressNotifications = true;
+            try
+            {
             switch(change)
             {
                 // Every branch returns false when its list is null, which happens only if the
@@ -293,9 +295,12 @@ namespace Zentevik.Pronto.Editor
                     }
                     break;
             }
-            // Page notifications are switched back on only on the success path, after all children
-            // have run.
-            page.SuppressNotifications = false;
+            }
+            finally
+            {
+                // Page notifications are switched back on once the children have run or one has failed.
+                page.SuppressNotifications = false;
+            }
             // A single event covers the whole selection, with the label sub-event telling
             // listeners which attribute changed.
             if (Notify)
@@ -320,6 +325,8 @@ namespace Zentevik.Pronto.Editor
         {
             // Notifications are suppressed during undo for the same reason as in Execute.
             page.SuppressNotifications = true;
+            try
+            {
             switch(change)
             {
                 // Undo walks the children in the same forward order as Execute, which is enough
@@ -429,8 +436,12 @@ namespace Zentevik.Pronto.Editor
                     }
                     break;
             }
-            // Suppression is lifted only after every child has been undone.
-            page.SuppressNotifications = false;
+            }
+            finally
+            {
+                // Suppression is lifted once every child has been undone or one has failed.
+                page.SuppressNotifications = false;
+            }
             if (Notify)
             {
                 LabelEventArgs ev = new LabelEventArgs(change);
@@ -454,6 +465,8 @@ namespace Zentevik.Pronto.Editor
             // Redo mirrors Execute: notifications are held back, the children are redone in order,
             // and one event is sent at the end.
             page.SuppressNotifications = true;
+            try
+            {
             switch(change)
             {
                 case LabelEventArgs.LabelChange.AllNew:
@@ -561,7 +574,11 @@ namespace Zentevik.Pronto.Editor
                     }
                     break;
             }
-            page.SuppressNotifications = false;
+            }
+            finally
+            {
+                page.SuppressNotifications = false;
+            }
             if (Notify)
             {
                 // The outer event and the nested event both name this command as initiator.
