@@ -167,10 +167,11 @@ namespace Zentevik.Pronto.Editor
 			OverlayDisplayMode selectedMode
 				= ((OverlayDisplayMode)((ComboBoxItem)typeCombo.SelectedItem).Tag);
 
-			// This assumes the animation combo has a selection. If the action's transition mode is
-			// not listed, SelectedItem is null and the cast throws.
-			JumpTransitionMode selectedJumpMode
-				= (JumpTransitionMode)((ComboBoxItem)animationCombo.SelectedItem).Tag;
+			// If the action's transition mode is not listed, the animation combo has no selection
+			// and the stored mode is kept.
+			JumpTransitionMode selectedJumpMode = animationCombo.SelectedIndex < 0
+				? action.JumpTransitionMode
+				: (JumpTransitionMode)((ComboBoxItem)animationCombo.SelectedItem).Tag;
 
 			// only continue when values have changed from what's stored in the action
 			if ((selectedMode == action.OverlayDisplayMode)
