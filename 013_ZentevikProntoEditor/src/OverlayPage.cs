@@ -3,6 +3,7 @@ namespace Zentevik.Pronto.Editor
 	using System;
   using System.Collections.Generic;
   using System.Drawing;
+  using System.Runtime.InteropServices;
   using Zentevik.Pronto.Editor.CFInterfaces;
 
 	/// <summary>
@@ -83,11 +84,16 @@ namespace Zentevik.Pronto.Editor
     {
       get
       {
-        // A new icon handle is created from the resource bitmap on every read.
-        Icon icon = Icon.FromHandle(Zentevik.Pronto.Editor.Properties.Resources.overlayPage.GetHicon());
+        // An owned icon copy is created from the resource bitmap on every read; the temporary handle is destroyed.
+        IntPtr hIcon = Zentevik.Pronto.Editor.Properties.Resources.overlayPage.GetHicon();
+        Icon icon = (Icon)Icon.FromHandle(hIcon).Clone();
+        DestroyIcon(hIcon);
         return icon;
       }
     }
+
+    [DllImport("user32.dll", SetLastError = true)]
+    private static extern bool DestroyIcon(IntPtr hIcon);
 
     /// <summary>
     /// See class Element for description.
