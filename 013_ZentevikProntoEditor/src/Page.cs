@@ -380,8 +380,8 @@ namespace Zentevik.Pronto.Editor
 
 		public virtual void DropExternalLinks()
 		{
-			// The count is re-read as in DropAllLinks. Only external links are dropped, and each
-			// drop must remove its entry for the loop to end.
+			// The count is re-read as in DropAllLinks. Only external links are dropped, and the
+			// loop steps down past the links it keeps.
 			int count = links.Count - 1;
 			while (count >= 0)
 			{
@@ -389,7 +389,7 @@ namespace Zentevik.Pronto.Editor
 				{
 					links[count].DropReference(this);
 				}
-				count = links.Count - 1;
+				count = Math.Min(count - 1, links.Count - 1);
 			}
 		}
 
@@ -436,6 +436,9 @@ namespace Zentevik.Pronto.Editor
 				locked = value;
 			}
 		}
+
+		[System.Runtime.InteropServices.DllImport("user32.dll")]
+		private static extern bool DestroyIcon(IntPtr handle);
 
 		public virtual System.Drawing.Icon Icon
 		{
@@ -484,9 +487,15 @@ namespace Zentevik.Pronto.Editor
 						}
 						break;
 				}
-				// The icon is made from a GDI handle obtained through GetHicon. The temporary
-				// bitmap is disposed once the icon exists.
-				Icon icon = Icon.FromHandle(bitmap.GetHicon());
+				// The icon is copied from a GDI handle obtained through GetHicon, and that handle
+				// is destroyed afterwards. The temporary bitmap is disposed once the icon exists.
+				IntPtr hIcon = bitmap.GetHicon();
+				Icon icon;
+				using (Icon temp = Icon.FromHandle(hIcon))
+				{
+					icon = (Icon)temp.Clone();
+				}
+				DestroyIcon(hIcon);
 				bitmap.Dispose();
 				return icon;
 			}
