@@ -49,6 +49,7 @@ namespace Zentevik.Pronto.Editor
 		/// </summary>
 		public void Reset()
 		{
+			UnSubscribeElementEvents();
 			this.current = null;
 			this.submit = false;
 		}
