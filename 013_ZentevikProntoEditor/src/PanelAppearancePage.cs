@@ -1243,9 +1243,10 @@ namespace Zentevik.Pronto.Editor
       {
         panelImageCommand.Dispose();
         panelImageCommand = null;
-        // This reads panel.Image.ImageData, so it expects the panel to still have an image when a
-        // command is rejected.
-        this.panelImageControl.ImageSource = this.panel.Image.ImageData;
+        // A rejected command puts the preview back to the panel's current image, or to none.
+        this.submit = false;
+        this.panelImageControl.ImageSource = (this.panel.Image != null) ? this.panel.Image.ImageData : null;
+        this.submit = true;
       }
 
       if (this.panel.Image != null)
