@@ -152,7 +152,7 @@ namespace Zentevik.Pronto.Editor
         }
         else
         {
-          if (this.backgroundColor == value)
+          if (this.backgroundColor == value && !this.transparent)
           {
             return; // No change.
           }
