@@ -321,7 +321,9 @@ namespace Zentevik.Pronto.Editor
       // This requires the hard-key layout for the project's type and may trigger a system-data
       // load. If it fails, the loaded project is still handed back through project, but
       // ActiveProject keeps its previous value.
+      bool forceSaveAsOnOpen = ForceSaveAs;
       HardButtonConfiguration hardButtonsInfo = ProjectManager.Instance.GetHardButtonInfo(project.ProntoType);
+      ForceSaveAs = forceSaveAsOnOpen;
       if (hardButtonsInfo == null)
         return false;
 
@@ -431,6 +433,11 @@ namespace Zentevik.Pronto.Editor
         return true;
 
       // Side effect: asking for a model's system data also makes that model the default type.
+      if (null == projectMetadata)
+      {
+        projectMetadata = new ProjectMetadata(prontoType);
+        projectMetadataCollection.Add(projectMetadata);
+      }
       DefaultProntoType = prontoType;
       string configurationPath;
       AppConfiguration.GetValue("SystemProjectFolder Path", out configurationPath);
