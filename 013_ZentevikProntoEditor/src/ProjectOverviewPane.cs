@@ -651,7 +651,15 @@ namespace Zentevik.Pronto.Editor
             }
             for (int index = node.Nodes.Count; index > 0; index--)
             {
-                RemoveNode(node.Nodes[index - 1] as PageNode);
+                TreeNode childNode = node.Nodes[index - 1];
+                if (childNode is MacroCategoryNode)
+                {
+                    RemoveNode(childNode as MacroCategoryNode);
+                }
+                else
+                {
+                    RemoveNode(childNode as PageNode);
+                }
             }
             Activity activity = node.Tag as Activity;
             UnsubscribeToActivityEvents(activity);
@@ -689,6 +697,10 @@ namespace Zentevik.Pronto.Editor
             if (node == null)
             {
                 return;
+            }
+            for (int index = node.Nodes.Count; index > 0; index--)
+            {
+                RemoveNode(node.Nodes[index - 1] as MacroNode);
             }
             MacroCategory category = node.Tag as MacroCategory;
             UnubscribeToMacroCategoryEvents(category);
