@@ -74,8 +74,9 @@ namespace Zentevik.Pronto.Editor
             dataManager.DataManagerAttributeChanged -=
                 new EventHandler<DataManagerAttributeChangeEventArgs>(dm_dataManagerAttributesChanged);
             
-            // This detaches from whatever project is active at the moment of the call.
-            SolutionManager.Instance.ActiveProject.ProntoTypeChanged -= ActiveProject_ProntoTypeChanged;
+            // This detaches from the project the page last attached to.
+            if (activeProject != null)
+                activeProject.ProntoTypeChanged -= ActiveProject_ProntoTypeChanged;
         }
        
         private void SubscribeToDataManagerEvents(DataManager dataManager)
