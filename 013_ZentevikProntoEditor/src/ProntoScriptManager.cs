@@ -730,9 +730,10 @@ namespace Zentevik.Pronto.Editor
         {
             if (scriptitems != null)
             {
-                // Clearing scriptitems alone leaves selectedcategories in place, and
-                // ConstructActivityObjects appends another entry on each load.
+                // selectedcategories is cleared together with scriptitems, because
+                // ConstructActivityObjects appends one entry per item on each load.
                 scriptitems.Clear();
+                selectedcategories.Clear();
             }
             PopulateScriptFiles();
             if (RefreshScriptModules != null)
