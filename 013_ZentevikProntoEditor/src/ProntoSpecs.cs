@@ -140,7 +140,7 @@ namespace Zentevik.Pronto.Editor
 
 		public int PortraitModeWidth {get {return WIDTH;} }
 		public int PortraitModeHeight {get {return HEIGHT;} }
-		public int LandscapeModeWidth {get {return 680;} }
+		public int LandscapeModeWidth {get {return HEIGHT*2;} }
 		public int LandscapModeHeight {get {return 480;} }
 		
 		public bool SupportsEthernet {get {return false;} }
