@@ -292,6 +292,7 @@ namespace Zentevik.Pronto.Editor
 
             current = solution;
             firmkey = null;
+            items.Clear();
 
         }
 
@@ -1046,8 +1047,9 @@ namespace Zentevik.Pronto.Editor
             pane.Text = resourcemanager.GetString("ButtonProperties");
 
 
-            // No HideAllTopControls here: ShowLinkToHardButtonControls below hides the other top
-            // controls itself when it runs.
+            // Other top controls are hidden here; ShowLinkToHardButtonControls below shows the link
+            // controls when they apply.
+            HideAllTopControls();
             if ((setshowing != TypeOfTabSets.ButtonItemTabs) || newmode)
             {
                 ResetPrevElementEvents();
@@ -1709,10 +1711,10 @@ namespace Zentevik.Pronto.Editor
 
             HideAllTopControls();
 
+            current = null;
+            firmkey = null;
             if (setshowing != TypeOfTabSets.GroupItemTabs)
             {
-                current = null;
-                firmkey = null;
                 pane.TabControl.Hide();
                 pane.TabControl.TabPages.Clear();
                 pane.TabControl.TabPages.Add(tabs[(int)ListOfTabPages.GroupAppearanceTab]);
