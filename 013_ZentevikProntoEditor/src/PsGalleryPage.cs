@@ -324,7 +324,9 @@ namespace Zentevik.Pronto.Editor
             SortComboBox = this.Controls["scriptSortComboBox"] as ComboBox;
             defaultLabel = this.Controls["DefaultItemLabel"] as System.Windows.Forms.Label;
             deleteButton = this.Controls["buttonDeleteModule"] as Button;
+            deleteButton.Click -= new EventHandler(deleteButton_Click);
             deleteButton.Click += new EventHandler(deleteButton_Click);
+            scriptControl.GalleryItemDelete -= new EventHandler<EventArgs>(scriptControl_GalleryItemDelete);
             scriptControl.GalleryItemDelete += new EventHandler<EventArgs>(scriptControl_GalleryItemDelete);
             deleteButton.Enabled = false;
             sortOrderTooltip.AutomaticDelay = 500;
