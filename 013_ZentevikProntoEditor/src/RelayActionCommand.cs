@@ -47,8 +47,8 @@ namespace Zentevik.Pronto.Editor
             this.relayCommand = action.Command;
             this.extender = extender;
             this.extenderPort = extenderport;
-            // The flags name only Extender, so the port given here is stored but never applied.
-            this.change = RelayActionAttributeChangeEventArgs.ChangeFlags.Extender;
+            // The extender and the port given here are swapped together.
+            this.change = RelayActionAttributeChangeEventArgs.ChangeFlags.Extender | RelayActionAttributeChangeEventArgs.ChangeFlags.Port;
             this.description = Program.RM.GetString("CommandRelayActionDescription");
         } 
 
@@ -59,8 +59,8 @@ namespace Zentevik.Pronto.Editor
             this.relayCommand = command;
             this.extender = extender;
             this.extenderPort = extenderport;
-            // The command and extender are swapped together; the port is stored but not applied.
-            this.change = RelayActionAttributeChangeEventArgs.ChangeFlags.RelayCommand | RelayActionAttributeChangeEventArgs.ChangeFlags.Extender;
+            // The command, extender and port are swapped together.
+            this.change = RelayActionAttributeChangeEventArgs.ChangeFlags.RelayCommand | RelayActionAttributeChangeEventArgs.ChangeFlags.Extender | RelayActionAttributeChangeEventArgs.ChangeFlags.Port;
             this.description = Program.RM.GetString("CommandRelayActionDescription");
         } 
 
