@@ -371,7 +371,7 @@ namespace Zentevik.Pronto.Editor
       setWifiTimeoutComboBox.Text = wifitimeout[(int)currentWifiSettings.Timeout];
       sSIDTextBox.Text = currentWifiSettings.SSID;
       // Toggle IP settigns hordwire & Wireless. 
-      if (!currentCPCettings.EthernetSettings.Enabled)
+      if (currentCPCettings.WifiSettings.Enabled || !currentCPCettings.EthernetSettings.Enabled)
       {
         subnetMaskedTextBox.Text = currentWifiSettings.SubnetMask;
         defaultGatewayMaskedTextBox.Text = currentWifiSettings.DefaultGateway;
