@@ -177,9 +177,12 @@ namespace Zentevik.Pronto.Editor
 		public override void Clear()
 		{
 			this.pathcollection.Clear();
-			// Clear assumes a non-null action; an item built with a null action throws here.
-			this.action.ElementStateChanged		-= new EventHandler<ElementEventArgs>(action_ElementStateChanged);
-			this.action.SoundActionChanged		-= new EventHandler<SoundActionAttributeChangeEventArgs>(action_SoundActionChanged);
+			// An item built with a null action has no handlers to remove.
+			if (this.action != null)
+			{
+				this.action.ElementStateChanged		-= new EventHandler<ElementEventArgs>(action_ElementStateChanged);
+				this.action.SoundActionChanged		-= new EventHandler<SoundActionAttributeChangeEventArgs>(action_SoundActionChanged);
+			}
 			action					= null;
 			image					= null;
 			editingmode				= false;
