@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Text;
 using System.Drawing;
+using System.Runtime.InteropServices;
 
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Editor.CFInterfaces;
@@ -232,8 +233,8 @@ namespace Zentevik.Pronto.Editor
                 copy.BackgroundImage = usedatamanager.CreateImageElement(backgroundImage); 
             }
 
-            // Pages made by the blank constructor are disposed; RemovePage always fails here, so
-            // those entries stay in the copy's list as null and must be skipped by later code.
+            // Pages made by the blank constructor are disposed and the copy's page list is cleared,
+            // since RemovePage always fails for the system activity.
             Collection<Page> allPages = copy.GetPagesIncludingDeleted();
 			if (allPages != null)
 			{
@@ -244,6 +245,7 @@ namespace Zentevik.Pronto.Editor
 					allPages[index] = null;
 				}
 			}
+			copy.pages.Clear();
 
 			// Copy all pages.
 			Page page = null;
@@ -408,13 +410,18 @@ namespace Zentevik.Pronto.Editor
 					bitmap = Properties.Resources.warningActivitySystem;
 				}
 
-				// GetHicon creates an unmanaged handle that the returned Icon does not own; only
-				// the bitmap is disposed here.
-				System.Drawing.Icon icon = Icon.FromHandle(bitmap.GetHicon());
+				// GetHicon creates an unmanaged handle that the returned Icon does not own; the
+				// icon is cloned so it owns its own handle, and the original handle is destroyed.
+				IntPtr hIcon = bitmap.GetHicon();
+				System.Drawing.Icon icon = (System.Drawing.Icon)Icon.FromHandle(hIcon).Clone();
+				DestroyIcon(hIcon);
 			    bitmap.Dispose();
 			    return icon;
 			}
 		}
+
+		[DllImport("user32.dll")]
+		private static extern bool DestroyIcon(IntPtr hIcon);
 		#endregion Specific to this subclass
 		#endregion Controller
 
