@@ -144,6 +144,12 @@ namespace Zentevik.Pronto.Editor.UndoRedo
             index = hardkey.ActionList.InsertActionAfter(action, referenceAction);
             if (index == -1)
             {
+                hardkey.ActionList.SuppressNotifications = false;
+                if (punchThruCommand != null)
+                {
+                    punchThruCommand.Undo();
+                }
+                hardkey.SuppressNotifications = false;
                 return false;
             }
 
