@@ -239,8 +239,8 @@ namespace Zentevik.Pronto.Editor
 				
 				}
 				return ipconfig; }
-			// Flags are recomputed only when switching to FixedIP. Switching to DHCP leaves the
-			// earlier flags in place, so Valid can stay false under DHCP.
+			// Flags are recomputed when switching to FixedIP. Switching to DHCP clears the
+			// address flags, since DHCP needs no fixed addresses.
 			set { ipconfig = value; 
 				if (ipconfig == IPConfiguration.FixedIP)
 				{
@@ -253,6 +253,8 @@ namespace Zentevik.Pronto.Editor
 					if (string.IsNullOrEmpty(DNS))
 						SetState(WifiSettingsStateFlags.DNSNotSet); else ResetState(WifiSettingsStateFlags.DNSNotSet); 
 				}
+				else
+					ResetState(WifiSettingsStateFlags.IPAddressNotSet | WifiSettingsStateFlags.SubNetMaskNotSet | WifiSettingsStateFlags.DefaultGatewayNotSet | WifiSettingsStateFlags.DNSNotSet);
 			}
 		}
 
