@@ -6,6 +6,7 @@ using System.Resources;
 using System.Diagnostics;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
+using System.Runtime.InteropServices;
 using Zentevik.Pronto.Editor.CFInterfaces;
 
 namespace Zentevik.Pronto.Editor
@@ -50,6 +51,9 @@ namespace Zentevik.Pronto.Editor
         private WindowsMediaCenterStateActivityFlags windowsmediacenterstate = WindowsMediaCenterStateActivityFlags.NetworkAddressNotValid;
 
         private NetworkAddress networkAddress;
+
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool DestroyIcon(IntPtr hIcon);
         #endregion
 
         #region Constructor
@@ -267,8 +271,14 @@ namespace Zentevik.Pronto.Editor
                     bitmap = Zentevik.Pronto.Editor.Properties.Resources.warningActivityMediaCenter;
                 }
                 // The bitmap is disposed once the icon handle has been made; the HICON from
-                // GetHicon is not destroyed here.
-                System.Drawing.Icon icon = System.Drawing.Icon.FromHandle(bitmap.GetHicon());
+                // GetHicon is destroyed after an owned copy of the icon is taken.
+                IntPtr hIcon = bitmap.GetHicon();
+                System.Drawing.Icon icon;
+                using (System.Drawing.Icon tmp = System.Drawing.Icon.FromHandle(hIcon))
+                {
+                    icon = (System.Drawing.Icon)tmp.Clone();
+                }
+                DestroyIcon(hIcon);
 
                 bitmap.Dispose();
                 return icon;
