@@ -741,7 +741,7 @@ namespace Zentevik.Pronto.Editor
             {
                 device = devices[i];
                 // The cast to Device yields null for other ICfDevice implementations.
-                if (device == null || IsDeviceLinkedToActivity(device as Device, xgfManager.Activity) == false)
+                if (device == null || xgfManager.Activity == null || IsDeviceLinkedToActivity(device as Device, xgfManager.Activity) == false)
                 {
                     continue;
                 }
