@@ -1599,7 +1599,10 @@ namespace Zentevik.Pronto.Editor
                     // The key id and punch-through flag are applied only at the end of Key. This
                     // is because KeyID and NoPunchThrough may appear before the HardKey or FirmKey
                     // element that creates the key. Punch-through is applied only to hard keys.
-                    key.KeyId = keyIdEnum;
+                    if (key != null)
+                    {
+                        key.KeyId = keyIdEnum;
+                    }
                     if (key is ICfHardKey)
                     {
                         ((ICfHardKey)key).PunchThrough = punchThrough;
