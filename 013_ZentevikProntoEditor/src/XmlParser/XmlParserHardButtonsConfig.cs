@@ -1,6 +1,7 @@
 namespace Zentevik.Pronto.Editor.XmlParser {
     using System;
     using System.Drawing;
+    using System.Globalization;
     using System.Xml;
     using Zentevik.Pronto.Common;
 
@@ -262,9 +263,9 @@ namespace Zentevik.Pronto.Editor.XmlParser {
         private float ReadFloat(XmlElement element) {
             string content = element.InnerText;
             float ret = 1;
-            // float.TryParse uses the current culture, so "1.5" may fail, or read differently,
-            // under a comma-decimal locale. A failed parse gives a zoom of 1.
-            if (!float.TryParse(content, out ret)) {
+            // The value is read with the invariant culture, so "1.5" reads the same under
+            // every locale. A failed parse gives a zoom of 1.
+            if (!float.TryParse(content, NumberStyles.Float, CultureInfo.InvariantCulture, out ret)) {
                 // TryParse sets its out value to 0 on failure, so the default of 1 has to be
                 // assigned again.
                 ret = 1;
