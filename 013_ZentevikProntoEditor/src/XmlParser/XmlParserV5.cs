@@ -4931,7 +4931,7 @@ namespace Zentevik.Pronto.Editor.XmlParser
                     if (this.ReadElement(reader) == true)
                     {
                         // A font already found missing is skipped at once, so FontFamily is not
-                        // retried; the label then keeps its current font name.
+                        // retried; the label then gets the default font name.
                         if (!missingFontsList.Contains(reader.Value))
                         {
                             bool fontFound = false;
@@ -4972,6 +4972,10 @@ namespace Zentevik.Pronto.Editor.XmlParser
                                 }
                                 label.FontName = fontName;
                             }
+                        }
+                        else
+                        {
+                            label.FontName = "ProntoMaestro";     //set the default font
                         }
                     }
                 }
