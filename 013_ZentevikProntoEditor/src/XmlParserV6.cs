@@ -199,7 +199,10 @@ namespace Zentevik.Pronto.Editor
                 {
                     if (!ReadElement(reader))
                     {
-                        lastReadActivity.Name = "";
+                        if (lastReadActivity != null)
+                        {
+                            lastReadActivity.Name = "";
+                        }
                     }
                     else
                     {
@@ -523,14 +526,15 @@ namespace Zentevik.Pronto.Editor
                 else if (reader.NodeType == XmlNodeType.Element
                     && reader.Name == reader.NameTable.Get("ScriptName"))
                 {
+                    bool scriptNameReadOnly = false;
+                    if (reader.MoveToAttribute("ReadOnly"))
+                    {
+                        scriptNameReadOnly = Convert.ToBoolean(reader.Value);
+                        reader.MoveToElement();
+                    }
+
                     if (ReadElement(reader))
                     {
-                        bool scriptNameReadOnly = false;
-                        if (reader.MoveToAttribute("ReadOnly"))
-                        {
-                            scriptNameReadOnly = Convert.ToBoolean(reader.Value);
-                        }
-
                         Log.Assert(lastReadPage != null, "Null reference detected due to possible invalid Id.");
                         if (lastReadPage != null)
                         {
@@ -811,7 +815,7 @@ namespace Zentevik.Pronto.Editor
             activity.GetIncludes(out includes);
             foreach (Include include in includes)
             {
-                string scriptTag = include.LibraryType.ToString();
+                string scriptTag = include.LibraryType == LibraryType.Audio ? "Sound" : include.LibraryType.ToString();
 
                 writer.WriteStartElement(scriptTag);
                 writer.WriteAttributeString("Id", include.Id.ToString());
@@ -1539,14 +1543,15 @@ namespace Zentevik.Pronto.Editor
                 else if (reader.NodeType == XmlNodeType.Element
                     && reader.Name == reader.NameTable.Get("ScriptName"))
                 {
+                    bool scriptNameReadOnly = false;
+                    if (reader.MoveToAttribute("ReadOnly"))
+                    {
+                        scriptNameReadOnly = Convert.ToBoolean(reader.Value);
+                        reader.MoveToElement();
+                    }
+
                     if (ReadElement(reader))
                     {
-                        bool scriptNameReadOnly = false;
-                        if (reader.MoveToAttribute("ReadOnly"))
-                        {
-                            scriptNameReadOnly = Convert.ToBoolean(reader.Value);
-                        }
-
                         buttonItem.ProntoScriptName = reader.Value;
                         buttonItem.ProntoScriptNameReadOnly = scriptNameReadOnly;
                     }
