@@ -33,6 +33,7 @@ namespace Zentevik.Pronto.Editor
 
 			this.submit = true;
 			this.curIMergeServer = activity as IMergeServerActivity; 
+			if( this.curIMergeServer == null ) { this.submit = false; return; }
 			SubscribeToIMergeSettingsEvents();
 
 			CheckAndInitializeControls();
