@@ -922,7 +922,8 @@ namespace Zentevik.Pronto.SQLiteClient
 				insertCommand.Replace(", ", ")", insertCommand.Length - 2, 2);
 				// Remove the extra ',' and space at the End of Strings, before merging Two command text
 				// i.e. processed result of Table Query and Value Query
-				valuesCommand.Replace("', ", "'); ", valuesCommand.Length - 6, 6);
+				valuesCommand.Remove(valuesCommand.Length - 2, 2);
+				valuesCommand.Append("); ");
 				insertCommand.Append(valuesCommand);
 
 				// at the end of for loop if(i+1)'th row is present, just removed the second stage query
