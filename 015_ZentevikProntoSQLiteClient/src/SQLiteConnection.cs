@@ -27,11 +27,16 @@ namespace Zentevik.Pronto.SQLiteClient
             {
                 if (strConnectionString.Trim() == string.Empty)
                 {
+                    dbHandle = dbSQLiteHandle;
                     return -10;
                 }
 
                 oSQLiteConnection = new SQLiteConnection(strConnectionString);
                 iRetVal = SQLiteInterOp.SqliteOpen(strConnectionString, out dbSQLiteHandle);
+                if (iRetVal != 0)
+                {
+                    oSQLiteConnection = null;
+                }
             }
             dbHandle = dbSQLiteHandle;        
         
@@ -42,9 +47,16 @@ namespace Zentevik.Pronto.SQLiteClient
         {
             int iRetVal = 0;
 
-            // The handle field is kept after closing, so the next GetDbConnection call opens a new
-            // one only because the instance is cleared here.
-            iRetVal = SQLiteInterOp.SqliteClose(dbSQLiteHandle);
+            // The handle field is cleared once closed, and the next GetDbConnection call opens a new
+            // one because the instance is cleared here.
+            if (dbSQLiteHandle != IntPtr.Zero)
+            {
+                iRetVal = SQLiteInterOp.SqliteClose(dbSQLiteHandle);
+                if (iRetVal == 0)
+                {
+                    dbSQLiteHandle = IntPtr.Zero;
+                }
+            }
             oSQLiteConnection = null;
 
             return iRetVal;
