@@ -33,12 +33,12 @@ namespace Zentevik.Pronto.SQLiteClient
                 iRetVal = SQLiteInterOp.SqliteExecute(dbHandle, strQuery, IntPtr.Zero, IntPtr.Zero, out strErrMsg);
             }
 
-            // Any error text counts as failure: a COMMIT is sent to end an open transaction and
+            // Any error text counts as failure: a ROLLBACK is sent to end an open transaction and
             // -10 is returned instead of the native code.
             if ((strErrMsg != null) && (strErrMsg.Length > 0))
             {
                 strQuery = String.Empty;
-                strQuery = "COMMIT; ";
+                strQuery = "ROLLBACK; ";
                 SQLiteInterOp.SqliteExecute(dbHandle, strQuery, IntPtr.Zero, IntPtr.Zero, out strErrMsg);
                 iRetVal = -10;
             }
