@@ -214,6 +214,11 @@ namespace Zentevik.Pronto.SQLiteClient
 					}
 					sbFrom.Append(oSQLiteMetaData.dsDbSchema.Tables["PSys_MetaDataObjects"].Rows[int.Parse(drBucketCols[i]["BuckTblIndex2"].ToString())-1]["ObjName"]);
 					sbFrom.Append(" "+strAlias2);
+					if(i < drBucketCols.Length - 1)
+					{
+						sbFrom.Append(", ");
+						sbWhere.Append(" AND ");
+					}
 				}
 
 				sbSqlQry.Append(sbFrom);
