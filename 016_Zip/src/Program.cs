@@ -60,11 +60,12 @@ namespace Zip
             }
             catch (Exception e)
             {
-                // Only these three exception types map to InputZipFileInaccessible; any other
+                // Only these exception types map to InputZipFileInaccessible; any other
                 // exception is caught and ignored, so execution goes on with a null stream.
                 if (e is UnauthorizedAccessException ||
                     e is PathTooLongException ||
-                    e is System.IO.FileNotFoundException)
+                    e is System.IO.FileNotFoundException ||
+                    e is IOException)
                 {
                     if (null != inputFileStream)
                         inputFileStream.Close();
