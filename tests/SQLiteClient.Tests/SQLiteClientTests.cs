@@ -84,6 +84,15 @@ namespace SQLiteClient.Tests
         }
 
         [Fact]
+        public void AStatementThatFailsInABatchLeavesNothingOfTheBatch()
+        {
+            MakeDatabase();
+            string batch = "BEGIN TRANSACTION; INSERT INTO M_Brands VALUES (10, 'Pioneer'); INSERT INTO M_Brands VALUES (1, 'Sony'); COMMIT; ";
+            Assert.Equal(-10, new SQLiteCommand(ref batch).ExecuteNonQuery());
+            Assert.Empty(Query("SELECT * FROM M_Brands WHERE BrandId = 10").Rows);
+        }
+
+        [Fact]
         public void FillsADataSetByTableNamesThroughTheMetaData()
         {
             MakeDatabase();
