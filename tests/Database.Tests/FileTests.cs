@@ -61,6 +61,42 @@ namespace Database.Tests
         }
 
         [Fact]
+        public void AFileOfAnotherKindIsRefusedAndTheNextDatabaseOpens()
+        {
+            string odd = NewFile("other.sqlite");
+            DataService.MakeDatabase(odd);
+            Assert.Equal(-105, server.OpenOtherDbConnection(odd));
+
+            string other = NewFile("other.db");
+            DataService.MakeDatabase(other);
+            Assert.Equal(1, server.OpenOtherDbConnection(other));
+            Assert.Equal(1, server.CloseOtherDbConnection());
+        }
+
+        [Fact]
+        public void CopiesAFactoryComponentWithAnApostropheInItsName()
+        {
+            DataService.Sql(DataService.DatabaseFile, "UPDATE F_SetOfCodes SET ModelName = 'Kid''s TV' WHERE SetOfCodesId = 1");
+            service.Stop();
+            service.Start();
+            try
+            {
+                string id;
+                Assert.Equal(1, server.AddComponentToMyDatabaseFromFactoryDatabase("1", out id));
+                Assert.Equal("Kid's TV", Sql("SELECT ModelName FROM M_SetOfCodes WHERE SetOfCodesId = '" + id + "'"));
+                byte[] buffer;
+                Assert.Equal(1, server.GetAllComponents(DatabaseConstants.DatabaseType.MyDatabase, DatabaseConstants.ApplicationControlType.EditorCustomWide, out buffer));
+                Assert.Equal("Kid's TV", DataService.Table(buffer).Rows.Find(id)["ModelName"]);
+            }
+            finally
+            {
+                DataService.Sql(DataService.DatabaseFile, "UPDATE F_SetOfCodes SET ModelName = 'KV-28' WHERE SetOfCodesId = 1");
+                service.Stop();
+                service.Start();
+            }
+        }
+
+        [Fact]
         public void BacksUpAndRestoresMyDatabase()
         {
             string backup = NewFile("backup.db");
