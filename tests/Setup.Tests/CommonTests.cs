@@ -58,7 +58,7 @@ namespace Setup.Tests
 
             Assert.Equal("1 Home.xcf;2 Den.mxcf", Programs.InDomain(config, FirstRun));
             Assert.Equal("1 Home.xcf;2 Den.mxcf|/projects/Den.mxcf|1 Den.mxcf", Programs.InDomain(config, SecondRun));
-            Assert.Equal("1 Den.mxcf|(none)", Programs.InDomain(config, ThirdRun));
+            Assert.Equal("1 Den.mxcf|/projects/Den.mxcf", Programs.InDomain(config, ThirdRun));
         }
 
         [Fact]
