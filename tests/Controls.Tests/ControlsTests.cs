@@ -153,6 +153,20 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void ADigitTypedOverAFullSelectedPartStaysInThatPart()
+        {
+            IPTextBoxControl address = Host(new IPTextBoxControl { Size = new Size(150, 24) });
+            address.Text = "192.168.1.10";
+            TextBox first = (TextBox)address.Controls["Box1"];
+            Call(first, "OnEnter", EventArgs.Empty);
+            var digit = new KeyPressEventArgs('1');
+            Call(first, "OnKeyPress", digit);
+
+            Assert.False(digit.Handled);
+            Assert.Equal("192.168.1.10", address.Text);
+        }
+
+        [Fact]
         public void ColourPickerTakesTheClickedColour()
         {
             var strip = Host(new ToolStrip());
