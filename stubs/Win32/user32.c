@@ -2,8 +2,10 @@
  * RegisterWindowMessage hands out one id (0xC000-0xFFFF) per message name, the same id for the
  * same name in any letter case; GetWindowLong/SetWindowLong keep the values set per window and
  * index (a value never set reads 0); SendMessage finds no window of this library to take the
- * message, so it answers 0 as Windows does for an unhandled message. Mono's own windows do not go
+ * message, so it answers 0 as Windows does for an unhandled message; DestroyIcon frees the icon
+ * handle of Bitmap.GetHicon, under Mono a GDI+ image of libgdiplus. Mono's own windows do not go
  * through this library. */
+#include <dlfcn.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
@@ -71,4 +73,20 @@ long SendMessage(void *hwnd, int msg, void *wparam, void *lparam)
 long SendMessageW(void *hwnd, int msg, void *wparam, void *lparam)
 {
     return SendMessage(hwnd, msg, wparam, lparam);
+}
+
+int DestroyIcon(void *icon)
+{
+    static int (*dispose)(void *);
+    if (icon == NULL)
+        return 0;
+    if (dispose == NULL)
+    {
+        void *gdiplus = dlopen("libgdiplus.so.0", RTLD_LAZY);
+        if (gdiplus != NULL)
+            dispose = (int (*)(void *))dlsym(gdiplus, "GdipDisposeImage");
+        if (dispose == NULL)
+            return 0;
+    }
+    return dispose(icon) == 0;
 }
