@@ -31,7 +31,7 @@ namespace Zentevik.Pronto.Editor
             this.macroActivity.SuppressNotifications = true;
             int result = this.macroActivity.DeletePage(this.category);
             this.macroActivity.SuppressNotifications = false;
-            // DeletePage refuses the last category, which it tells only by the category staying visible.
+            // DeletePage refuses the last category and then returns -1.
             if (result == -1 || !this.category.Deleted)
             {
                 return false;

@@ -31,8 +31,7 @@ namespace Zentevik.Pronto.Editor
             this.activity.SuppressNotifications = true;
             int result = this.activity.DeletePage(this.page);
             this.activity.SuppressNotifications = false;
-            // DeletePage refuses the last page of an activity, which it tells only by the page staying
-            // visible.
+            // DeletePage refuses the last page of an activity and then returns -1.
             if (result == -1 || !this.page.Deleted)
             {
                 return false;
