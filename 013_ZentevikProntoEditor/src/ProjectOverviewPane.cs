@@ -5036,10 +5036,13 @@ namespace Zentevik.Pronto.Editor
 
         private void ProjectOverviewClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing only hides the pane, so the same instance and tree come back when it is
-            // shown again.
-            Hide();
-            e.Cancel = true;
+            // A user close only hides the pane, so the same instance and tree come back when it
+            // is shown again.
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                Hide();
+                e.Cancel = true;
+            }
         }
 
         public override ViewManager.ProjectViewPane ProjectViewPaneType
