@@ -553,8 +553,20 @@ namespace Zentevik.Pronto.Editor
                     // The sort text is saved first because RefreshCurrentCategory may repopulate
                     // the sort box.
                     string tempSortCriteria = SortComboBox.Text;
+                    bool sortAscending = sortButton.NormalButtonState;
                     ScriptManager.RefreshCurrentCategory();
                     ScriptManager.Sort(tempSortCriteria);
+                    // Sort produces ascending order, so descending mode reverses the list again.
+                    if (!sortAscending)
+                    {
+                        int count = ScriptManager.SortedList.Count;
+                        for (int i = 0; i < count / 2; i++)
+                        {
+                            int temp = ScriptManager.SortedList[(count - 1) - i];
+                            ScriptManager.SortedList[(count - 1) - i] = ScriptManager.SortedList[i];
+                            ScriptManager.SortedList[i] = temp;
+                        }
+                    }
                     SortComboBox.SelectedItem = tempSortCriteria;
                     scriptControl.ShowControls = true;
                     if (endItemSelected)
