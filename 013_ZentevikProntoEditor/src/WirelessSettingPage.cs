@@ -20,6 +20,7 @@ namespace Zentevik.Pronto.Editor
     private string[] wifitimeout;
     private string[] wifiencryption;
     private ControlPanelSettings currentCPCettings;
+    private Project subscribedProject;
     private ComboBox setWifiTimeoutComboBox;
     private TextBoxControl sSIDTextBox;
     private IPTextBoxControl subnetMaskedTextBox;
@@ -374,7 +375,8 @@ namespace Zentevik.Pronto.Editor
             // change. UnSubscribeToPrevElementEvents must remove exactly these two.
             controlPanelSetting.ControlPanelSettingsChanged +=
                 cp_controlPanelSettingsChanged;
-            SolutionManager.Instance.ActiveProject.ProntoTypeChanged +=
+            subscribedProject = SolutionManager.Instance.ActiveProject;
+            subscribedProject.ProntoTypeChanged +=
                 ActiveProject_ProntoTypeChanged;
         }
 
@@ -389,10 +391,10 @@ namespace Zentevik.Pronto.Editor
 
             this.currentCPCettings.ControlPanelSettingsChanged -=
                 cp_controlPanelSettingsChanged;
-            // The project is looked up again here. If the active project changed since
-            // subscribing, this detaches from a different object than the one subscribed.
-            SolutionManager.Instance.ActiveProject.ProntoTypeChanged -=
-                ActiveProject_ProntoTypeChanged;
+            // This detaches from the project the page subscribed to.
+            if (subscribedProject != null)
+                subscribedProject.ProntoTypeChanged -=
+                    ActiveProject_ProntoTypeChanged;
         }
 
         /// <summary>
