@@ -24,6 +24,7 @@ namespace Zentevik.Pronto.Editor
 
         private CommandManager commandManager;
         private ControlPanelSettings currentCPCettings;
+        private Project subscribedProject;
 
         private GroupBox grpLCDBackLightSetting;
         private GroupBox grpKeyBackLightSetting;
@@ -261,9 +262,10 @@ namespace Zentevik.Pronto.Editor
             }
             currentCPCettings.ControlPanelSettingsChanged += new EventHandler<ControlPanelSettingsChangeEventArgs>(cp_controlPanelSettingsChanged);
 
-            if (SolutionManager.Instance.ActiveProject != null)
+            subscribedProject = SolutionManager.Instance.ActiveProject;
+            if (subscribedProject != null)
             {
-                SolutionManager.Instance.ActiveProject.ProntoTypeChanged += new EventHandler<ProjectProntoTypeChangeEventArgs>(ActiveProject_ProntoTypeChanged);
+                subscribedProject.ProntoTypeChanged += new EventHandler<ProjectProntoTypeChangeEventArgs>(ActiveProject_ProntoTypeChanged);
             }
         }
 
@@ -277,11 +279,10 @@ namespace Zentevik.Pronto.Editor
             // the earlier subscription.
             currentCPCettings.ControlPanelSettingsChanged -= new EventHandler<ControlPanelSettingsChangeEventArgs>(cp_controlPanelSettingsChanged);
 
-            // The unsubscribe goes through whatever project is active now; if that changed since
-            // subscribing, the handler stays on the earlier project.
-            if (SolutionManager.Instance.ActiveProject != null)
+            // This detaches from the project the page subscribed to.
+            if (subscribedProject != null)
             {
-                SolutionManager.Instance.ActiveProject.ProntoTypeChanged -= new EventHandler<ProjectProntoTypeChangeEventArgs>(ActiveProject_ProntoTypeChanged);
+                subscribedProject.ProntoTypeChanged -= new EventHandler<ProjectProntoTypeChangeEventArgs>(ActiveProject_ProntoTypeChanged);
             }
         }
 
