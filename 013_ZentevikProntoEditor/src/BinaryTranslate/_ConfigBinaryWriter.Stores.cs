@@ -131,7 +131,7 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 
                     // Check type of IPCofiguration
 
-                    if ((int)cfsettings.WiFiIPConfigurationType == (int)IPConfiguration.FixedIP)
+                    if (cfsettings.WiFiIPConfigurationType == IPConfiguration.FixedIP)
                     {
                         VisitObject(ref settingsStruct.WiFiNetworkConfig.ip_config.Object, cfsettings);
 
