@@ -305,7 +305,7 @@ namespace Zentevik.Pronto.DatabaseServer
 
                 // The gate event is carried over to the new instance, so callers already waiting
                 // on it are released by the next Set.
-                var oGateEvent = EditorDbServer.oDbServer.evCriticalOpInPrg;
+                System.Threading.ManualResetEvent oGateEvent = EditorDbServer.oDbServer.evCriticalOpInPrg;
                 EditorDbServer.oDbServer.oMemoryDb = null;
                 EditorDbServer.oDbServer = null;
 

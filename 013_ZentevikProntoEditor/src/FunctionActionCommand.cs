@@ -109,10 +109,10 @@ namespace Zentevik.Pronto.Editor
                 if (this.action.UsesPowerSense != this.usespowersense)
                 {
                     bool b = this.action.UsesPowerSense;
-                    bool keep = b && this.action.PowerSense != null;
-                    ExtenderPort ep = keep ? this.action.PowerSense.ExtenderPort : this.port;
-                    bool on = keep ? this.action.PowerSense.PortOn : this.porton;
-                    uint u = keep ? this.action.PowerSense.DelayAction.Delay : this.delay;
+                    bool keepOld = b && this.action.PowerSense != null;
+                    ExtenderPort oldPort = keepOld ? this.action.PowerSense.ExtenderPort : this.port;
+                    bool oldPortOn = keepOld ? this.action.PowerSense.PortOn : this.porton;
+                    uint oldDelay = keepOld ? this.action.PowerSense.DelayAction.Delay : this.delay;
                     this.action.UsesPowerSense = this.usespowersense;
                     this.usespowersense = b;
                     fchanges |= FunctionActionAttributeChangeEventArgs.ChangeFlags.UsesPowerSense;
@@ -124,9 +124,9 @@ namespace Zentevik.Pronto.Editor
                         this.action.PowerSense.PortOn = this.porton;
                         this.action.PowerSense.DelayAction.Delay = this.delay;
                     }
-                    this.port = ep;
-                    this.porton = on;
-                    this.delay = u;
+                    this.port = oldPort;
+                    this.porton = oldPortOn;
+                    this.delay = oldDelay;
                 }
                 else if (this.action.PowerSense != null)
                 {
