@@ -10,7 +10,6 @@ namespace Zentevik.Pronto.Editor
   using Zentevik.Pronto.Editor.CFInterfaces;
   using Zentevik.Pronto.Editor.Properties;
   using System.Drawing.Imaging;
-  using System.Runtime.InteropServices;
 
   #region Activity
   /// <summary>
@@ -1384,9 +1383,6 @@ namespace Zentevik.Pronto.Editor
         return _icon;
       }
     }
-
-    [DllImport( "user32.dll" )]
-    private static extern bool DestroyIcon( IntPtr hIcon );
 
     /// <summary>
     /// Verify if an active (or inactive) overlay page exists in the activity or not.

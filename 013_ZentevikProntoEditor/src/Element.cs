@@ -17,6 +17,10 @@ namespace Zentevik.Pronto.Editor
 		}
 
 		public abstract Zentevik.Pronto.Editor.ElementType ElementType {get;}
+
+		// Releases the handle of Bitmap.GetHicon once an Icon has taken its own copy.
+		[System.Runtime.InteropServices.DllImport("user32.dll")]
+		protected static extern bool DestroyIcon(IntPtr hIcon);
 		
 		#region Lifespan management
 		/// <summary>

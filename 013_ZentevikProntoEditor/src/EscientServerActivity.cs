@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using Zentevik.Pronto.Editor.CFInterfaces;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
 using Zentevik.Pronto.Editor.Properties;
 
 namespace Zentevik.Pronto.Editor
@@ -334,9 +333,6 @@ namespace Zentevik.Pronto.Editor
                 return icon; // Warning: make sure to dispose icon once it's used in order to avoid gdi handle leak
             }
         }
-
-        [DllImport("user32.dll", SetLastError = true)]
-        private static extern bool DestroyIcon(IntPtr hIcon);
 
         /// <summary>Try to change this activity to the same Wall panel activity</summary>
         /// <param name="overlayFirmKey">Firm key used for the overlay</param>

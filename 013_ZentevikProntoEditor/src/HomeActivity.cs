@@ -7,8 +7,6 @@ using System;
 
 using System.Drawing;
 
-using System.Runtime.InteropServices;
-
 using System.Collections.Generic;
 
 using System.Collections.ObjectModel;
@@ -330,12 +328,6 @@ namespace Zentevik.Pronto.Editor
             }
 
         }
-
-
-
-        [DllImport("user32.dll", SetLastError = true)]
-
-        private static extern bool DestroyIcon(IntPtr hIcon);
 
         #endregion
 

@@ -7,8 +7,6 @@ using System;
 
 using System.Drawing;
 
-using System.Runtime.InteropServices;
-
 using System.Collections.Generic;
 
 using System.Collections.ObjectModel;
@@ -598,10 +596,6 @@ namespace Zentevik.Pronto.Editor
             }
 
         }
-
-        [DllImport("user32.dll", SetLastError = true)]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool DestroyIcon(IntPtr hIcon);
 
 
 

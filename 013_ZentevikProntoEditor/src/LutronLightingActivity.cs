@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 
 using System.Drawing;
 using System.Drawing.Design;
@@ -444,9 +443,6 @@ namespace Zentevik.Pronto.Editor
                 return false;
             }
         }
-
-        [DllImport("user32.dll")]
-        private static extern bool DestroyIcon(IntPtr hIcon);
 
         public override Icon Icon
         {

@@ -3,7 +3,6 @@ namespace Zentevik.Pronto.Editor
 	using System;
   using System.Collections.Generic;
   using System.Drawing;
-  using System.Runtime.InteropServices;
   using Zentevik.Pronto.Editor.CFInterfaces;
 
 	/// <summary>
@@ -91,9 +90,6 @@ namespace Zentevik.Pronto.Editor
         return icon;
       }
     }
-
-    [DllImport("user32.dll", SetLastError = true)]
-    private static extern bool DestroyIcon(IntPtr hIcon);
 
     /// <summary>
     /// See class Element for description.

@@ -437,9 +437,6 @@ namespace Zentevik.Pronto.Editor
 			}
 		}
 
-		[System.Runtime.InteropServices.DllImport("user32.dll")]
-		private static extern bool DestroyIcon(IntPtr handle);
-
 		public virtual System.Drawing.Icon Icon
 		{
 			get

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Text;
 using System.Drawing;
-using System.Runtime.InteropServices;
 
 using Zentevik.Pronto.Common;
 using Zentevik.Pronto.Editor.CFInterfaces;
@@ -419,9 +418,6 @@ namespace Zentevik.Pronto.Editor
 			    return icon;
 			}
 		}
-
-		[DllImport("user32.dll")]
-		private static extern bool DestroyIcon(IntPtr hIcon);
 		#endregion Specific to this subclass
 		#endregion Controller
 

@@ -6,7 +6,6 @@ using System.Resources;
 using System.Diagnostics;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
-using System.Runtime.InteropServices;
 using Zentevik.Pronto.Editor.CFInterfaces;
 
 namespace Zentevik.Pronto.Editor
@@ -51,9 +50,6 @@ namespace Zentevik.Pronto.Editor
         private WindowsMediaCenterStateActivityFlags windowsmediacenterstate = WindowsMediaCenterStateActivityFlags.NetworkAddressNotValid;
 
         private NetworkAddress networkAddress;
-
-        [DllImport("user32.dll", SetLastError = true)]
-        private static extern bool DestroyIcon(IntPtr hIcon);
         #endregion
 
         #region Constructor
