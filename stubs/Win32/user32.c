@@ -5,7 +5,6 @@
  * message, so it answers 0 as Windows does for an unhandled message; DestroyIcon frees the icon
  * handle of Bitmap.GetHicon, under Mono a GDI+ image of libgdiplus. Mono's own windows do not go
  * through this library. */
-#include <dlfcn.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
@@ -75,18 +74,10 @@ long SendMessageW(void *hwnd, int msg, void *wparam, void *lparam)
     return SendMessage(hwnd, msg, wparam, lparam);
 }
 
+int DeleteObject(void *handle);
+
+/* Under Mono both handles are GDI+ images, so gdi32.c's DeleteObject (linked in) frees the icon. */
 int DestroyIcon(void *icon)
 {
-    static int (*dispose)(void *);
-    if (icon == NULL)
-        return 0;
-    if (dispose == NULL)
-    {
-        void *gdiplus = dlopen("libgdiplus.so.0", RTLD_LAZY);
-        if (gdiplus != NULL)
-            dispose = (int (*)(void *))dlsym(gdiplus, "GdipDisposeImage");
-        if (dispose == NULL)
-            return 0;
-    }
-    return dispose(icon) == 0;
+    return DeleteObject(icon);
 }
