@@ -318,13 +318,7 @@ namespace Zentevik.Pronto.Common
                 }
                 else
                 {
-                    // Only a stored key is removed: under Mono, removing an absent key drops every key.
-                    string stored;
-                    AppConfiguration.GetValue(String.Format("Recent File List {0}", index), out stored);
-                    if (stored != null)
-                    {
-                        AppConfiguration.RemoveKey(String.Format("Recent File List {0}", index));
-                    }
+                    AppConfiguration.RemoveKey(String.Format("Recent File List {0}", index));
                 }
             }
             if (inlineDisplay)
@@ -365,13 +359,7 @@ namespace Zentevik.Pronto.Common
                 }
                 else
                 {
-                    // Only a stored key is removed: under Mono, removing an absent key drops every key.
-                    string stored;
-                    AppConfiguration.GetValue(String.Format("Recent File List {0}", index), out stored);
-                    if (stored != null)
-                    {
-                        AppConfiguration.RemoveKey(String.Format("Recent File List {0}", index));
-                    }
+                    AppConfiguration.RemoveKey(String.Format("Recent File List {0}", index));
                 }
             }
 

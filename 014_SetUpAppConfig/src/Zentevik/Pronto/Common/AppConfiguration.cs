@@ -107,6 +107,12 @@ namespace Zentevik.Pronto.Common
         public static void RemoveKey(string key)
         {
             Configuration config = OpenConfiguration();
+            // An absent key is left alone: under Mono, saving after removing it writes an empty
+            // appSettings section, which drops every other key.
+            if (config.AppSettings.Settings[key] == null)
+            {
+                return;
+            }
             config.AppSettings.Settings.Remove(key);
             // Saves only modified elements, unlike SetValue's default save.
             config.Save(ConfigurationSaveMode.Modified);
