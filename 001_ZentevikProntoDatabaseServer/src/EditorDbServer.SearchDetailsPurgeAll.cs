@@ -505,9 +505,9 @@ namespace Zentevik.Pronto.DatabaseServer
                         oDbServer.oMemoryDb.dtMyDbComponentProperties.AcceptChanges();
                     }
 
-                    // A new view is built after Fill so it includes the newly loaded rows before
-                    // they are copied out.
-                    dtComponentDetails = new DataView(oDbServer.oMemoryDb.dtMyDbComponentProperties, strSetOfCodesID, "", DataViewRowState.CurrentRows).ToTable();
+                    // The view follows its table, so it includes the newly loaded rows before they
+                    // are copied out.
+                    dtComponentDetails = dvProperties.ToTable();
                 }
                 else if (eDbType == DatabaseConstants.DatabaseType.Factory_Database)
                 {
@@ -517,7 +517,7 @@ namespace Zentevik.Pronto.DatabaseServer
                         oDbServer.oMemoryDb.oSqliteAdapter.Fill(strSetOfCodesID, ref oDbServer.oMemoryDb.dtFactoryDbComponentsProperties);
                         oDbServer.oMemoryDb.dtFactoryDbComponentsProperties.AcceptChanges();
                     }
-                    dtComponentDetails = new DataView(oDbServer.oMemoryDb.dtFactoryDbComponentsProperties, strSetOfCodesID, "", DataViewRowState.CurrentRows).ToTable();
+                    dtComponentDetails = dvProperties.ToTable();
                 }
                 else
                 {
