@@ -40,7 +40,8 @@ namespace Zentevik.Pronto.Common
         private object drawlock = new object();
 
         /// <summary>
-        /// Guards memBmp and memBuffer for the size, draw and data calls. The thread that holds a
+        /// Guards memBmp and memBuffer for the size, draw and data calls, and Cleanup takes it before
+        /// it disposes them, so a load never frees the image under a draw. The thread that holds a
         /// Mutex can acquire it again, and Draw and DrawBestFit depend on that when they read Size
         /// while already holding it.
         /// </summary>
@@ -77,6 +78,7 @@ namespace Zentevik.Pronto.Common
         /// </summary>
         private void Cleanup()
         {
+            this.bufferaccess.WaitOne();
             if (memBmp != null) memBmp.Dispose();
             memBmp = null;
             imageFormat = null;
@@ -87,6 +89,7 @@ namespace Zentevik.Pronto.Common
 
             if (thumbnail != null) thumbnail.Dispose();
             thumbnail = null;
+            this.bufferaccess.ReleaseMutex();
         }
         #endregion
 

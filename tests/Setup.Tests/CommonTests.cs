@@ -108,6 +108,44 @@ namespace Setup.Tests
         }
 
         [Fact]
+        public void ImageSourceDrawsWhileAnotherThreadLoadsANewImage()
+        {
+            string png = Path.Combine(Programs.TempFolder(), "blue.png");
+            using (var bitmap = new Bitmap(400, 400))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    g.Clear(Color.Blue);
+                bitmap.Save(png, ImageFormat.Png);
+            }
+            var image = new ImageSource();
+            Assert.True(image.FromFile(png));
+
+            Exception failure = null;
+            bool done = false;
+            var drawer = new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    using (var target = new Bitmap(400, 400))
+                    using (Graphics g = Graphics.FromImage(target))
+                        while (!done)
+                            image.Draw(g, new Rectangle(0, 0, 400, 400), 1f);
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+            });
+            drawer.Start();
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (failure == null && watch.ElapsedMilliseconds < 2000)
+                image.FromFile(png);
+            done = true;
+            drawer.Join();
+            Assert.Null(failure);
+        }
+
+        [Fact]
         public void LogWritesErrorsWarningsExceptionsAndFailedAssertsToTheConsole()
         {
             var console = new StringWriter();
