@@ -554,6 +554,7 @@ namespace Zentevik.Pronto.Common
                         {
                             memBuffer = new MemoryStream();
                             bmp.Save(memBuffer, image.RawFormat);
+                            memBuffer.Position = 0; // Valid decodes from the current position, which Save left at the end
                             bmp.Dispose();
                             bmp = null;
                             ret = true;
