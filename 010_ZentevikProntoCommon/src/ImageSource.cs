@@ -495,6 +495,7 @@ namespace Zentevik.Pronto.Common
                 // WriteTo copies obj's Length bytes. Reading obj.Valid above may already have
                 // decoded obj's bitmap as a side effect.
                 obj.memBuffer.WriteTo(memBuffer); //we should just be loading the file, but check we wrote it all and the sizes match
+                memBuffer.Position = 0; // Valid decodes from the current position, which WriteTo left at the end
                 if (memBuffer.Length <= 0)
                 {
                     if (ImageChanged != null)
