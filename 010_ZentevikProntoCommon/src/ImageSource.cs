@@ -1096,8 +1096,8 @@ namespace Zentevik.Pronto.Common
         }
 
         /// <summary>
-        /// Hands out the stream's own array, not a copy. It returns true even when the image is not
-        /// valid, with imageData null.
+        /// Hands out the stream's own array, not a copy, cut to the data's length so it holds the
+        /// image bytes alone. It returns true even when the image is not valid, with imageData null.
         /// </summary>
         public bool GetImageData(out byte[] imageData)
         {
@@ -1106,6 +1106,7 @@ namespace Zentevik.Pronto.Common
 
             if (Valid == true)
             {
+                memBuffer.Capacity = (int)memBuffer.Length; // a stream grown by Save holds spare bytes after the data
                 imageData = memBuffer.GetBuffer();
             }
             bufferaccess.ReleaseMutex();

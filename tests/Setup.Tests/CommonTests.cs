@@ -105,6 +105,10 @@ namespace Setup.Tests
             var reloaded = new ImageSource();
             Assert.True(reloaded.FromFile(saved));
             Assert.True(fromBitmap.IsSameAs(reloaded));
+            // Its data are the bytes it saved, with nothing after them.
+            byte[] data;
+            Assert.True(fromBitmap.GetImageData(out data));
+            Assert.Equal(File.ReadAllBytes(saved), data);
         }
 
         [Fact]
