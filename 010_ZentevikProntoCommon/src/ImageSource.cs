@@ -723,7 +723,7 @@ namespace Zentevik.Pronto.Common
                 return false;
             }
             string directory = Path.GetDirectoryName(filePath);
-            if (Directory.Exists(directory) == false)
+            if (directory.Length > 0 && Directory.Exists(directory) == false)
             {
                 Directory.CreateDirectory(directory);
             }

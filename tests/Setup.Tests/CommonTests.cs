@@ -109,6 +109,19 @@ namespace Setup.Tests
             byte[] data;
             Assert.True(fromBitmap.GetImageData(out data));
             Assert.Equal(File.ReadAllBytes(saved), data);
+
+            // A bare file name is saved in the current folder.
+            string current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = root;
+            try
+            {
+                Assert.True(image.Save("bare.png"));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
+            Assert.Equal(File.ReadAllBytes(png), File.ReadAllBytes(Path.Combine(root, "bare.png")));
         }
 
         [Fact]
