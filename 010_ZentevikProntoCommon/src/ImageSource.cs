@@ -781,7 +781,7 @@ namespace Zentevik.Pronto.Common
 
         protected bool SaveAs24bpp(string filePath)
         {
-            Bitmap bmp = new Bitmap(memBmp);
+            Bitmap bmp = memBmp.Clone(new Rectangle(0, 0, memBmp.Width, memBmp.Height), PixelFormat.Format24bppRgb);
             if (bmp == null)
             {
                 return false;
@@ -795,7 +795,7 @@ namespace Zentevik.Pronto.Common
                     System.Drawing.Imaging.ImageLockMode.ReadWrite, bmp.PixelFormat);
                 data.PixelFormat = PixelFormat.Format24bppRgb;
                 bmp.UnlockBits(data);
-                bmp.Save(filePath);                
+                bmp.Save(filePath, imageFormat);
             }
             catch
             {
