@@ -164,5 +164,21 @@ class PackAndGoStep
             Assert.Equal(File.ReadAllBytes(Path.Combine(output, Project.TempFolderPath, "ConfigEdit.bin")), File.ReadAllBytes(Path.Combine(extracted, "ConfigEdit.bin")));
             Assert.Equal(File.ReadAllBytes(Path.Combine(output, "Comm.dll")), File.ReadAllBytes(Path.Combine(extracted, "Comm.dll")));
         }
+
+        [Fact]
+        public void RelayActionWithoutAnExtenderIsLeftOutWhenNoLogIsAttached()
+        {
+            Project project = ProjectFileTests.MakeProject("Watch TV");
+            ButtonItem button = (ButtonItem)project.DataManager.GetActivities().Single(a => a.Name == "Watch TV").GetPage(0).GetItems()[0];
+            RelayAction relay = project.DataManager.CreateRelayAction();
+            button.ActionList.AddAction(relay);
+
+            // Read as a binary is, but with no message log to report the dropped action to.
+            ConfigBinaryWriter.ConfigData data = new ConfigBinaryWriter.ConfigData();
+            int fails;
+            data.ReadFromProjectDataManager(project, out fails);
+            Assert.True(data.ActionIdExists((int)button.ActionList.GetActions()[0].Id));
+            Assert.False(data.ActionIdExists((int)relay.Id));
+        }
     }
 }

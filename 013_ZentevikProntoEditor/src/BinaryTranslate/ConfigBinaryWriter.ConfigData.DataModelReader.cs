@@ -813,8 +813,8 @@ namespace Zentevik.Pronto.Editor.BinaryTranslate
 							{
 								log.ShowError("Invalid extender for relay action."); // SI 113541
 								configData.LogRemoveActionFromActionlist(cfAction, actionList);
-								found = false;
 							}
+							found = false;
 						}
 						else
 						{
