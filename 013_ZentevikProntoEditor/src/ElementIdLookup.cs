@@ -11,5 +11,5 @@ class ElementIdLookup
     /// instance.
     /// </summary>
     internal static Dictionary<string, int> s_nameIdLut;
-    internal static Dictionary<string, int> s_idNameLut;
+    internal static Dictionary<int, string> s_idNameLut;
 }
