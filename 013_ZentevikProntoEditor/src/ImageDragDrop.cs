@@ -163,8 +163,8 @@ namespace Zentevik.Pronto.Editor
             if (this.isDragging)
             {
                 // hWndLast is cleared so the next drag resolves its window again.
-                ImageList_EndDrag();
                 ImageList_DragLeave(this.hWndLast);
+                ImageList_EndDrag();
                 this.hWndLast = IntPtr.Zero;
                 this.isDragging = false;
             }
