@@ -544,12 +544,12 @@ namespace Zentevik.Pronto.Editor
             // keeps its last accepted size and position.
             if (newsize.Height > MIN_HEIGHT && newsize.Width > MIN_WIDTH)
             {
-                Size     = newsize;
-                Location = newlocation;
-            
                 // The first invalidate repaints the area the old bounds covered. The one after the
                 // renderer update repaints the new area.
                 pageFrame.Invalidate(InvalidateRect);
+                Size     = newsize;
+                Location = newlocation;
+            
                 // The renderers take the new size but keep their own location until
                 // DrawTemporarily moves them to Location.
                 labelRenderer.LabelRect = new Rectangle(labelRenderer.LabelRect.Location, Size);
