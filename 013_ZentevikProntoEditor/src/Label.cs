@@ -499,10 +499,9 @@ namespace Zentevik.Pronto.Editor
             Symbol = other.Symbol;
             UseText = other.UseText;
             this.TextAlignment = other.TextAlignment;
-            // FontStyle is copied before FontName, so the style check runs against this label's
-            // previous font and may reject a style that the new font supports.
-            this.FontStyle = other.FontStyle;
+            // FontName is copied before FontStyle, so the style is checked against the new font.
             this.FontName = other.FontName;
+            this.FontStyle = other.FontStyle;
             this.FontSize = other.FontSize;
             this.TextColor = other.TextColor;
         }
