@@ -157,8 +157,8 @@ namespace Zentevik.Pronto.Editor
                     {
                         if (null != action.StartFunctionAction)
                         {
-                            action.StartFunctionAction = null;
                             startFunctionAction = action.StartFunctionAction; // remember for next undo/redo
+                            action.StartFunctionAction = null;
                             startFunction = restoreStartFunction; // remember for next execute, could be only with No_Start_Function, only occurs with Macro_From_Macro
                             flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.StartAction;
                         }
