@@ -204,8 +204,8 @@ namespace Zentevik.Pronto.Editor
                     {
                         if (null != action.EndFunctionAction)
                         {
-                            action.EndFunctionAction = null;
                             endFunctionAction = action.EndFunctionAction; // remember for next undo/redo
+                            action.EndFunctionAction = null;
                             endFunction = restoreEndFunction; // remember for next execute
                             flags |= ChannelMacroAttributeChangeEventArgs.ChangeFlags.EndAction;
                         }

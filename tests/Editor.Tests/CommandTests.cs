@@ -143,5 +143,35 @@ namespace Editor.Tests
             Assert.Equal(30u, settings.LCDTimeout);
             Assert.Equal(3, notices);
         }
+
+        [Fact]
+        public void ChannelMacroStartAndEndFunctionsComeBackOnUndo()
+        {
+            Device device = dataManager.CreateDevice();
+            dataManager.AddDevice(device);
+            SerialFunction function = dataManager.CreateSerialFunction();
+            function.Name = "Enter";
+            device.AddFunction(function);
+            ChannelMacroAction macro = dataManager.CreateChannelMacroAction();
+            macro.Device = device;
+            macro.Channel = "12";
+            FunctionAction start = dataManager.CreateFunctionAction();
+            start.Device = device;
+            start.Function = function;
+            macro.StartFunctionAction = start;
+            FunctionAction end = dataManager.CreateFunctionAction();
+            end.Device = device;
+            end.Function = function;
+            macro.EndFunctionAction = end;
+
+            // No start or end function: both are taken off, and undo puts the same ones back.
+            Assert.True(commands.SubmitCommand(this, new ChannelMacroActionCommand(macro, "12", device, null, null, macro.DelayAction.Delay)));
+            Assert.Null(macro.StartFunctionAction);
+            Assert.Null(macro.EndFunctionAction);
+            commands.Undo();
+            Assert.Same(start, macro.StartFunctionAction);
+            Assert.Same(end, macro.EndFunctionAction);
+            Assert.Same(function, macro.EndFunctionAction.Function);
+        }
     }
 }
