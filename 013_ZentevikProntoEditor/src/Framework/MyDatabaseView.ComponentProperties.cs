@@ -763,6 +763,8 @@ namespace Zentevik.Pronto.Editor.Framework
             version = txtVersion.Text;
             chkApproved.Checked = DatabaseAccess.InterpretDbStringApproved(propertiesDataTable.Rows[0][MyDbComponentProperties.Approved.ToString()].ToString());
             approved = chkApproved.Checked;
+            txtComments.Text = propertiesDataTable.Rows[0][MyDbComponentProperties.Comments.ToString()].ToString();
+            comments = txtComments.Text;
             // The setters above may have raised the save flag, so it is cleared last. A freshly
             // loaded component counts as unchanged.
             updateDatabase = false;
