@@ -358,5 +358,46 @@ namespace Database.Tests
             }
             Assert.Equal(3, Get<DataTable>("GetAllBrands", Factory, null).Rows.Count);
         }
+
+        static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        [Fact]
+        public void TheComponentPropertiesShowItsCommentsAndWarnWhenTheProjectsDiffer()
+        {
+            Project project = NewProject();
+            string id = NewComponent("CD-9", "Top shelf");
+            Assert.True(project.DbSyncManager.AddComponentsFromDbToProject(My, id));
+
+            // the database pane of the editor, with the project open, showing my database
+            ViewManager viewManager = new ViewManager();
+            typeof(ViewManager).GetProperty("ActiveSolution").SetValue(viewManager, SolutionManager.Instance.ActiveSolution);
+            Assert.Same(project, viewManager.ActiveProject);
+            DatabasePane pane = new DatabasePane(viewManager);
+            pane.Initialize();
+            pane.Show();
+            try
+            {
+                object view = Field<object>(pane, "myDatabaseView");
+                System.Windows.Forms.DataGridView grid = Field<System.Windows.Forms.DataGridView>(view, "myDbDataGrid");
+                grid.CurrentCell = grid.Rows.Cast<System.Windows.Forms.DataGridViewRow>().Single(r => id == ("" + r.Cells[MyDbColumnHeaders.SetOfCodesID.ToString()].Value))
+                    .Cells[MyDbColumnHeaders.ModelName.ToString()];
+                view.GetType().GetMethod("btnMyDBDeviceProp_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { null, EventArgs.Empty });
+                System.Windows.Forms.TextBox comments = Field<System.Windows.Forms.TextBox>(view, "txtComments");
+                System.Windows.Forms.PictureBox warning = Field<System.Windows.Forms.PictureBox>(view, "imgCommentsWarning");
+                Assert.Equal("Top shelf", comments.Text);
+                Assert.False(warning.Visible);
+
+                // comments typed that the project's copy does not have show the warning
+                comments.Text = "Bottom shelf";
+                Assert.True(warning.Visible);
+            }
+            finally
+            {
+                pane.Close();
+            }
+        }
     }
 }

@@ -851,8 +851,8 @@ namespace Zentevik.Pronto.Editor.Framework
         /// </summary>
         private void SetTemporaryComponentSyncStatus()
         {
-            // The warning icon is always hidden first. This method never makes it visible; it only
-            // sets the tool tip text.
+            // The warning icon is hidden first and shown again only when the comments differ from
+            // those of the project copy.
             imgCommentsWarning.Visible = false;
 
             int selectComponentId;
@@ -866,16 +866,18 @@ namespace Zentevik.Pronto.Editor.Framework
                     return;
                 }
 
-                // The tool tip is set only when brand, model and device type match, ignoring case,
-                // and the control type is equal. A device whose identity differs from the project
-                // copy gets no comment warning text.
+                // The warning is shown only when brand, model and device type match, ignoring case,
+                // the control type is equal and the comments differ. A device whose identity differs
+                // from the project copy gets no comment warning.
                 if (string.Compare(componentInProject.Brand, brand, true) == 0
                     && string.Compare(componentInProject.Model, model, true) == 0
                     && string.Compare(componentInProject.DeviceType, deviceType, true) == 0
-                    && componentInProject.ControlType == controlType)
+                    && componentInProject.ControlType == controlType
+                    && string.Compare(componentInProject.Comments, comments) != 0)
                 {
-                    // Identity matches the project - set comment warning tool tip
+                    // Identity matches the project and the comments differ - show the comment warning
                     tt.SetToolTip(imgCommentsWarning, Program.RM.GetString("Warning_Device_CommentDiffers"));
+                    imgCommentsWarning.Visible = true;
                 }
             }
         }
