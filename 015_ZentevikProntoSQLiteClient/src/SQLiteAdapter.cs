@@ -484,16 +484,16 @@ namespace Zentevik.Pronto.SQLiteClient
 			// Map the query back to the database the original table name refers to
 			if(tempTblName.StartsWith("BK_DB.V_O_") || tempTblName.StartsWith("BK_DB.O_"))
 			{
-				sqlCommand.Replace("M_", "BK_DB.O_");
+				sqlCommand.Replace(" FROM M_", " FROM BK_DB.O_");
 			}
 			else if(tempTblName.StartsWith("BK_DB.V_M_") || tempTblName.StartsWith("BK_DB.M_"))
 			{
-				sqlCommand.Replace("M_", "BK_DB.M_");
+				sqlCommand.Replace(" FROM M_", " FROM BK_DB.M_");
 			}
 			else if(tempTblName.StartsWith("MCF_DB.V_O_") || tempTblName.StartsWith("MCF_DB.O_"))
 			{
-				sqlCommand.Replace("M_", 
-					"MCF_DB.O_");
+				sqlCommand.Replace(" FROM M_", 
+					" FROM MCF_DB.O_");
 			}
 			
 			oSqliteImplement = new SQLiteImplementation();

@@ -128,6 +128,31 @@ namespace SQLiteClient.Tests
         }
 
         [Fact]
+        public void FillsATableOfAnAttachedDatabaseByItsPrefixedName()
+        {
+            MakeDatabase();
+            string other = Path.Combine(Path.GetTempPath(), "sqliteclient-" + Guid.NewGuid().ToString("N") + ".db");
+            string sql = "ATTACH DATABASE '" + other + "' AS BK_DB; " +
+                "CREATE TABLE BK_DB.M_CodeLink (CodeLinkId INTEGER PRIMARY KEY, SetOfCodesId INTEGER, CodeId INTEGER, FunctionName TEXT); " +
+                "INSERT INTO BK_DB.M_CodeLink VALUES (1, 1, 1, 'PROGRAM_UP'), (2, 1, 2, 'Power'); ";
+            Assert.True(new SQLiteCommand(ref sql).ExecuteNonQuery() >= 0);
+            try
+            {
+                // only the table name is mapped to the attached database, not the clause's text
+                DataTable links = new DataTable("BK_DB.M_CodeLink");
+                Assert.Equal(0, new SQLiteAdapter().Fill("FunctionName = 'PROGRAM_UP'", ref links));
+                Assert.Equal("BK_DB.M_CodeLink", links.TableName);
+                Assert.Single(links.Rows);
+                Assert.Equal("1", links.Rows[0]["CodeLinkId"]);
+            }
+            finally
+            {
+                string detach = "DETACH DATABASE BK_DB; ";
+                new SQLiteCommand(ref detach).ExecuteNonQuery();
+            }
+        }
+
+        [Fact]
         public void WritesChangedRowsBackFromTheDirtyFlags()
         {
             MakeDatabase();
