@@ -29,9 +29,9 @@ namespace Zentevik.Pronto.DatabaseServer
             DataTable dtMcfFunctions = null;
             DataTable dtMcfTemp = null;
 
-            // Wait until no other critical operation is running, then Reset to claim the event.
-            // The finally block always calls Set to release it. WaitOne and Reset are two separate
-            // calls, so the claim only holds if callers do not race between them.
+            // Wait until no other critical operation is running; the auto-reset event lets one
+            // caller through and closes again, which claims it. The finally block always calls
+            // Set to release it.
             if (oDbServer.evCriticalOpInPrg != null)
             {
                 oDbServer.evCriticalOpInPrg.WaitOne();

@@ -30,8 +30,8 @@ namespace Zentevik.Pronto.DatabaseServer
                 {
                     if (oDbServer.evCriticalOpInPrg != null)
                     {
-                        // Waits for any other critical operation to finish, then resets the event
-                        // so others wait on this one. The finally block always sets it again, so
+                        // Waits for any other critical operation to finish; the wait resets the
+                        // event so others wait on this one. The finally block always sets it again, so
                         // every path out of the try releases it.
                         oDbServer.evCriticalOpInPrg.WaitOne();
                         oDbServer.evCriticalOpInPrg.Reset();

@@ -591,7 +591,7 @@ namespace Zentevik.Pronto.DatabaseServer
                         // This happens when a database is to be accessed.
                         if (oDbServer.evCriticalOpInPrg == null)
                         {
-                            oDbServer.evCriticalOpInPrg = new ManualResetEvent(true);
+                            oDbServer.evCriticalOpInPrg = new AutoResetEvent(true);
                         }
                         if (oDbServer.FactorydbVersion != DESIGNED_FOR_DATABASE_VERSION)
                         {

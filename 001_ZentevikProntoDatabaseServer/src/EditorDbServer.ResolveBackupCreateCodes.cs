@@ -275,8 +275,8 @@ namespace Zentevik.Pronto.DatabaseServer
             StringBuilder strSQL = new StringBuilder(304);
             SQLiteCommand dbCmd = null;
 
-            // The event works as a lock: wait until no critical operation runs, then Reset to
-            // claim it. Every exit path must Set it again, which finally does.
+            // The event works as a lock: WaitOne waits until no critical operation runs and
+            // claims it, as the event resets itself. Every exit path must Set it again, which finally does.
             if (oDbServer.evCriticalOpInPrg != null)
             {
                 oDbServer.evCriticalOpInPrg.WaitOne();

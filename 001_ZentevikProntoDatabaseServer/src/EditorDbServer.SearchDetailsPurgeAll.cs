@@ -41,7 +41,7 @@ namespace Zentevik.Pronto.DatabaseServer
             bool bGateReleased = false;
 
             // The event serves as a single-holder gate: WaitOne blocks until no other critical
-            // operation holds it, and Reset claims it. Every exit must call Set again, or all
+            // operation holds it and claims it, as the event resets itself. Every exit must call Set again, or all
             // later searches and purges wait forever.
             if (oDbServer.evCriticalOpInPrg != null)
             {

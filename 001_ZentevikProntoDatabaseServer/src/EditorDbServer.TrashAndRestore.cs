@@ -37,7 +37,7 @@ namespace Zentevik.Pronto.DatabaseServer
             if (eDBType == DatabaseConstants.DatabaseType.MyDatabase)
             {
                 // evCriticalOpInPrg serves as a gate between critical operations. WaitOne blocks
-                // until the event is signalled, and Reset then closes it for anyone else. Each
+                // until the event is signalled and, as it resets itself, closes it for anyone else. Each
                 // exit path must call Set again, or every later purge, restore and database
                 // restore will block forever.
                 if (EditorDbServer.oDbServer.evCriticalOpInPrg != null)
@@ -305,7 +305,7 @@ namespace Zentevik.Pronto.DatabaseServer
 
                 // The gate event is carried over to the new instance, so callers already waiting
                 // on it are released by the next Set.
-                System.Threading.ManualResetEvent oGateEvent = EditorDbServer.oDbServer.evCriticalOpInPrg;
+                System.Threading.AutoResetEvent oGateEvent = EditorDbServer.oDbServer.evCriticalOpInPrg;
                 EditorDbServer.oDbServer.oMemoryDb = null;
                 EditorDbServer.oDbServer = null;
 

@@ -25,7 +25,7 @@ namespace Zentevik.Pronto.DatabaseServer
 
         private DataTable dtFunctionConflicts = null;
 
-        private System.Threading.ManualResetEvent evCriticalOpInPrg;
+        private System.Threading.AutoResetEvent evCriticalOpInPrg;
 
         private string strOpenedOtherDbFilePath = string.Empty;
         private string strOpenedBackupDbFilePath = string.Empty;

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Threading;
 using Xunit;
 using Zentevik.Pronto.DatabaseServer;
 
@@ -114,6 +115,41 @@ namespace Database.Tests
             string model = again.Rows[0]["ModelName"].ToString();
             Assert.StartsWith("TU-5 ", model);
             Assert.Equal("2", Sql("SELECT COUNT(*) FROM M_SetOfCodes WHERE ModelName LIKE 'TU-5%'"));
+        }
+
+        [Fact]
+        public void ComponentsThatClientsAddAtTheSameTimeAreAddedOneAfterTheOther()
+        {
+            // each client adds the same model of a device type that is not there yet
+            DataTable schema;
+            server.GetTableSchema(DatabaseConstants.DatabaseView.M_SetOfCodes, out schema);
+            short[] results = new short[8];
+            Thread[] clients = new Thread[results.Length];
+            Barrier start = new Barrier(clients.Length);
+            for (int i = 0; i < clients.Length; i++)
+            {
+                int client = i;
+                clients[i] = new Thread(() =>
+                {
+                    DataTable component = schema.Clone();
+                    DataRow row = component.NewRow();
+                    foreach (DataColumn column in component.Columns) row[column] = string.Empty;
+                    row["BrandId"] = "Denon";
+                    row["TypeId"] = "Amplifier";
+                    row["ModelName"] = "AV-9";
+                    row["IsModel"] = "1";
+                    row["IsDelete"] = "0";
+                    row["ControlType"] = "IR";
+                    component.Rows.Add(row);
+                    start.SignalAndWait();
+                    results[client] = server.CreateNewComponent(DatabaseConstants.DatabaseType.MyDatabase, ref component);
+                });
+                clients[i].Start();
+            }
+            foreach (Thread client in clients) Assert.True(client.Join(60000), "a client did not get an answer");
+            Assert.All(results, result => Assert.True(result > 0));
+            Assert.Equal("1", Sql("SELECT COUNT(*) FROM M_DeviceTypes WHERE TypeName = 'Amplifier'"));
+            Assert.Equal("8", Sql("SELECT COUNT(*) FROM M_SetOfCodes WHERE ModelName LIKE 'AV-%'"));
         }
 
         [Fact]
