@@ -8,7 +8,7 @@ namespace CreateDBDirectory
     class Program
     {
         /// <summary>
-        /// Create the common directory for database files and grant everyone full control of it.
+        /// Create the common directory for database files and let all users create, change and delete files in it.
         /// </summary>
         static void Main(string[] args)
         {
@@ -22,7 +22,7 @@ namespace CreateDBDirectory
                     Directory.CreateDirectory(directory);
                 }
                 DirectorySecurity directorySecurity = Directory.GetAccessControl(directory);
-                FileSystemAccessRule accessRule = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow);
+                FileSystemAccessRule accessRule = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null), FileSystemRights.Modify | FileSystemRights.DeleteSubdirectoriesAndFiles, AccessControlType.Allow);
                 directorySecurity.AddAccessRule(accessRule);
                 Directory.SetAccessControl(directory, directorySecurity);
             }

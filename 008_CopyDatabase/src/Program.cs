@@ -34,8 +34,8 @@ namespace CopyDatabase
                     {
                         // Get directory sercutity access rules 
                         DirectorySecurity accessRules = Directory.GetAccessControl(pronto2Path);
-                        // Add a rule with FullControl rights for Everyone at an Allow entry
-                        accessRules.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
+                        // Add a rule with Modify and delete-child rights for all users on the folder, at an Allow entry
+                        accessRules.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null), FileSystemRights.Modify | FileSystemRights.DeleteSubdirectoriesAndFiles, AccessControlType.Allow));
                         // Set directory sercutity access rules to newly created directory
                         Directory.SetAccessControl(pronto2Path, accessRules);
                     }
