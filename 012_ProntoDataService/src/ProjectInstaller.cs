@@ -93,9 +93,9 @@ namespace Zentevik.Pronto.ProntoDataService
             properties["includeVersions"] = false;
             properties["strictBinding"] = false;
             properties["secure"] = true;
-            System.Security.Principal.SecurityIdentifier securityIdentifier = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null);
-            string authorizedWorldGroup = securityIdentifier.Translate(typeof(System.Security.Principal.NTAccount)).ToString();
-            properties["authorizedGroup"] = authorizedWorldGroup;
+            System.Security.Principal.SecurityIdentifier securityIdentifier = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.AuthenticatedUserSid, null);
+            string authorizedUsersGroup = securityIdentifier.Translate(typeof(System.Security.Principal.NTAccount)).ToString();
+            properties["authorizedGroup"] = authorizedUsersGroup;
             System.Security.AccessControl.DiscretionaryAcl accessList = new System.Security.AccessControl.DiscretionaryAcl(false, false, 3);
             accessList.AddAccess(System.Security.AccessControl.AccessControlType.Allow, securityIdentifier, -1, System.Security.AccessControl.InheritanceFlags.None, System.Security.AccessControl.PropagationFlags.None);
             System.Security.AccessControl.CommonSecurityDescriptor securityDescriptor = new System.Security.AccessControl.CommonSecurityDescriptor(false, false, System.Security.AccessControl.ControlFlags.DiscretionaryAclPresent | System.Security.AccessControl.ControlFlags.GroupDefaulted | System.Security.AccessControl.ControlFlags.OwnerDefaulted, null, null, null, accessList);
