@@ -158,7 +158,7 @@ namespace Zentevik.Pronto.Editor
 				{
 					for (int i=0; i < widgets.Count; i++)
 					{
-						// For void and home activities the punch-through keys are skipped here;
+						// For normal and home activities the punch-through keys are skipped here;
 						// only keys that are not punch-through belong to the background.
 						if (!((FirmKey)widgets[i].DataElement).PunchThrough)
 						{
